@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace PRIDALIN.ArenaStars
+{
+	/// <summary>
+	/// Content handed to a screen, carrying the Game instance.
+	/// </summary>
+	public class ScreenGameContent
+	{
+		public Game game;
+	}
+}

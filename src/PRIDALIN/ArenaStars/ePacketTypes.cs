@@ -1,0 +1,10 @@
+namespace PRIDALIN.ArenaStars
+{
+	/// <summary>
+	/// Network packet kinds.
+	/// </summary>
+	enum ePacketTypes
+	{
+		PACKET_TYPE_GAMEUPDATE = 0,
+	}
+}

@@ -1,0 +1,8 @@
+namespace Spine {
+	/// <summary>
+	/// How the spacing between bones along a path is measured.
+	/// </summary>
+	public enum SpacingMode {
+		Length, Fixed, Percent
+	}
+}
