@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Audio;
-using BrinoRel.Common;
 using System.Collections.Generic;
 
 [CreateAssetMenu(menuName = "BrinoRel/AudioData", fileName = "AudioData")]

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using PathologicalGames;
 
 using Func_Float = System.Func<float>;
 using Action_Float = System.Action<float>;

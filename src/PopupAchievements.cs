@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Tactical;
 using System.Collections.Generic;
 
 #region ACTUAL

@@ -1,5 +1,4 @@
 using System;
-using RenlaVan;
 
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using TankLeague;
 using PRIDALIN;
 using UnityEngine;
 using ArenaStars;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using PRIDALIN.Scripting.AlterArena;
 using UnityEngine;
 using ArenaStars;
 

@@ -1,5 +1,3 @@
-using PRIDALIN.Scripting.AlterArena.Popups;
-using PRIDALIN.Scripting.AlterArena.Popups.Equipment;
 using UnityEngine;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
-using Chrono;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TinyBazooka;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;

@@ -1,4 +1,3 @@
-using TinyTween;
 using UnityEngine;
 
 namespace PRIDALIN.ArenaStars

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using DbgTools.SuperUtils;
 
 namespace PRIDALIN.ArenaStars {
 	public class CmpLeaderEntry : TinyCmp {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DbgTools.SuperUtils;
 using System;
 
 namespace PRIDALIN.ArenaStars {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using TinyTinyDungeonShared;
 namespace PRIDALIN.ArenaStars{
 	public class CmpUnitRosterPortrait : TinyCmp {
 		const string CMP_NAME = "CmpUnitRosterPortrait";

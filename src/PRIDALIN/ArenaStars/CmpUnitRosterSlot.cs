@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UIHelpers;
-using PRIDALIN.Defs;
-using GameEvents;
 using UnityEngine;
 
 namespace PRIDALIN.ArenaStars

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PathologicalGames;
 using PRIDALIN.ArenaStars;
 
 namespace PRIDALIN.ArenaStars

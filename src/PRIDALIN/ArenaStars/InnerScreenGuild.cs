@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PathologicalGames;
-using I2.Loc;
-using IAP;
 
 namespace PRIDALIN.ArenaStars {
 	public class InnerScreenGuild : UIInnerScreen

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TinyScreenBridge;
 using UnityEngine.UI;
-using TinyTokens;
-using TinyTalents;
 using System.Linq;
 
 namespace PRIDALIN.ArenaStars

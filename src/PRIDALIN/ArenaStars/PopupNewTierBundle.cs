@@ -1,14 +1,9 @@
 using UnityEngine;
 using System;
-using PRIDALIN.HDD;
-using PRIDALIN.HOE;
-using PRIDALIN.SGA;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using I2.Loc;
 using Spine.Unity;
-using Pathfinding.Serialization.JsonFx;
 
 namespace PRIDALIN.ArenaStars
 {

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using NorbeRo;
-using NorbeRo.ArenaStars;
 using System.Linq;
 
 namespace PRIDALIN.ArenaStars

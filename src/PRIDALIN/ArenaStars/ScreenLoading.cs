@@ -1,9 +1,5 @@
-using I2.Loc;
 using System;
 using System.Collections.Generic;
-using TinyAdventure;
-using TinyAdventure.UI;
-using TinyCrunch.Loc;
 using UnityEngine;
 
 namespace PRIDALIN.ArenaStars

@@ -1,6 +1,4 @@
 using UnityEngine;
-using NorbeRo;
-using NorbeRo.ArenaStars;
 
 namespace PRIDALIN.ArenaStars
 {

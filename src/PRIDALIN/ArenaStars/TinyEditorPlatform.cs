@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PRIDALIN.ArenaStars;
-using TTStore;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 

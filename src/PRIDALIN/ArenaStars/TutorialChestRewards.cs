@@ -1,7 +1,5 @@
 using UnityEngine;
-using TitanSerializer;
 using System;
-using ProxyCore;
 
 using PRIDALIN.ArenaStars.fb;
 

@@ -1,5 +1,4 @@
 using System;
-using TinyCrunch.Loc;
 
 namespace PRIDALIN.ArenaStars
 {

@@ -18,9 +18,9 @@ public struct GameInput : IFlatbufferObject
   public GameInput __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// <summary>
-  /// An absent field reads as PlayersMove.
+  /// An absent field reads as None, the value 0 that AddInputType leaves out.
   /// </summary>
-  public eGameInputType InputType { get { int o = __p.__offset(4); return o != 0 ? (eGameInputType)__p.bb.GetInt(o + __p.bb_pos) : eGameInputType.PlayersMove; } }
+  public eGameInputType InputType { get { int o = __p.__offset(4); return o != 0 ? (eGameInputType)__p.bb.GetInt(o + __p.bb_pos) : eGameInputType.None; } }
   public int TeamFighterIndex { get { int o = __p.__offset(6); return o != 0 ? __p.bb.GetInt(o + __p.bb_pos) : (int)0; } }
   public int AbilityIndex { get { int o = __p.__offset(8); return o != 0 ? __p.bb.GetInt(o + __p.bb_pos) : (int)0; } }
   public vec2? ClickPos { get { int o = __p.__offset(10); return o != 0 ? (vec2?)(new vec2()).__assign(o + __p.bb_pos, __p.bb) : null; } }
