@@ -23,4 +23,14 @@ public static class TinyArrayExtensions
 		
 		return NewArray;
 	}
+
+	/// <summary>
+	/// A random element; default(T) for an empty array.
+	/// </summary>
+	public static T RandomElement<T> (this T[] This)
+	{
+		if (This.Length == 0)
+			return default(T);
+		return This[Random.Range(0, This.Length)];
+	}
 }
