@@ -19,10 +19,13 @@ public static class TinyStringExtensions
 	const string SaveKeyPhrase = "TinySaveData";
 
 	/// <summary>
-	/// string.Format with this string as the format.
+	/// string.Format with this string as the format. Without arguments the string is returned as
+	/// it is, so braces in it need no doubling.
 	/// </summary>
 	public static string Formatted(this string This, params object[] Args)
 	{
+		if (Args == null || Args.Length == 0)
+			return This;
 		return string.Format(This, Args);
 	}
 
