@@ -26,7 +26,6 @@ namespace Spine {
 			this.data = data;
 		}
 
-		public ExposedList<TrackEntry> Tracks { get { return tracks; } }
 
 		public TrackEntry SetAnimation (int trackIndex, string animationName, bool loop) {
 			Animation animation = data.FindAnimation(animationName);

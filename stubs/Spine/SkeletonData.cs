@@ -26,12 +26,6 @@ namespace Spine {
 			}
 		}
 
-		public string Name { get { return name; } set { name = value; } }
-		public bool IsBlank { get { return blank; } }
-		public ExposedList<Animation> Animations { get { return animations; } }
-		public ExposedList<EventData> Events { get { return events; } }
-		public ExposedList<Skin> Skins { get { return skins; } }
-		public Skin DefaultSkin { get { return defaultSkin; } set { defaultSkin = value; } }
 
 		public Animation FindAnimation (string animationName) {
 			foreach (Animation a in animations) if (a.name == animationName) return a;
