@@ -1,0 +1,13 @@
+using System;
+
+namespace PRIDALIN.ArenaStars
+{
+	/// <summary>
+	/// A chest offered in the store; its price and contents are the ChestDef's.
+	/// </summary>
+	[Serializable]
+	public class IAPChestDef : TinyDefinition
+	{
+		public int chestDefId;
+	}
+}

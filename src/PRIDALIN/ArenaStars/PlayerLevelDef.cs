@@ -1,0 +1,16 @@
+using System;
+
+namespace PRIDALIN.ArenaStars
+{
+	/// <summary>
+	/// A player (account) level: the experience it takes and what reaching it gives.
+	/// </summary>
+	[Serializable]
+	public class PlayerLevelDef : TinyDefinition
+	{
+		public int level;
+		public int experienceRequired;
+		public ePlayerLevelUpgradeType upgradeType;
+		public RewardInst[] rewards = new RewardInst[0];
+	}
+}

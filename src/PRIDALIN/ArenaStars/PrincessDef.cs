@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+
+namespace PRIDALIN.ArenaStars
+{
+	/// <summary>
+	/// A princess (hero): her abilities, roster order and icon, and her attributes up to the top
+	/// level of her rarity.
+	/// </summary>
+	[Serializable]
+	public class PrincessDef : UnitDef
+	{
+		public int[] abilityDefIds = new int[0];
+		public int sortOrder;
+		public string uiIconSpriteName;
+		public UnitMaterialSwap[] materialSwaps = new UnitMaterialSwap[0];
+
+		public override UnitType UnitType
+		{
+			get { return UnitType.Princess; }
+		}
+
+		/// <summary>
+		/// The attribute's value at the top level her rarity reaches in the progression table.
+		/// </summary>
+		public float GetMaxAttribVal(Attrib attrib)
+		{
+			return GetAttribVal(attrib, DefManager.unitProgressionFile.GetMaxLevel(rarity));
+		}
+
+		public override List<string> ErrorCheck()
+		{
+			var errors = base.ErrorCheck();
+			for (int i = 0; i < abilityDefIds.Length; ++i)
+			{
+				if (LookupDefinition<AbilityDef>(abilityDefIds[i]) == null)
+				{
+					errors.Add("PrincessDef id " + id + " names AbilityDef " + abilityDefIds[i] + ", which doesnt exist");
+				}
+			}
+			return errors;
+		}
+	}
+}
