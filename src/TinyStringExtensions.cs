@@ -71,4 +71,9 @@ public static class TinyStringExtensions
 			return Encoding.UTF8.GetString(plain);
 		}
 	}
+
+	public static bool IsNullOrEmpty(this string This)
+	{
+		return string.IsNullOrEmpty(This);
+	}
 }

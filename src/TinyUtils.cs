@@ -39,10 +39,13 @@ public static class TinyUtils
 	}
 
 	/// <summary>
-	/// "id (name)", the way definitions describe themselves in logs and tools.
+	/// "id (name)", the way definitions describe themselves in logs and tools; just the id
+	/// without a name.
 	/// </summary>
 	public static string ToStringIdName(int id, string name)
 	{
+		if (string.IsNullOrEmpty(name))
+			return id.ToString();
 		return id + " (" + name + ")";
 	}
 }
