@@ -2,23 +2,39 @@
 // written from the game's call sites; it uses its own wire format (see Wire.cs) and talks only
 // to itself, not to real ENet peers.
 using System.Net;
+using EnetCito;
+
+// The game's connection states name ENetEvent and ENetEventType without `using EnetCito;`, so
+// these two live in the global namespace; the rest of the library is in EnetCito.
+/// <summary>Kind of event returned by ENet.enet_host_service. Both naming styles used by the
+/// game are present; the aliases share values.</summary>
+public enum ENetEventType
+{
+    None = 0,
+    Connect = 1,
+    Disconnect = 2,
+    Receive = 3,
+
+    E_CONNECT = Connect,
+    E_DISCONNECT = Disconnect,
+    E_RECEIVE = Receive,
+}
+
+/// <summary>Filled in by ENet.enet_host_service.</summary>
+public class ENetEvent
+{
+    public ENetEventType type;
+    public ENetPeer peer;
+    public byte channelID;
+    /// <summary>Connect: data given to enet_host_connect; Disconnect: data given to
+    /// enet_peer_disconnect (0 on timeout).</summary>
+    public uint data;
+    /// <summary>Receive only.</summary>
+    public ENetPacket packet;
+}
 
 namespace EnetCito
 {
-    /// <summary>Kind of event returned by ENet.enet_host_service. Both naming styles used by the
-    /// game are present; the aliases share values.</summary>
-    public enum ENetEventType
-    {
-        None = 0,
-        Connect = 1,
-        Disconnect = 2,
-        Receive = 3,
-
-        E_CONNECT = Connect,
-        E_DISCONNECT = Disconnect,
-        E_RECEIVE = Receive,
-    }
-
     /// <summary>Flags for ENet.enet_packet_create (passed as int).</summary>
     [System.Flags]
     public enum ENetPacketFlag
@@ -46,19 +62,6 @@ namespace EnetCito
         public byte[] data;
         public int dataLength;
         public int flags;
-    }
-
-    /// <summary>Filled in by ENet.enet_host_service.</summary>
-    public class ENetEvent
-    {
-        public ENetEventType type;
-        public ENetPeer peer;
-        public byte channelID;
-        /// <summary>Connect: data given to enet_host_connect; Disconnect: data given to
-        /// enet_peer_disconnect (0 on timeout).</summary>
-        public uint data;
-        /// <summary>Receive only.</summary>
-        public ENetPacket packet;
     }
 
     /// <summary>Platform selector kept for the game's SetPlatform call; the stand-in always uses
