@@ -63,7 +63,7 @@ namespace PRIDALIN.ArenaStars
 		/// The callback receives a bool that reports whether the video finished.
 		/// </summary>
 		void Ads_ShowVideo( Action<bool> callback, eAdNetwork Network );
-		void Ads_ShowInterstitial( eAdNetwork Network, Action callback );
+		void Ads_ShowInterstitial( eAdNetwork Network, Action callback = null );
 		bool Ads_IsVideoReady();
 		/// <summary>
 		/// The overload without a parameter checks readiness without picking a network.
