@@ -19,12 +19,12 @@ namespace PRIDALIN.ArenaStars
 		[NonSerialized] public UnityEngine.BoxCollider2D exitButtonBacking_BoxCollider2D;
 		[NonSerialized] public UnityEngine.BoxCollider2D yesButton_BoxCollider2D;
 		[NonSerialized] public PRIDALIN.ArenaStars.PopupDialogue PopupDialogue_PopupDialogue;
-		[NonSerialized] public PRIDALIN.ArenaStars.TinyButton Dim_TinyButton;
-		[NonSerialized] public PRIDALIN.ArenaStars.TinyButton exitButtonBacking_TinyButton;
-		[NonSerialized] public PRIDALIN.ArenaStars.TinyButton yesButton_TinyButton;
-		[NonSerialized] public PRIDALIN.ArenaStars.TinyLabel titleLabel_TinyLabel;
-		[NonSerialized] public PRIDALIN.ArenaStars.TinyLabel messageLabel_TinyLabel;
-		[NonSerialized] public PRIDALIN.ArenaStars.TinyLabel yesButtonLabel_TinyLabel;
+		[NonSerialized] public TinyButton Dim_TinyButton;
+		[NonSerialized] public TinyButton exitButtonBacking_TinyButton;
+		[NonSerialized] public TinyButton yesButton_TinyButton;
+		[NonSerialized] public TinyLabel titleLabel_TinyLabel;
+		[NonSerialized] public TinyLabel messageLabel_TinyLabel;
+		[NonSerialized] public TinyLabel yesButtonLabel_TinyLabel;
 		[NonSerialized] public UnityEngine.Transform PopupDialogue_Transform;
 		[NonSerialized] public UnityEngine.Transform Dim_Transform;
 		[NonSerialized] public UnityEngine.Transform Window_Transform;

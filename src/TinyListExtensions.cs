@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Lists and arrays used as queues and run over with a function.
+/// </summary>
+public static class TinyListExtensions
+{
+	/// <summary>Calls the function on each element; a null collection does nothing.</summary>
+	public static void RunFuncOnAll<T>(this IList<T> This, Action<T> func)
+	{
+		if (This == null)
+			return;
+		for (int i = 0; i < This.Count; i++)
+			func(This[i]);
+	}
+
+	public static void Foreach<T>(this IEnumerable<T> This, Action<T> func)
+	{
+		if (This == null)
+			return;
+		foreach (var item in This)
+			func(item);
+	}
+
+	/// <summary>The last element, or default when the list is empty.</summary>
+	public static T LastElement<T>(this IList<T> This)
+	{
+		return This.Count > 0 ? This[This.Count - 1] : default(T);
+	}
+
+	/// <summary>Takes the first element out of the list and hands it back, as a queue does.</summary>
+	public static T Dequeue<T>(this List<T> This)
+	{
+		T first = This[0];
+		This.RemoveAt(0);
+		return first;
+	}
+}

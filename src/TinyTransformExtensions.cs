@@ -1,0 +1,50 @@
+using UnityEngine;
+
+/// <summary>
+/// Sets one axis of a transform's place or scale, keeping the others.
+/// </summary>
+public static class TinyTransformExtensions
+{
+	public static void SetLocalX(this Transform This, float x)
+	{
+		var p = This.localPosition;
+		p.x = x;
+		This.localPosition = p;
+	}
+
+	public static void SetLocalY(this Transform This, float y)
+	{
+		var p = This.localPosition;
+		p.y = y;
+		This.localPosition = p;
+	}
+
+	public static void SetLocalZ(this Transform This, float z)
+	{
+		var p = This.localPosition;
+		p.z = z;
+		This.localPosition = p;
+	}
+
+	/// <summary>Places the transform at the point in the world; no point leaves it where it is.</summary>
+	public static void SetPosition(this Transform This, Vector3? position)
+	{
+		if (position.HasValue)
+			This.position = position.Value;
+	}
+
+	public static void SetScaleX(this Transform This, float x)
+	{
+		var s = This.localScale;
+		s.x = x;
+		This.localScale = s;
+	}
+
+	/// <summary>Puts the transform back at its parent's origin, unturned and at scale 1.</summary>
+	public static void Reset(this Transform This)
+	{
+		This.localPosition = Vector3.zero;
+		This.localRotation = Quaternion.identity;
+		This.localScale = Vector3.one;
+	}
+}
