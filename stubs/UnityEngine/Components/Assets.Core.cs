@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not the engine itself): materials and shaders keep the values set on them; nothing is drawn.
+// Stand-in for the Unity engine (not the engine itself): shader property ids, and a navigation agent with no navigation mesh.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,11 +16,6 @@ namespace UnityEngine
                 return id;
             }
         }
-    }
-
-    public partial class Material
-    {
-        public Color color { get; set; } = Color.white;
     }
 }
 
