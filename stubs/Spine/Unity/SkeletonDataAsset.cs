@@ -14,7 +14,8 @@ namespace Spine.Unity {
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterBuilder () {
-			Resources.resolvers.Add((path, type) => {
+			// Asked before the engine's generic builder, which would answer with a blank asset.
+			Resources.resolvers.Insert(0, (path, type) => {
 				if (type != typeof(SkeletonDataAsset)) return null;
 				SkeletonDataAsset asset = CreateInstance<SkeletonDataAsset>();
 				asset.name = path;
