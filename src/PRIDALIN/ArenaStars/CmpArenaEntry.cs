@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PRIDALIN;
 using UnityEngine;
-using ArenaStars;
 
 namespace PRIDALIN.ArenaStars
 {

@@ -7,7 +7,6 @@ using PRIDALIN;
 using PRIDALIN.ArenaStars;
 using PRIDALIN.ArenaStars.fb;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace PRIDALIN.ArenaStars
 {
