@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 using System.Diagnostics;
 using System.Security.Cryptography;
-using UnityEngine.Networking;
-using UnityEngine.SceneManagement;
 using Debug = UnityEngine.Debug;
 using System.Text;
 

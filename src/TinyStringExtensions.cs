@@ -76,4 +76,14 @@ public static class TinyStringExtensions
 	{
 		return string.IsNullOrEmpty(This);
 	}
+
+	/// <summary>
+	/// Removes the last occurrence of the given text; the string is returned unchanged when the
+	/// text is not in it. Example: "shop/buy/" without its last "/" gives "shop/buy".
+	/// </summary>
+	public static string RemoveLastOccurance(this string This, string text)
+	{
+		int index = This.LastIndexOf(text, StringComparison.Ordinal);
+		return index < 0 ? This : This.Remove(index, text.Length);
+	}
 }

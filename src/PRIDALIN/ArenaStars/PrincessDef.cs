@@ -20,14 +20,6 @@ namespace PRIDALIN.ArenaStars
 			get { return UnitType.Princess; }
 		}
 
-		/// <summary>
-		/// The attribute's value at the top level her rarity reaches in the progression table.
-		/// </summary>
-		public float GetMaxAttribVal(Attrib attrib)
-		{
-			return GetAttribVal(attrib, DefManager.unitProgressionFile.GetMaxLevel(rarity));
-		}
-
 		public override List<string> ErrorCheck()
 		{
 			var errors = base.ErrorCheck();

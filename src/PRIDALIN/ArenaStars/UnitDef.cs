@@ -44,6 +44,14 @@ namespace PRIDALIN.ArenaStars
 			return value == null ? 0f : value.ValueAtLevel(level);
 		}
 
+		/// <summary>
+		/// The attribute's value at the top level the unit's rarity reaches in the progression table.
+		/// </summary>
+		public float GetMaxAttribVal(Attrib attrib)
+		{
+			return GetAttribVal(attrib, DefManager.unitProgressionFile.GetMaxLevel(rarity));
+		}
+
 		AttribLevelValue FindAttrib(Attrib attrib)
 		{
 			if (attributes == null)
