@@ -106,6 +106,12 @@ namespace PRIDALIN.ArenaStars
 			// Set the official server
 			string serverUrl = string.Empty;
 			serverUrl = "https://api.arena-game.example";
+			// ARENA_API_URL points the client at another API server (the local stand-in).
+			string apiUrlSetting = Environment.GetEnvironmentVariable("ARENA_API_URL");
+			if (!string.IsNullOrEmpty(apiUrlSetting))
+			{
+				serverUrl = apiUrlSetting;
+			}
 			TinyApiServer.Initialize(serverUrl, "0.9.2", this);
 			TinyRes.Initialize();
 

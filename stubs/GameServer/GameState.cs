@@ -1,0 +1,541 @@
+// Stand-in for the game's servers (not the real ones): accounts and player data kept in memory, and the rules the API applies to them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    /// <summary>An account: the player data the client sees, and what only the server keeps.</summary>
+    public class Account
+    {
+        public string guid;
+        public string platformId;
+        public PlayerData data;
+        /// <summary>Fixed contents of chests that have them (the starting and tutorial chests), by chest id.</summary>
+        public Dictionary<long, RewardInst[]> chestContents = new Dictionary<long, RewardInst[]>();
+        public int chestSequenceIndex;
+        public int adRewardIndex;
+        public int adRewardsLeft = 3;
+        public int nextAdUnixTime;
+        /// <summary>Match results the match server has reported and checkMatchResults has not handed out yet.</summary>
+        public Queue<MatchResult> pendingResults = new Queue<MatchResult>();
+    }
+
+    public class MatchResult { public bool won; public bool draw; public int crowns; }
+
+    /// <summary>
+    /// Thrown by a rule to answer the request with a special case (SpecialCaseServerResponse) instead
+    /// of the normal response.
+    /// </summary>
+    public class SpecialCaseException : Exception
+    {
+        public readonly SpecialCaseResponse response;
+        public SpecialCaseException(SpecialCaseResponse response) : base(response.message) { this.response = response; }
+    }
+
+    public class GameState
+    {
+        public const int MAX_CHEST_SLOTS = 4;
+        public const int TROPHIES_PER_WIN = 30;
+        public const int TROPHIES_PER_LOSS = 20;
+        public const int QUEST_SECONDS = 24 * 3600;
+
+        readonly Defs defs;
+        readonly ServerOptions options;
+        readonly object gate = new object();
+        readonly Dictionary<uint, Account> byId = new Dictionary<uint, Account>();
+        readonly Dictionary<string, Account> byGuid = new Dictionary<string, Account>();
+        uint nextPlayerId = 1;
+        long nextChestId = 1;
+        long nextQuestId = 1;
+        long nextTutorialId = 1;
+        readonly Random random;
+
+        public GameState(Defs defs, ServerOptions options)
+        {
+            this.defs = defs;
+            this.options = options;
+            random = options.seed.HasValue ? new Random(options.seed.Value) : new Random();
+        }
+
+        /// <summary>The server clock in Unix seconds, moved on by options.timeOffsetSeconds.</summary>
+        public int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + options.timeOffsetSeconds; } }
+
+        public T Locked<T>(Func<T> f) { lock (gate) return f(); }
+
+        // ---------------------------------------------------------------- accounts
+        public long StartTutorial() { return nextTutorialId++; }
+
+        public Account FindByGuid(string guid) { return guid != null && byGuid.TryGetValue(guid, out var a) ? a : null; }
+        public Account FindByPlatformId(string platformId)
+        {
+            return string.IsNullOrEmpty(platformId) ? null : byId.Values.FirstOrDefault(a => a.platformId == platformId);
+        }
+        public Account FindById(uint id) { return byId.TryGetValue(id, out var a) ? a : null; }
+
+        /// <summary>Finds the player of an authenticated request; a wrong id or token is an invalid session.</summary>
+        public Account Authenticate(AuthRequest request)
+        {
+            var account = FindById(request.playerId);
+            if (account == null || string.IsNullOrEmpty(request.authToken) || account.data.authToken != request.authToken)
+                throw new SpecialCaseException(new SpecialCaseResponse { invalidSession = true });
+            return account;
+        }
+
+        /// <summary>A name outside the definitions' length limits gives the client's error token; else null.</summary>
+        public string NameError(string name)
+        {
+            var g = defs.GlobalGameDefs;
+            int length = (name ?? string.Empty).Trim().Length;
+            if (length < Defs.IntOf(g, "minNameLength", 1)) return "ui_name_too_short";
+            if (length > Defs.IntOf(g, "maxNameLength", 64)) return "ui_name_too_long";
+            return null;
+        }
+
+        public Account CreateAccount(string guid, string platformId, string name, Settings settings)
+        {
+            var now = Now;
+            var data = new PlayerData
+            {
+                id = nextPlayerId++,
+                authToken = NewToken(),
+                name = name.Trim(),
+                settings = settings ?? new Settings(),
+                softCurrency = options.startingSoftCurrency,
+                hardCurrency = options.startingHardCurrency,
+                connectedWithPlatform = !string.IsNullOrEmpty(platformId),
+            };
+            data.playerCode = PlayerCode(data.id);
+            var icons = defs.ProfileIconIds;
+            data.profileIconId = icons.Length > 0 ? icons[0] : 0;
+            data.ownedProfileIconIds = icons.Take(1).ToArray();
+
+            // Starting cards: the first hero and engine of the first arena and the starting troops,
+            // all at level 1, in team 0.
+            var hero = defs.Cards.FirstOrDefault(c => defs.CardType(c) == 1 && defs.ArenaTier(c) == 0);
+            var engine = defs.Cards.FirstOrDefault(c => defs.CardType(c) == 3 && defs.ArenaTier(c) == 0);
+            var cardIds = new List<int>();
+            if (hero != null) cardIds.Add(Defs.IntOf(hero, "id"));
+            if (engine != null) cardIds.Add(Defs.IntOf(engine, "id"));
+            cardIds.AddRange(defs.StartingEquippedCards);
+            data.cards = cardIds.Distinct().Select(id => new CardInst { cardDefId = id, level = 1, progress = 0 }).ToArray();
+            data.teams = new[] { new TeamInst { teamIndex = 0, princessCardDefId = hero != null ? Defs.IntOf(hero, "id") : 0, engineCardDefId = engine != null ? Defs.IntOf(engine, "id") : 0, equippedCardsDefIds = defs.StartingEquippedCards } };
+            data.teamId = 0;
+
+            var account = new Account { guid = string.IsNullOrEmpty(guid) ? Guid.NewGuid().ToString("N") : guid, platformId = platformId, data = data };
+
+            var start = defs.StartingInventoryChest;
+            if (start != null) AddChest(account, Defs.IntOf(start, "chestDefId"), Rewards(start["rewards"]));
+
+            var crowns = defs.DailyCrowns;
+            data.dailyCrownsData = new DailyCrownData { requiredCrowns = Defs.IntOf(crowns, "requiredCrowns", 10), endUnixTimestamp = now + Defs.IntOf(crowns, "refreshHours", 24) * 3600 };
+            data.quests = new[] { NewQuest(now) };
+            data.stats = new[] { new PlayerStat { stat = 7, value = 0 } };
+
+            byId[data.id] = account;
+            byGuid[account.guid] = account;
+            return account;
+        }
+
+        /// <summary>
+        /// Each login hands out a fresh pair of match keys (32 bytes each, base64), which the match
+        /// server later uses to seal and check this player's packets.
+        /// </summary>
+        public PlayerData Login(Account account)
+        {
+            account.data.clientWriteKeyEncoded = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
+            account.data.serverWriteKeyEncoded = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
+            return account.data;
+        }
+
+        static string NewToken() { return Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant(); }
+        static string PlayerCode(uint id)
+        {
+            const string letters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
+            var code = new char[6];
+            uint v = id * 2654435761u;
+            for (int i = 0; i < code.Length; i++) { code[i] = letters[(int)(v % (uint)letters.Length)]; v /= (uint)letters.Length; v += id; }
+            return new string(code);
+        }
+
+        // ---------------------------------------------------------------- settings, team, profile
+        public void SaveSettings(Account a, SaveSettingsRequest r)
+        {
+            var s = a.data.settings;
+            s.musicEnabled = r.musicEnabled; s.soundEnabled = r.soundEnabled; s.preferLeftSide = r.preferLeftSide;
+            s.enableTapFx = r.enableTapFx; s.notificationsDisabled = r.notificationsDisabled;
+            s.initialLanguageSelected = r.initialLanguageSelected; s.language = r.language;
+        }
+
+        public bool SetCurrentTeam(Account a, int teamIndex)
+        {
+            if (!a.data.teams.Any(t => t.teamIndex == teamIndex)) return false;
+            a.data.teamId = teamIndex;
+            return true;
+        }
+
+        /// <summary>Every card in the team must be owned and the index within maxTeams; then the team is stored.</summary>
+        public TeamInst SaveTeam(Account a, SaveTeamRequest r)
+        {
+            int maxTeams = Defs.IntOf(defs.GlobalGameDefs, "maxTeams", 3);
+            var ids = (r.equippedCardsDefIds ?? new int[0]).Concat(new[] { r.princessCardDefId, r.engineCardDefId });
+            if (r.teamIndex < 0 || r.teamIndex >= maxTeams || ids.Any(id => !a.data.cards.Any(c => c.cardDefId == id))) return null;
+            var team = new TeamInst { teamIndex = r.teamIndex, princessCardDefId = r.princessCardDefId, engineCardDefId = r.engineCardDefId, equippedCardsDefIds = r.equippedCardsDefIds ?? new int[0] };
+            a.data.teams = a.data.teams.Where(t => t.teamIndex != r.teamIndex).Append(team).OrderBy(t => t.teamIndex).ToArray();
+            return team;
+        }
+
+        public int ChangeProfileIcon(Account a, int id)
+        {
+            if (a.data.ownedProfileIconIds.Contains(id) || defs.ProfileIconIds.Contains(id)) a.data.profileIconId = id;
+            return a.data.profileIconId;
+        }
+
+        // ---------------------------------------------------------------- chests
+        ChestInst AddChest(Account a, int chestDefId, RewardInst[] fixedContents = null)
+        {
+            var chest = new ChestInst { id = nextChestId++, chestDefId = chestDefId, tier = a.data.tier, createdAtUnixTime = Now, openedAfterUnixTime = -1 };
+            a.data.chests = a.data.chests.Append(chest).ToArray();
+            if (fixedContents != null) a.chestContents[chest.id] = fixedContents;
+            return chest;
+        }
+
+        ChestInst GetChest(Account a, long id)
+        {
+            var chest = a.data.chests.FirstOrDefault(c => c.id == id);
+            if (chest == null) throw new FailException();
+            return chest;
+        }
+
+        static SpecialCaseException NotEnough(bool hard)
+        {
+            return new SpecialCaseException(new SpecialCaseResponse { error = true, localizedMessage = true, message = hard ? "ui_not_enough_hard_currency" : "ui_not_enough_soft_currency" });
+        }
+
+        void Spend(Account a, long soft, long hard)
+        {
+            if (a.data.softCurrency < soft) throw NotEnough(false);
+            if (a.data.hardCurrency < hard) throw NotEnough(true);
+            a.data.softCurrency -= soft;
+            a.data.hardCurrency -= hard;
+        }
+
+        /// <summary>Starts the unlock timer of a locked chest; only one chest unlocks at a time.</summary>
+        public void UnlockChest(Account a, long chestId)
+        {
+            var chest = GetChest(a, chestId);
+            int now = Now;
+            if (chest.openedAfterUnixTime != -1) throw new FailException();
+            if (a.data.chests.Any(c => c.openedAfterUnixTime != -1 && c.openedAfterUnixTime > now)) throw new FailException();
+            chest.openedAfterUnixTime = now + defs.ChestOpenTime(chest.chestDefId);
+        }
+
+        /// <summary>Gems to open a chest now: the time left while it unlocks, its whole open time while locked.</summary>
+        public int RushCost(ChestInst chest)
+        {
+            int seconds = chest.openedAfterUnixTime == -1 ? defs.ChestOpenTime(chest.chestDefId) : Math.Max(0, chest.openedAfterUnixTime - Now);
+            return defs.GemCost(seconds);
+        }
+
+        /// <summary>
+        /// Opens a chest whose timer ran out, or, when bought (purchasedOpen, or a rush), for the gems
+        /// RushCost asks. The chest goes and its rewards are applied.
+        /// </summary>
+        public RewardData OpenChest(Account a, long chestId, bool buy)
+        {
+            var chest = GetChest(a, chestId);
+            bool ready = chest.openedAfterUnixTime != -1 && Now >= chest.openedAfterUnixTime;
+            if (!ready)
+            {
+                if (!buy) throw new FailException();
+                Spend(a, 0, RushCost(chest));
+            }
+            a.data.chests = a.data.chests.Where(c => c.id != chest.id).ToArray();
+            RewardInst[] contents;
+            if (!a.chestContents.TryGetValue(chest.id, out contents)) contents = RollChest(chest.chestDefId, chest.tier);
+            a.chestContents.Remove(chest.id);
+            return Grant(a, contents);
+        }
+
+        /// <summary>Drops the chests past the slots (the ones PlayerManager.TooManyChests reports).</summary>
+        public void AbandonExtraChests(Account a)
+        {
+            foreach (var extra in a.data.chests.Skip(MAX_CHEST_SLOTS)) a.chestContents.Remove(extra.id);
+            a.data.chests = a.data.chests.Take(MAX_CHEST_SLOTS).ToArray();
+        }
+
+        /// <summary>
+        /// A chest's contents from its definition and the arena tier: gold grows by growthAmount a
+        /// tier up to maxAmount, within ±variance; each card entry (one a rarity) that passes its
+        /// chance gives its count spread over uniqueMin..uniqueMax cards of that rarity open at the tier.
+        /// </summary>
+        public RewardInst[] RollChest(int chestDefId, int tier)
+        {
+            var def = defs.Chest(chestDefId);
+            var rewards = new List<RewardInst>();
+            if (def == null) return rewards.ToArray();
+            int gold = Amount(def["goldRewards"], tier);
+            if (gold > 0) rewards.Add(new RewardInst { rewardType = 2, defId = 0, amount = gold });
+            int gems = Amount(def["starShardRewards"], tier);
+            if (gems > 0) rewards.Add(new RewardInst { rewardType = 1, defId = 0, amount = gems });
+            var cardRewards = def["cardRewards"]?.AsArray();
+            for (int rarity = 0; cardRewards != null && rarity < cardRewards.Count; rarity++)
+            {
+                var entry = cardRewards[rarity];
+                int count = Amount(entry, tier);
+                if (count <= 0) continue;
+                float heroChance = Defs.FloatOf(entry, "heroChance");
+                var pool = defs.Cards.Where(c => defs.Rarity(c) == rarity && defs.ArenaTier(c) <= tier && defs.CardType(c) != 3)
+                                     .Where(c => defs.CardType(c) != 1 || random.NextDouble() < heroChance).ToList();
+                if (pool.Count == 0) continue;
+                int unique = Math.Min(pool.Count, random.Next(Defs.IntOf(entry, "uniqueMin", 1), Defs.IntOf(entry, "uniqueMax", 1) + 1));
+                unique = Math.Max(1, Math.Min(unique, count));
+                var picks = pool.OrderBy(_ => random.Next()).Take(unique).ToList();
+                for (int i = 0; i < picks.Count; i++)
+                {
+                    int share = count / unique + (i < count % unique ? 1 : 0);
+                    rewards.Add(new RewardInst { rewardType = 7, defId = Defs.IntOf(picks[i], "id"), amount = share });
+                }
+            }
+            return rewards.ToArray();
+        }
+
+        int Amount(JsonNode entry, int tier)
+        {
+            if (entry == null || random.NextDouble() >= Defs.FloatOf(entry, "chance")) return 0;
+            float amount = Math.Min(Defs.FloatOf(entry, "maxAmount"), Defs.FloatOf(entry, "baseAmount") + Defs.FloatOf(entry, "growthAmount") * tier);
+            float variance = Defs.FloatOf(entry, "variance");
+            amount *= 1f + variance * (float)(random.NextDouble() * 2 - 1);
+            return Math.Max(0, (int)Math.Round(amount));
+        }
+
+        static RewardInst[] Rewards(JsonNode array)
+        {
+            if (array == null) return new RewardInst[0];
+            return array.AsArray().Select(r => new RewardInst { rewardType = Defs.IntOf(r, "rewardType"), defId = Defs.IntOf(r, "defId", -1), amount = Defs.IntOf(r, "amount", -1), tier = Defs.IntOf(r, "tier", -1) }).ToArray();
+        }
+
+        /// <summary>
+        /// Applies rewards: currencies added, cards added to the collection's progress (new cards
+        /// at level 1), chests opened at once into chestRewards. The balances come back as the
+        /// server's (serverSoft/HardCurrencyBalance), which the client takes as they are.
+        /// </summary>
+        public RewardData Grant(Account a, IEnumerable<RewardInst> rewards)
+        {
+            var data = new RewardData { valid = true };
+            var given = new List<RewardInst>();
+            var updated = new Dictionary<int, CardInst>();
+            var chestRewards = new List<ChestRewardData>();
+            foreach (var r in rewards)
+            {
+                switch (r.rewardType)
+                {
+                    case 1: a.data.hardCurrency += r.amount; break;
+                    case 2: a.data.softCurrency += r.amount; break;
+                    case 7:
+                        var card = a.data.cards.FirstOrDefault(c => c.cardDefId == r.defId);
+                        if (card == null)
+                        {
+                            card = new CardInst { cardDefId = r.defId, level = 1, progress = 0 };
+                            a.data.cards = a.data.cards.Append(card).ToArray();
+                        }
+                        card.progress += r.amount;
+                        updated[card.cardDefId] = card;
+                        break;
+                    case 6:
+                        chestRewards.Add(new ChestRewardData { defId = r.defId, rewardData = Grant(a, RollChest(r.defId, r.tier >= 0 ? r.tier : a.data.tier)) });
+                        break;
+                    default: continue;
+                }
+                given.Add(r);
+            }
+            data.rewards = given.ToArray();
+            data.chestRewards = chestRewards.ToArray();
+            data.updatedCards = updated.Values.ToArray();
+            data.serverSoftCurrencyBalance = data.updatedSoftCurrencyBalance = a.data.softCurrency;
+            data.serverHardCurrencyBalance = data.updatedHardCurrencyBalance = a.data.hardCurrency;
+            return data;
+        }
+
+        // ---------------------------------------------------------------- cards
+        /// <summary>
+        /// Levels a card up: it needs the progression row's card count and gold; the extra cards carry
+        /// over. The gold spent is added to the player's experience.
+        /// </summary>
+        public CardInst UpgradeCard(Account a, int cardDefId)
+        {
+            var card = a.data.cards.FirstOrDefault(c => c.cardDefId == cardDefId);
+            var def = defs.Card(cardDefId);
+            if (card == null || def == null) throw new FailException();
+            int rarity = defs.Rarity(def);
+            var row = defs.Progression(card.level, rarity);
+            if (row == null || card.level >= defs.MaxLevel(rarity) || card.progress < Defs.IntOf(row, "amount")) throw new FailException();
+            int cost = Defs.IntOf(row, "cost");
+            Spend(a, cost, 0);
+            card.progress -= Defs.IntOf(row, "amount");
+            card.level++;
+            a.data.xp += (ulong)Defs.IntOf(row, "xp", cost);
+            a.data.level = defs.LevelForXp(a.data.xp);
+            Stat(a, 5).value++;
+            Stat(a, 7).value = (int)a.data.xp;
+            return card;
+        }
+
+        PlayerStat Stat(Account a, int type)
+        {
+            var stat = a.data.stats.FirstOrDefault(s => s.stat == type);
+            if (stat == null) { stat = new PlayerStat { stat = type }; a.data.stats = a.data.stats.Append(stat).ToArray(); }
+            stat.changed = true;
+            return stat;
+        }
+
+        // ---------------------------------------------------------------- quests and daily crowns
+        QuestInst NewQuest(int now)
+        {
+            return new QuestInst
+            {
+                id = nextQuestId++, nameToken = "quest_win_battles", descToken = "quest_win_battles_desc", styleDefId = 1,
+                endTime = now + QUEST_SECONDS, level = 0, progress = 0,
+                rewards = new[]
+                {
+                    new QuestRewardDef { goal = 1, reward = new RewardInst { rewardType = 2, defId = 0, amount = 50 } },
+                    new QuestRewardDef { goal = 3, reward = new RewardInst { rewardType = 6, defId = defs.ChestSequence.FirstOrDefault(), amount = 1 } },
+                },
+            };
+        }
+
+        /// <summary>Counts a win toward every open quest: a reached goal raises the level and the rest carries on.</summary>
+        void AdvanceQuests(Account a, int now)
+        {
+            foreach (var q in a.data.quests.Where(q => !q.collected && q.endTime > now && q.level < q.rewards.Length))
+            {
+                q.progress++;
+                if (q.progress >= q.rewards[q.level].goal) { q.progress -= q.rewards[q.level].goal; q.level++; }
+            }
+        }
+
+        /// <summary>
+        /// Collects a quest that has reached a tier and is over (every tier done, or its time up):
+        /// the prize the client shows (the tier at the level, the last when past it); a new quest follows.
+        /// </summary>
+        public RewardData CollectQuest(Account a, long questId)
+        {
+            int now = Now;
+            var q = a.data.quests.FirstOrDefault(x => x.id == questId);
+            if (q == null || q.collected || q.level == 0 || (q.level < q.rewards.Length && q.endTime > now)) throw new FailException();
+            q.collected = true;
+            var prize = q.rewards[Math.Min(q.level, q.rewards.Length - 1)].reward;
+            a.data.quests = a.data.quests.Where(x => !x.collected).Append(NewQuest(now)).ToArray();
+            return Grant(a, new[] { prize });
+        }
+
+        public RewardData CollectDailyCrowns(Account a)
+        {
+            var d = a.data.dailyCrownsData;
+            if (d.collected || d.currentCrowns < d.requiredCrowns) throw new FailException();
+            d.collected = true;
+            var rewards = RollChest(Defs.IntOf(defs.DailyCrowns, "chestDefId"), a.data.tier);
+            return Grant(a, rewards);
+        }
+
+        // ---------------------------------------------------------------- matches
+        /// <summary>Kept for the match server: a finished match's result for checkMatchResults to hand out.</summary>
+        public void ReportMatchResult(uint playerId, MatchResult result)
+        {
+            lock (gate) { var a = FindById(playerId); if (a != null) a.pendingResults.Enqueue(result); }
+        }
+
+        /// <summary>Applies the oldest reported result: trophies, wins, a chest from the sequence while a slot is free, crowns and quest progress.</summary>
+        public MatchResultsResponse CheckMatchResults(Account a)
+        {
+            if (a.pendingResults.Count == 0) return new MatchResultsResponse { success = true, notReady = true };
+            var result = a.pendingResults.Dequeue();
+            var d = a.data;
+            int now = Now;
+            var response = new MatchResultsResponse { success = true };
+            if (result.draw) d.draws++;
+            else if (result.won)
+            {
+                d.wins++;
+                d.trophies += TROPHIES_PER_WIN;
+                if (d.tier == 0) d.trainingBattlesWon++;
+                AdvanceQuests(a, now);
+                if (d.chests.Length < MAX_CHEST_SLOTS)
+                {
+                    var seq = defs.ChestSequence;
+                    if (seq.Length > 0) response.newChestId = AddChest(a, seq[a.chestSequenceIndex++ % seq.Length]).id;
+                }
+            }
+            else { d.losses++; d.trophies = Math.Max(0, d.trophies - TROPHIES_PER_LOSS); }
+            d.highestTrophies = Math.Max(d.highestTrophies, d.trophies);
+            if (!d.dailyCrownsData.collected) d.dailyCrownsData.currentCrowns = Math.Min(d.dailyCrownsData.requiredCrowns, d.dailyCrownsData.currentCrowns + result.crowns);
+            Stat(a, 4).value = d.wins;
+            Stat(a, 3).value += result.crowns;
+            Stat(a, 6).value = (int)d.trophies;
+            response.newSoftCurrencyBalance = d.softCurrency;
+            response.newTier = d.tier;
+            response.newTrophyAmount = d.trophies;
+            response.newHighestTrophies = d.highestTrophies;
+            response.newWins = d.wins; response.newLosses = d.losses; response.newDraws = d.draws;
+            response.trainingBattlesWon = d.trainingBattlesWon;
+            response.chests = d.chests;
+            response.offerData = d.offerData;
+            response.packageData = d.packageData;
+            response.dailyCrownsData = d.dailyCrownsData;
+            response.stats = d.stats;
+            response.quests = d.quests;
+            return response;
+        }
+
+        // ---------------------------------------------------------------- store, ads, leaderboard
+        public void PurchaseGoldItem(Account a, int id)
+        {
+            var item = defs.GoldItem(id);
+            if (item == null) throw new FailException();
+            Spend(a, 0, Defs.IntOf(item, "starShardCost"));
+            a.data.softCurrency += Defs.IntOf(item, "amount");
+        }
+
+        public RewardData PurchaseStoreChest(Account a, int id)
+        {
+            var item = defs.StoreChest(id);
+            var chest = item != null ? defs.Chest(Defs.IntOf(item, "chestDefId")) : null;
+            if (chest == null) throw new FailException();
+            int cost = Defs.IntOf(chest, "cost");
+            int currency = Defs.IntOf(chest, "currencyType", -1);
+            Spend(a, currency == 0 ? cost : 0, currency == 1 ? cost : 0);
+            return Grant(a, new[] { new RewardInst { rewardType = 6, defId = Defs.IntOf(chest, "id"), amount = 1, tier = a.data.tier } });
+        }
+
+        public AdData AdData(Account a)
+        {
+            return new AdData { rewardIndex = a.adRewardIndex, rewardsLeft = a.adRewardsLeft, nextDatetimeUNIX = a.nextAdUnixTime, nextDayDatetimeUNIX = (Now / 86400 + 1) * 86400 };
+        }
+
+        /// <summary>A watched ad pays the next reward of the list; a few a day, one every few minutes.</summary>
+        public RewardData WatchedAd(Account a)
+        {
+            var rewards = defs.AdRewards;
+            if (a.adRewardsLeft <= 0 || rewards.Length == 0 || Now < a.nextAdUnixTime) throw new FailException();
+            var r = rewards[a.adRewardIndex % rewards.Length];
+            a.adRewardIndex++;
+            a.adRewardsLeft--;
+            a.nextAdUnixTime = Now + 300;
+            int currency = Defs.IntOf(r, "currency");
+            return Grant(a, new[] { new RewardInst { rewardType = currency == 1 ? 1 : 2, defId = 0, amount = Defs.IntOf(r, "amount") } });
+        }
+
+        /// <summary>All players by trophies, best first; ties by the earlier account.</summary>
+        public LeaderboardResponse Leaderboard(Account a)
+        {
+            var ranked = byId.Values.OrderByDescending(x => x.data.trophies).ThenBy(x => x.data.id).ToList();
+            var entries = ranked.Select((x, i) => new LBEntry { name = x.data.name, rank = i + 1, score = (int)x.data.trophies, profileId = x.data.profileIconId, rowId = (int)x.data.id }).ToArray();
+            return new LeaderboardResponse { success = true, lbEntries = entries.Take(100).ToArray(), ourEntry = entries.First(e => e.rowId == (int)a.data.id) };
+        }
+    }
+
+    /// <summary>The request can't be done: answered with success false.</summary>
+    public class FailException : Exception { }
+}

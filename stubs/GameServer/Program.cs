@@ -1,0 +1,82 @@
+// Stand-in for the game's servers (not the real ones): starts the HTTP API on 127.0.0.1 and prints its address.
+using System;
+using System.IO;
+using System.Threading;
+
+namespace GameServer
+{
+    /// <summary>
+    /// Settings, each an argument or else an environment variable:
+    /// --port N / GAME_SERVER_PORT (default 5080; 0 takes a free port),
+    /// --version V / GAME_SERVER_VERSION (the client version accepted, default the client's 0.9.2),
+    /// --defs DIR / GAME_SERVER_DEFS (default server/defs, looked for upwards from here and the program),
+    /// --match HOST:PORT / GAME_SERVER_MATCH (a match server handed out by game/getServers; repeatable),
+    /// --gold N / GAME_SERVER_START_GOLD and --gems N / GAME_SERVER_START_GEMS (a new account's currencies).
+    /// The client reaches it with ARENA_API_URL set to the printed address.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            var options = new ServerOptions
+            {
+                port = int.Parse(Setting(args, "--port", "GAME_SERVER_PORT") ?? "5080"),
+                version = Setting(args, "--version", "GAME_SERVER_VERSION") ?? "0.9.2",
+                defsFolder = Setting(args, "--defs", "GAME_SERVER_DEFS") ?? FindDefs(),
+            };
+            var gold = Setting(args, "--gold", "GAME_SERVER_START_GOLD");
+            if (gold != null) options.startingSoftCurrency = long.Parse(gold);
+            var gems = Setting(args, "--gems", "GAME_SERVER_START_GEMS");
+            if (gems != null) options.startingHardCurrency = long.Parse(gems);
+            for (int i = 0; i < args.Length - 1; i++)
+                if (args[i] == "--match") options.matchServers.Add(MatchServer(args[i + 1]));
+            var envMatch = Environment.GetEnvironmentVariable("GAME_SERVER_MATCH");
+            if (options.matchServers.Count == 0 && !string.IsNullOrEmpty(envMatch))
+                foreach (var m in envMatch.Split(',')) options.matchServers.Add(MatchServer(m));
+            if (options.defsFolder == null || !Directory.Exists(options.defsFolder))
+            {
+                Console.Error.WriteLine("No definitions folder found; give --defs DIR");
+                return 1;
+            }
+
+            using (var server = new ApiServer(options))
+            {
+                server.Start();
+                Console.WriteLine("Game server (API) listening on " + server.Url + " (version " + options.version + ", defs " + options.defsFolder + ")");
+                var quit = new ManualResetEventSlim();
+                Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };
+                AppDomain.CurrentDomain.ProcessExit += (s, e) => quit.Set();
+                quit.Wait();
+            }
+            return 0;
+        }
+
+        static ServerSettingsDto MatchServer(string hostPort)
+        {
+            int colon = hostPort.LastIndexOf(':');
+            return new ServerSettingsDto { serverAddress = hostPort.Substring(0, colon), serverPort = ushort.Parse(hostPort.Substring(colon + 1)) };
+        }
+
+        static string Setting(string[] args, string name, string env)
+        {
+            for (int i = 0; i < args.Length - 1; i++)
+                if (args[i] == name) return args[i + 1];
+            var value = Environment.GetEnvironmentVariable(env);
+            return string.IsNullOrEmpty(value) ? null : value;
+        }
+
+        /// <summary>server/defs in the current folder or one above it, or above the program.</summary>
+        public static string FindDefs()
+        {
+            foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            {
+                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                {
+                    var candidate = Path.Combine(dir.FullName, "server", "defs");
+                    if (Directory.Exists(candidate)) return candidate;
+                }
+            }
+            return null;
+        }
+    }
+}
