@@ -9,10 +9,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The client's API code (TinyApiServer and the request classes in the build) against the game
+/// Runs the client's API code (TinyApiServer and the game's request classes) against the game
 /// server stand-in, started in this process on a free loopback port.
 /// </summary>
-public class ApiTests : IDisposable
+public abstract class ApiTestBase : IDisposable
 {
 	/// <summary>What TinyApiServer reports through ITinyApiServerCallbacks.</summary>
 	public class Callbacks : ITinyApiServerCallbacks
@@ -73,6 +73,41 @@ public class ApiTests : IDisposable
 		return answer;
 	}
 
+	protected static int FreePort()
+	{
+		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return port;
+	}
+
+	/// <summary>The client's reading of data.tar.gz: .json entries by name without ".json".</summary>
+	protected static Dictionary<string, string> ReadTarGz(byte[] data)
+	{
+		var files = new Dictionary<string, string>();
+		using (var ms = new MemoryStream(data))
+		using (var gzip = new GZipInputStream(ms))
+		using (var tar = new TarInputStream(gzip, Encoding.UTF8))
+		{
+			for (TarEntry entry = tar.GetNextEntry(); entry != null; entry = tar.GetNextEntry())
+			{
+				var bytes = new byte[entry.Size];
+				int read = 0;
+				while (read < bytes.Length) read += tar.Read(bytes, read, bytes.Length - read);
+				if (entry.Name.Contains(".json")) files[entry.Name.Replace(".json", string.Empty)] = Encoding.UTF8.GetString(bytes);
+			}
+		}
+		return files;
+	}
+}
+
+/// <summary>
+/// The client's connection to the API: version check, server list and definitions, the error and
+/// special-case paths, and the chest timers on the synced clock.
+/// </summary>
+public class ApiTests : ApiTestBase
+{
 	/// <summary>
 	/// The client's loading steps up to the definitions: version check, server list, then
 	/// data.tar.gz from the static URL the list gives, unpacked as ArenaStars does.
@@ -213,33 +248,5 @@ public class ApiTests : IDisposable
 		Assert.Equal(1, chest.SpeedUpUnlockingGemCost); // never below one gem
 		EngineLoop.Run(1.5f, 0.5f); // strictly past the unlock second
 		Assert.Equal(ChestState.Unlocked, chest.CurrentState);
-	}
-
-	protected static int FreePort()
-	{
-		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		return port;
-	}
-
-	/// <summary>The client's reading of data.tar.gz: .json entries by name without ".json".</summary>
-	protected static Dictionary<string, string> ReadTarGz(byte[] data)
-	{
-		var files = new Dictionary<string, string>();
-		using (var ms = new MemoryStream(data))
-		using (var gzip = new GZipInputStream(ms))
-		using (var tar = new TarInputStream(gzip, Encoding.UTF8))
-		{
-			for (TarEntry entry = tar.GetNextEntry(); entry != null; entry = tar.GetNextEntry())
-			{
-				var bytes = new byte[entry.Size];
-				int read = 0;
-				while (read < bytes.Length) read += tar.Read(bytes, read, bytes.Length - read);
-				if (entry.Name.Contains(".json")) files[entry.Name.Replace(".json", string.Empty)] = Encoding.UTF8.GetString(bytes);
-			}
-		}
-		return files;
 	}
 }
