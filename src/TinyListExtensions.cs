@@ -36,4 +36,12 @@ public static class TinyListExtensions
 		This.RemoveAt(0);
 		return first;
 	}
+
+	/// <summary>
+	/// A random valid index; 0 for an empty list.
+	/// </summary>
+	public static int RandomIndex<T>(this IList<T> This)
+	{
+		return This.Count == 0 ? 0 : UnityEngine.Random.Range(0, This.Count);
+	}
 }
