@@ -172,7 +172,7 @@ namespace PRIDALIN.ArenaStars
 
 		void OnServerEvent(eServerConnectionEvent e, ConnectionState state)
 		{
-			if (e == eServerConnectionEvent.Connected)
+			if (e == eServerConnectionEvent.Connect)
 			{
 				_attemptingReconnect = false;
 			}
@@ -551,7 +551,7 @@ namespace PRIDALIN.ArenaStars
 			ePacketTypes packetType = (ePacketTypes)readerStream.ReadByte();
 			switch (packetType)
 			{
-			case ePacketTypes.GAME_UPDATE:
+			case ePacketTypes.PACKET_TYPE_GAMEUPDATE:
 				OnNetGameUpdate(readerStream);
 				break;
 			default:
@@ -1609,8 +1609,8 @@ namespace PRIDALIN.ArenaStars
 			UnitAvatar d = instance.GetUnit(defenderId);
 			if (a != null && d != null)
 			{
-				Vector3 offset = (a.FacingDirection() == UnitFacingDirection.Right) ? a.UnitDef.tracerOffset : new Vector3(a.UnitDef.tracerOffset.x * -1, a.UnitDef.tracerOffset.y, a.UnitDef.tracerOffset.z);
-				Vector3 pos = (a.UnitDef.tracerBone != BoneType.None) ? a.GetBonePosition(a.UnitDef.tracerBone) + offset : a.transform.position + offset;
+				Vector3 offset = (a.FacingDirection() == eUnitFacingDirection.Right) ? a.UnitDef.tracerOffset : new Vector3(a.UnitDef.tracerOffset.x * -1, a.UnitDef.tracerOffset.y, a.UnitDef.tracerOffset.z);
+				Vector3 pos = (a.UnitDef.tracerBone != eSpineBoneType.None) ? a.GetBonePosition(a.UnitDef.tracerBone) + offset : a.transform.position + offset;
 
 				TracerEffect tracer = TinyObjectPooling.Spawn(gameDef.tracerPrefab, pos, Quaternion.identity);
 				tracer.SetContent(a.TeamId, d);

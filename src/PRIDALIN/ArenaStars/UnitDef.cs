@@ -19,6 +19,10 @@ namespace PRIDALIN.ArenaStars
 		public bool randomizeIdle;
 		public float hpBarPerspectiveRatio = 1f;
 		public Vector3 tracerOffset;
+		public eSpineBoneType tracerBone;
+		public Vector2 hpBarOffset;
+		public TinySpineAnimationDef animationDef;
+		public LoopSoundAnimPair[] loopingSounds = new LoopSoundAnimPair[0];
 
 		/// <summary>
 		/// The kind of unit this definition describes.

@@ -1,0 +1,81 @@
+// Stand-in for the Unity engine (not the engine itself): a renderer's sorting, lighting flags, material list and property block; a material's keywords and named properties.
+using System.Collections.Generic;
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+    public partial class Renderer
+    {
+        readonly MaterialPropertyBlock propertyBlock = new MaterialPropertyBlock();
+        Material[] materialsField;
+
+        public string sortingLayerName { get; set; } = "Default";
+        public int sortingOrder { get; set; }
+        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
+        public bool receiveShadows { get; set; } = true;
+        public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
+        public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
+
+        /// <summary>All the renderer's materials; the first is <see cref="material"/>.</summary>
+        public Material[] sharedMaterials
+        {
+            get
+            {
+                if (materialsField == null || materialsField.Length == 0 || materialsField[0] != material)
+                {
+                    materialsField = new Material[] { material };
+                }
+                return materialsField;
+            }
+            set
+            {
+                materialsField = value;
+                if (value != null && value.Length > 0) material = value[0];
+            }
+        }
+        public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
+
+        /// <summary>Copies the renderer's block into the given one.</summary>
+        public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.CopyFrom(propertyBlock); }
+        /// <summary>Stores a copy of the given block (null clears it).</summary>
+        public void SetPropertyBlock(MaterialPropertyBlock properties)
+        {
+            if (properties == null) propertyBlock.Clear();
+            else propertyBlock.CopyFrom(properties);
+        }
+    }
+
+    public partial class Material
+    {
+        readonly HashSet<string> keywords = new HashSet<string>();
+        readonly MaterialPropertyBlock values = new MaterialPropertyBlock();
+
+        public void EnableKeyword(string keyword) { keywords.Add(keyword); }
+        public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
+        public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
+
+        public void SetColor(string name, Color value) { values.SetColor(name, value); }
+        public void SetColor(int nameID, Color value) { values.SetColor(nameID, value); }
+        public Color GetColor(string name) { return values.GetColor(name); }
+        public Color GetColor(int nameID) { return values.GetColor(nameID); }
+        public void SetFloat(string name, float value) { values.SetFloat(name, value); }
+        public void SetFloat(int nameID, float value) { values.SetFloat(nameID, value); }
+        public float GetFloat(string name) { return values.GetFloat(name); }
+        public float GetFloat(int nameID) { return values.GetFloat(nameID); }
+    }
+
+    public partial class TrailRenderer
+    {
+        public Gradient colorGradient { get; set; } = new Gradient();
+        public float startWidth { get; set; } = 1f;
+        /// <summary>Drops the trail's points; nothing is drawn, so there is nothing else to drop.</summary>
+        public void Clear() { }
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum LightProbeUsage { Off, BlendProbes, UseProxyVolume, CustomProvided }
+    public enum ReflectionProbeUsage { Off, BlendProbes, BlendProbesAndSkybox, Simple }
+}
