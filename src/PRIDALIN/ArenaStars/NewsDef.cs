@@ -19,6 +19,8 @@ namespace PRIDALIN.ArenaStars
 		public bool showAvailableFor;
 		public bool showNotifyMe;
 		public DefDateTime notifTime = new DefDateTime();
+		/// <summary>Links listed under the text; none when null.</summary>
+		public TinyLink[] tinyLinks;
 
 		public string Title
 		{
