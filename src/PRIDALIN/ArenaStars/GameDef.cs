@@ -38,8 +38,8 @@ namespace PRIDALIN.ArenaStars
 		public DamageNumberConfig defaultDamageNumbers = new DamageNumberConfig();
 		public DamageNumberConfig healNumbers = new DamageNumberConfig { colorVariations = new Color[] { Color.green, Color.green } };
 
-		[Header("Rarity and store colours")]
 		/// <summary>By eRarityType: Common, Rare, Epic, Legendary, Heroic.</summary>
+		[Header("Rarity and store colours")]
 		public Color[] rarityColors = new Color[] {
 			new Color(0.85f, 0.85f, 0.85f), new Color(0.25f, 0.55f, 1f), new Color(0.7f, 0.3f, 1f),
 			new Color(1f, 0.6f, 0.1f), new Color(1f, 0.85f, 0.2f) };
@@ -58,6 +58,10 @@ namespace PRIDALIN.ArenaStars
 		public Gradient hardCurrencyGradient = new Gradient();
 		public Gradient softCurrencyGradient = new Gradient();
 		public Color teamEditColorHighlight = Color.white;
+		/// <summary>The team edit highlight's alpha swings between these at this speed.</summary>
+		public float teamEditHighlightMin = 0.2f;
+		public float teamEditHighlightMax = 0.6f;
+		public float teamEditHighlightSpeed = 4f;
 
 		[Header("Team and bar colours")]
 		public TeamColorDef ourColors = new TeamColorDef();
@@ -106,8 +110,8 @@ namespace PRIDALIN.ArenaStars
 		public AnimationCurve initialCameraMoveCurve;
 		public float overlayFadeInTime = 0.5f;
 
-		[Header("Ping")]
 		/// <summary>Round trips (ms) from which the connection warning shows.</summary>
+		[Header("Ping")]
 		public float warningPing = 250f;
 		public float minPing = 50f;
 		public float maxPing = 500f;
