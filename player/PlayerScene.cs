@@ -1,0 +1,55 @@
+// The host's part: the objects the game's scene holds, built as the engine would load them.
+using System.Collections.Generic;
+using PRIDALIN.ArenaStars;
+using UnityEngine;
+
+public static class PlayerScene
+{
+    /// <summary>
+    /// Builds the scene: the management camera, the battle camera, the diorama and the ArenaStars
+    /// object with its inspector fields (prefabs, game definition, match servers). The ArenaStars
+    /// object gets Start on the first frame, as in the engine.
+    /// </summary>
+    public static ArenaStars Build(List<ServerSettings> matchServers)
+    {
+        var mainCamera = new GameObject("Main Camera");
+        mainCamera.tag = "MainCamera";
+        mainCamera.AddComponent<Camera>();
+
+        var battleCamera = new GameObject("BattleCamera").AddComponent<Camera>();
+        battleCamera.enabled = false;
+
+        var diorama = new GameObject("Diorama");
+        diorama.AddComponent<Renderers>();
+
+        var root = new GameObject("ArenaStars");
+        root.SetActive(false);
+        var arena = root.AddComponent<ArenaStars>();
+        arena.battleCamera = battleCamera;
+        arena.diorama = diorama;
+        arena.dioramaAnimator = diorama.AddComponent<Animator>();
+        arena.matchMakingServers = matchServers;
+        arena.tutorialUnitPrefab = Resources.Load<TutorialUnit>("Prefabs/TutorialUnit");
+        arena.unitPrefab = Resources.Load<UnitAvatar>("Prefabs/UnitAvatar");
+        arena.enginePrefab = Resources.Load<EngineAvatar>("Prefabs/EngineAvatar");
+        arena.projectilePrefab = Resources.Load<ProjectileAvatar>("Prefabs/ProjectileAvatar");
+        arena.propPrefab = Resources.Load<PropAvatar>("Prefabs/PropAvatar");
+        arena.arenaPrefab = Resources.Load<Arena>("Prefabs/Arena");
+        arena.gameDef = Resources.Load<GameDef>("GameDef");
+        root.SetActive(true);
+        return arena;
+    }
+
+    /// <summary>"host:port" entries separated by commas.</summary>
+    public static List<ServerSettings> ParseServers(string list)
+    {
+        var servers = new List<ServerSettings>();
+        foreach (var entry in list.Split(','))
+        {
+            var parts = entry.Trim().Split(':');
+            if (parts.Length == 2)
+                servers.Add(new ServerSettings { serverAddress = parts[0], serverPort = ushort.Parse(parts[1]) });
+        }
+        return servers;
+    }
+}
