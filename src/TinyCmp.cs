@@ -93,14 +93,14 @@ public abstract class TinyCmp {
         }
         return gameObject;
     }
-    public static TinyCmp ObjFromPrefab<T>(ref GameObject prefab,
+    public static T ObjFromPrefab<T>(ref GameObject prefab,
      string name, Transform parent) where T : TinyCmp, new() {
-        TinyCmp TinyCmp = null;
+        T TinyCmp = null;
         if (prefab == null) {
             prefab = GetPrefabOfName(name);
         }
         if (prefab != null) {
-            TinyCmp = TinyObjectPooling.Spawn<T>(name, prefab);
+            TinyCmp = (T)TinyObjectPooling.Spawn<T>(name, prefab);
             if (parent != null) {
                 // SetParent with false keeps the prefab's local layout instead of keeping its
                 // world position.
