@@ -171,5 +171,44 @@ namespace PRIDALIN.ArenaStars
 			}
 			return lbColors[Mathf.Clamp(index, 0, lbColors.Length - 1)] ?? new LBColorLookupEntry();
 		}
+
+		[Header("Battle effects")]
+		public PrefabEffects[] prefabEffects = new PrefabEffects[0];
+		public ParticleSystemLookupEntry[] particleSystems = new ParticleSystemLookupEntry[0];
+		public TracerEffect tracerPrefab;
+		public LastKOData lastKOData = new LastKOData();
+
+		[Header("Particle and pip effects")]
+		public ParticleEffectArgs epicChestExplosion = new ParticleEffectArgs();
+		public ParticleEffectArgs epicChestSparkles = new ParticleEffectArgs();
+		public ParticleEffectArgs legChestBurn = new ParticleEffectArgs();
+		public ParticleEffectArgs legChestExplosion = new ParticleEffectArgs();
+		public ParticleEffectArgs legChestSparkles = new ParticleEffectArgs();
+		public ParticleEffectArgs manaJarExplosion = new ParticleEffectArgs();
+		public ParticleEffectArgs uiSparks = new ParticleEffectArgs();
+		public ChestPipArgs chestPipArgs = new ChestPipArgs();
+		public ChestPipArgs currencyPipArgs = new ChestPipArgs();
+		public ChestPipArgs cardPipArgs = new ChestPipArgs();
+
+		/// <summary>The effect's entry; null when the type has none.</summary>
+		public PrefabEffects GetEffectDef(ePrefabEffectType type)
+		{
+			return Array.Find(prefabEffects, e => e.type == type);
+		}
+
+		/// <summary>The effect's prefab, or its variant for the other team when it has one.</summary>
+		public PrefabEffect GetEffectPrefab(ePrefabEffectType type, bool otherTeam)
+		{
+			PrefabEffects entry = GetEffectDef(type);
+			if (entry == null)
+				return null;
+			return otherTeam && entry.otherTeamPrefab != null ? entry.otherTeamPrefab : entry.prefab;
+		}
+
+		/// <summary>The particle system's entry; null when the type has none.</summary>
+		public ParticleSystemLookupEntry ParticleSystemPrefab(eParticleSystemType type)
+		{
+			return Array.Find(particleSystems, e => e.type == type);
+		}
 	}
 }
