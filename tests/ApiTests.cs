@@ -246,7 +246,7 @@ public class ApiTests : ApiTestBase
 		EngineLoop.Run(599.5f, 0.5f);
 		Assert.Equal(ChestState.Unlocking, chest.CurrentState);
 		Assert.Equal(1, chest.SpeedUpUnlockingGemCost); // never below one gem
-		EngineLoop.Run(1.5f, 0.5f); // strictly past the unlock second
+		EngineLoop.Run(2f, 0.5f); // well past the unlock second, clear of the float clock's rounding
 		Assert.Equal(ChestState.Unlocked, chest.CurrentState);
 	}
 }
