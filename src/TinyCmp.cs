@@ -8,6 +8,7 @@ using UnityEngine;
 /// pools.
 /// </summary>
 public abstract class TinyCmp {
+    protected static PRIDALIN.ArenaStars.GameDef GameDefinition { get { return PRIDALIN.ArenaStars.ArenaStars.GameDefinition; } }
     public GameObject gameObject = null;
     public Transform transform = null;
     /// <summary>
