@@ -219,6 +219,23 @@ public class UIBase : MonoBehaviour
         }
     }
 
+    /// <summary>The highlight FullFlash plays when none is given (the game definition's full flash, set when the main screen wakes).</summary>
+    public static TinySprite.HighlightArgs fullFlashDefault = new TinySprite.HighlightArgs();
+
+    /// <summary>Flashes every widget under the transform with the highlight.</summary>
+    public void FullFlash(Transform target, TinySprite.HighlightArgs args = null)
+    {
+        if (target == null)
+        {
+            return;
+        }
+        var sprites = TinySprite.Init(target.GetComponentsInChildren<UIWidget>());
+        for (int i = 0; i < sprites.Length; i++)
+        {
+            sprites[i].Highlight(args ?? fullFlashDefault);
+        }
+    }
+
     /// <summary>Fades the widget or panel from clear to alpha after the delay.</summary>
     public IEnumerator FadeInCR(UIRect rect, float alpha = 1f, float delay = 0f, Action onDone = null)
     {
