@@ -90,7 +90,8 @@ namespace PRIDALIN.ArenaStars
 		{
 			CardDef def = _card.CardDef;
 			bool ignore;
-			_maxed = _card.MaxLevel(out ignore);
+			int countIfUpgraded;
+			_maxed = _card.MaxLevel(out countIfUpgraded);
 			_currentProgression = DefManager.unitProgressionFile.GetProgressionForLevelAndRarity(_card.level, def.rarity, out ignore);
 			_nextProgression = _maxed ? null : DefManager.unitProgressionFile.GetProgressionForLevelAndRarity(_card.level + 1, def.rarity, out ignore);
 
