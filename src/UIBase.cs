@@ -10,11 +10,6 @@ using UnityEngine;
 /// </summary>
 public class UIBase : MonoBehaviour
 {
-    /// <summary>
-    /// The game's tuning asset, which screens and popups read directly.
-    /// </summary>
-    protected static PRIDALIN.ArenaStars.GameDef GameDefinition { get { return PRIDALIN.ArenaStars.ArenaStars.GameDefinition; } }
-
     public enum State
     {
         None = 0,
@@ -221,6 +216,23 @@ public class UIBase : MonoBehaviour
         for (int i = 0; i < labels.Length; i++)
         {
             labels[i].LocalizationChanged();
+        }
+    }
+
+    /// <summary>The highlight FullFlash plays when none is given (the game definition's full flash, set when the main screen wakes).</summary>
+    public static TinySprite.HighlightArgs fullFlashDefault = new TinySprite.HighlightArgs();
+
+    /// <summary>Flashes every widget under the transform with the highlight.</summary>
+    public void FullFlash(Transform target, TinySprite.HighlightArgs args = null)
+    {
+        if (target == null)
+        {
+            return;
+        }
+        var sprites = TinySprite.Init(target.GetComponentsInChildren<UIWidget>());
+        for (int i = 0; i < sprites.Length; i++)
+        {
+            sprites[i].Highlight(args ?? fullFlashDefault);
         }
     }
 
