@@ -12,6 +12,11 @@ namespace GameServer
     /// --defs DIR / GAME_SERVER_DEFS (default server/defs, looked for upwards from here and the program),
     /// --match HOST:PORT / GAME_SERVER_MATCH (a match server handed out by game/getServers; repeatable),
     /// --gold N / GAME_SERVER_START_GOLD and --gems N / GAME_SERVER_START_GEMS (a new account's currencies).
+    /// The match server (ENet on 127.0.0.1): --match-port N / GAME_SERVER_MATCH_PORT (default the first
+    /// --match address's port; without either no match server runs; 0 takes a free port),
+    /// --match-tick N / GAME_SERVER_MATCH_TICK (match updates a second, default 10),
+    /// --match-speed X / GAME_SERVER_MATCH_SPEED (match seconds a real second, default 1),
+    /// --bot-wait S / GAME_SERVER_BOT_WAIT (seconds a player searches before a bot is given, default 5).
     /// The client reaches it with ARENA_API_URL set to the printed address.
     /// </summary>
     public static class Program
@@ -39,14 +44,33 @@ namespace GameServer
                 return 1;
             }
 
+            var matchPort = Setting(args, "--match-port", "GAME_SERVER_MATCH_PORT");
+            if (matchPort == null && options.matchServers.Count > 0) matchPort = options.matchServers[0].serverPort.ToString();
+            var matchOptions = new MatchOptions { version = options.version };
+            var tick = Setting(args, "--match-tick", "GAME_SERVER_MATCH_TICK");
+            if (tick != null) matchOptions.tickRate = int.Parse(tick);
+            var speed = Setting(args, "--match-speed", "GAME_SERVER_MATCH_SPEED");
+            if (speed != null) matchOptions.speed = float.Parse(speed, System.Globalization.CultureInfo.InvariantCulture);
+            var botWait = Setting(args, "--bot-wait", "GAME_SERVER_BOT_WAIT");
+            if (botWait != null) matchOptions.botWaitSeconds = float.Parse(botWait, System.Globalization.CultureInfo.InvariantCulture);
+
             using (var server = new ApiServer(options))
             {
                 server.Start();
                 Console.WriteLine("Game server (API) listening on " + server.Url + " (version " + options.version + ", defs " + options.defsFolder + ")");
+                MatchServer match = null;
+                if (matchPort != null)
+                {
+                    matchOptions.port = int.Parse(matchPort);
+                    match = new MatchServer(server.state, options.defsFolder, matchOptions);
+                    match.Start();
+                    Console.WriteLine("Match server (ENet) listening on " + match.Address + ":" + match.Port);
+                }
                 var quit = new ManualResetEventSlim();
                 Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };
                 AppDomain.CurrentDomain.ProcessExit += (s, e) => quit.Set();
                 quit.Wait();
+                if (match != null) match.Dispose();
             }
             return 0;
         }
