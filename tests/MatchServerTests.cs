@@ -559,6 +559,23 @@ namespace Tests
             var players = Enumerable.Range(0, 2).Select(i => joined.GameData.Value.PlayerData(i).Value).ToList();
             Assert.Equal(new[] { b.data.id, d.data.id }, players.Select(p => p.Id));
             Assert.All(players, p => Assert.False(p.IsBot));
+            SendClientLoaded(cd);
+            Assert.True(PumpUntil(() => cd.updates.Count > 0, 3000, cd));
+
+            // The connection drops; JoinMultiServerState(true) comes back under the default keys
+            // with a rejoin (no connect packet, the sequence carrying on) and hears of every unit again.
+            cd.enet.enet_peer_disconnect(cd.peer, 0);
+            Assert.True(PumpUntil(() => cd.disconnected, 3000, cd));
+            cd.Close();
+            cd.DefaultWriteKeys();
+            cd.messages.Clear();
+            cd.updates.Clear();
+            cd.Connect(rd.ServerAddres, rd.ServerPort);
+            Assert.True(PumpUntil(() => cd.connected, 3000, cd));
+            fbb = new FlatBufferBuilder(1024);
+            cd.Send(Client.Message(fbb, NetMessageType.NetMultiRejoinRoomRequest, NetMultiRejoinRoomRequest.CreateNetMultiRejoinRoomRequest(fbb, rd.MatchingId, rd.RoomId, rd.HandoffId).Value));
+            Assert.True(PumpUntil(() => cd.Has(NetMessageType.NetMultiRejoinRoomResponse) && cd.updates.Count > 0, 3000, cd), "not rejoined");
+            Assert.Equal(4, cd.updates[0].units.Count(u => u.create));
         }
     }
 }

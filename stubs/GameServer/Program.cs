@@ -64,6 +64,8 @@ namespace GameServer
                     matchOptions.port = int.Parse(matchPort);
                     match = new MatchServer(server.state, options.defsFolder, matchOptions);
                     match.Start();
+                    // A first --match address with port 0 hands out the port the match server took.
+                    if (options.matchServers.Count > 0 && options.matchServers[0].serverPort == 0) options.matchServers[0].serverPort = (ushort)match.Port;
                     Console.WriteLine("Match server (ENet) listening on " + match.Address + ":" + match.Port);
                 }
                 var quit = new ManualResetEventSlim();
