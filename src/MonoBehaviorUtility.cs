@@ -24,10 +24,16 @@ public class MonoBehaviorUtility : MonoBehaviour
         }
     }
 
-    /// <summary>The frame's game time; nothing passes while the game is paused.</summary>
+    static float? _dt;
+
+    /// <summary>
+    /// The frame's game time, as ArenaStars sets it each frame (the engine's frame time until it
+    /// does); nothing passes while the game is paused.
+    /// </summary>
     public static float dt
     {
-        get { return IsPaused() ? 0f : Time.deltaTime; }
+        get { return IsPaused() ? 0f : (_dt ?? Time.deltaTime); }
+        set { _dt = value; }
     }
 
     /// <summary>The game counts as paused while time is stopped.</summary>
@@ -60,6 +66,13 @@ public class MonoBehaviorUtility : MonoBehaviour
         {
             _instance.StopCoroutine(routine);
         }
+    }
+
+    /// <summary>Stops the coroutine and clears the caller's handle to it.</summary>
+    public static void StopCR(ref Coroutine routine)
+    {
+        StopCR(routine);
+        routine = null;
     }
 
     /// <summary>Calls the function once the delay in seconds has passed.</summary>

@@ -27,6 +27,22 @@ public static class NGUIExtensions
         }
     }
 
+    /// <summary>
+    /// Centres the child at once: CenterOn starts the panel's spring, which is then jumped to its
+    /// end.
+    /// </summary>
+    public static void InstaCenterOn(this UICenterOnChild centerOnChild, Transform target)
+    {
+        centerOnChild.CenterOn(target);
+        UIScrollView scrollView = NGUITools.FindInParents<UIScrollView>(centerOnChild.gameObject);
+        SpringPanel spring = scrollView != null ? scrollView.GetComponent<SpringPanel>() : null;
+        if (spring != null && spring.enabled)
+        {
+            scrollView.MoveRelative(spring.target - scrollView.transform.localPosition);
+            spring.enabled = false;
+        }
+    }
+
     //
     //Let the animation play then remove the event; this implies oneShot but ensures the wait unsubscribes after waiting
     //

@@ -8,6 +8,7 @@ using UnityEngine;
 /// pools.
 /// </summary>
 public abstract class TinyCmp {
+    protected static PRIDALIN.ArenaStars.GameDef GameDefinition { get { return PRIDALIN.ArenaStars.ArenaStars.GameDefinition; } }
     public GameObject gameObject = null;
     public Transform transform = null;
     /// <summary>
@@ -24,6 +25,9 @@ public abstract class TinyCmp {
         transform = gameObject.transform;
     }
     public virtual void Destroy() {
+    }
+    public T[] GetComponentsInChildren<T>() {
+        return gameObject.GetComponentsInChildren<T>();
     }
     public virtual void LocalizationChanged(eTinyLocLanguage newLanguage) {
         if (transform) {

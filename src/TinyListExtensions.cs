@@ -44,4 +44,19 @@ public static class TinyListExtensions
 	{
 		return This.Count == 0 ? 0 : UnityEngine.Random.Range(0, This.Count);
 	}
+
+	/// <summary>
+	/// The element at the index clamped into the list; default(T) for an empty or null list.
+	/// </summary>
+	public static T ClampedElement<T>(this IList<T> This, int index)
+	{
+		if (This == null || This.Count == 0)
+			return default(T);
+		return This[UnityEngine.Mathf.Clamp(index, 0, This.Count - 1)];
+	}
+
+	public static T GetValueClampedAt<T>(this IList<T> This, int index)
+	{
+		return This.ClampedElement(index);
+	}
 }

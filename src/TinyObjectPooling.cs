@@ -88,10 +88,17 @@ public static class TinyObjectPooling
         return instance as T;
     }
     /// <summary>
+    /// Spawns the prefab at the origin with no parent, pooled under the prefab's name.
+    /// </summary>
+    public static GameObject Spawn(GameObject prefab)
+    {
+        return Spawn(prefab, prefab.name, Vector3.zero, Quaternion.identity, null);
+    }
+    /// <summary>
     /// USE THIS TO SPAWN GAMEOBJECTS FROM UNITY GO PREFABS!
     /// Gets available clone from pool (if there are any)
     /// </summary>
-    public static GameObject Spawn(GameObject prefab, string name, Vector3 pos, Quaternion rot, Transform parent)
+    public static GameObject Spawn(GameObject prefab, string name, Vector3 pos, Quaternion rot, Transform parent = null)
     {
         GameObject instance = null;
         // The key is the name argument, not the prefab's name. Unity's "(Clone)" suffix on new

@@ -32,7 +32,7 @@ public class TinySprite
         }
     }
 
-    public static TinySprite[] Init(UIWidget[] widgets)
+    public static TinySprite[] Init(params UIWidget[] widgets)
     {
         var sprites = new TinySprite[widgets.Length];
         for (int i = 0; i < widgets.Length; i++)

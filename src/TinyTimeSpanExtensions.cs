@@ -22,4 +22,12 @@ public static class TinyTimeSpanExtensions
 		}
 		return string.Format("{0}:{1:00}", ts.Minutes, ts.Seconds);
 	}
+
+	/// <summary>
+	/// The localized text of the token with the time left put in its {0}, e.g. "Unlocks in 5:09".
+	/// </summary>
+	public static string ToHMSTimeLeftStringLocalized(this TimeSpan ts, string token)
+	{
+		return TinyLoc.GetText(token).Formatted(ts.ToHMSTimeLeftString());
+	}
 }

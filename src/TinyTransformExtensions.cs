@@ -61,4 +61,28 @@ public static class TinyTransformExtensions
 	/// </summary>
 	public static void SetX(this Transform This, float X) { This.position = new Vector3(X, This.position.y, This.position.z); }
 	public static void SetY(this Transform This, float Y) { This.position = new Vector3(This.position.x, Y, This.position.z); }
+
+	/// <summary>
+	/// Moves the transform along its local Y by the amount.
+	/// </summary>
+	public static void IncLocalY(this Transform This, float amount)
+	{
+		This.SetLocalY(This.localPosition.y + amount);
+	}
+
+	/// <summary>
+	/// The bounds, given in this transform's space, in world space.
+	/// </summary>
+	public static Bounds TransformBounds(this Transform This, Bounds bounds)
+	{
+		return bounds.TransformBounds(This);
+	}
+
+	/// <summary>
+	/// Scales the transform up by growth and back over popTime (TinyCR.Pop).
+	/// </summary>
+	public static Coroutine Pop(this Transform This, float popTime = 0.1f, float growth = 0.1f)
+	{
+		return TinyCR.Pop(This, popTime, growth);
+	}
 }

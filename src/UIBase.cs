@@ -10,6 +10,11 @@ using UnityEngine;
 /// </summary>
 public class UIBase : MonoBehaviour
 {
+    /// <summary>
+    /// The game's tuning asset, which screens and popups read directly.
+    /// </summary>
+    protected static PRIDALIN.ArenaStars.GameDef GameDefinition { get { return PRIDALIN.ArenaStars.ArenaStars.GameDefinition; } }
+
     public enum State
     {
         None = 0,

@@ -3,19 +3,18 @@ using UnityEngine;
 
 public partial class UIPanel : UIRect
 {
-    public enum Clipping { None, TextureMask, SoftClip, ConstrainButDontClip }
 
     [SerializeField] float mAlpha = 1f;
     [SerializeField] int mDepth;
     [SerializeField] int mSortingOrder;
-    [SerializeField] Clipping mClipping = Clipping.None;
+    [SerializeField] UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
     [SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
     [SerializeField] Vector2 mClipOffset = Vector2.zero;
 
     public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
     public int depth { get { return mDepth; } set { mDepth = value; } }
     public int sortingOrder { get { return mSortingOrder; } set { mSortingOrder = value; } }
-    public Clipping clipping { get { return mClipping; } set { mClipping = value; } }
+    public UIDrawCall.Clipping clipping { get { return mClipping; } set { mClipping = value; } }
     /// <summary>The clip area: centre x, y, then width and height.</summary>
     public Vector4 baseClipRegion { get { return mClipRange; } set { mClipRange = value; } }
     public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }
@@ -26,7 +25,7 @@ public partial class UIPanel : UIRect
         get
         {
             Vector2 c, size;
-            if (mClipping != Clipping.None) { c = new Vector2(mClipRange.x + mClipOffset.x, mClipRange.y + mClipOffset.y); size = new Vector2(mClipRange.z, mClipRange.w); }
+            if (mClipping != UIDrawCall.Clipping.None) { c = new Vector2(mClipRange.x + mClipOffset.x, mClipRange.y + mClipOffset.y); size = new Vector2(mClipRange.z, mClipRange.w); }
             else
             {
                 var root = NGUITools.FindInParents<UIRoot>(gameObject);

@@ -1059,20 +1059,20 @@ namespace PRIDALIN.ArenaStars
 			// nothing is queued for crowns.
 			if (dailyCrownsData.collected == false && dailyCrownsData.currentCrowns >= dailyCrownsData.requiredCrowns)
 			{
-				TinyLocalNotifManager.QueueLocalNotification((int)eTinyLocalNotifType.DailyCrownsReady, DefManager.localNotifDefs.forgotDailyCrownsSeconds);
+				TinyLocalNotifManager.QueueLocalNotification((int)eTinyLocalNotifType.ForgotDailyCrownChest, DefManager.localNotifDefs.forgotDailyCrownsSeconds);
 			}
 			else if (dailyCrownsData.collected == true)
 			{
 				int unlockingDailyCrownTime = TinyApiServer.GetSecondsUntil(dailyCrownsData.endUnixTimestamp);
-				TinyLocalNotifManager.QueueLocalNotification((int)eTinyLocalNotifType.DailyCrownsAvailable, unlockingDailyCrownTime);
+				TinyLocalNotifManager.QueueLocalNotification((int)eTinyLocalNotifType.NewDailyCrownsAvailable, unlockingDailyCrownTime);
 			}
 		}
 
 		public static void ScheduleWeMissYou()
 		{
 			// We Miss You
-			TinyLocalNotifManager.QueueLocalNotification((int)eTinyLocalNotifType.WeMissYou1, DefManager.localNotifDefs.firstMissYouDays * SECONDS_IN_A_DAY);
-			TinyLocalNotifManager.QueueLocalNotification((int)eTinyLocalNotifType.WeMissYou2, DefManager.localNotifDefs.secondMissYouDays * SECONDS_IN_A_DAY);
+			TinyLocalNotifManager.QueueLocalNotification((int)eTinyLocalNotifType.MissYou, DefManager.localNotifDefs.firstMissYouDays * SECONDS_IN_A_DAY);
+			TinyLocalNotifManager.QueueLocalNotification((int)eTinyLocalNotifType.WeMissYou, DefManager.localNotifDefs.secondMissYouDays * SECONDS_IN_A_DAY);
 		}
 
 		public static void ScheduleNewsNotification(PersistentNewsNotif newsNotif)
@@ -1098,7 +1098,7 @@ namespace PRIDALIN.ArenaStars
 
 		public static void ScheduleForgotChest()
 		{
-			TinyLocalNotifManager.QueueLocalNotification((int)eTinyLocalNotifType.ForgotChest, DefManager.localNotifDefs.noChestsSeconds);
+			TinyLocalNotifManager.QueueLocalNotification((int)eTinyLocalNotifType.ChestForgotten, DefManager.localNotifDefs.noChestsSeconds);
 		}
 
 		public void TinyPluginMessage(string message)
@@ -1340,7 +1340,7 @@ namespace PRIDALIN.ArenaStars
 			EnableDiorama(false);
 			ScreenMain.ShowManagementArenaAndUnits(false);
 			MakeBattleCameraMainCamera();
-			TinyUI.Show<ScreenGame>(closeCurrent: true, content: new ScreenGameContent()
+			TinyUI.Show<ScreenGame>(clearStack: true, uiContent: new ScreenGameContent()
 			{
 				game = _game
 			});

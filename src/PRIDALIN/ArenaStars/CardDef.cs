@@ -22,11 +22,24 @@ namespace PRIDALIN.ArenaStars
 		public int manaCost;
 		[ImporterDataGridColumn("Arena Tier")]
 		public int arenaTier;
+		/// <summary>
+		/// The id of the arena whose unlocking unlocks the card; 0 for a card owned from the start.
+		/// </summary>
+		[ImporterDataGridColumn("Arena Unlock Id")]
+		public int arenaUnlockId;
 		public string iconName;
 
 		public string IconName
 		{
 			get { return iconName; }
+		}
+
+		/// <summary>
+		/// The atlas the card's icon is in: the game's UI atlas.
+		/// </summary>
+		public UIAtlas Atlas
+		{
+			get { return ArenaStars.GameDefinition.uiAtlas; }
 		}
 
 		/// <summary>

@@ -140,7 +140,7 @@ namespace PRIDALIN.ArenaStars
         /// </summary>
         public static CmpArenaEntry Spawn(Transform parent)
         {
-            CmpArenaEntry cmp = ObjFromPrefab(ref prefab, CMP_NAME, parent) as CmpArenaEntry;
+            CmpArenaEntry cmp = ObjFromPrefab<CmpArenaEntry>(ref prefab, CMP_NAME, parent);
             if (!cmp.instafound)
             {
                 cmp.Instafind();

@@ -18,5 +18,13 @@ namespace PRIDALIN.ArenaStars
 		{
 			get { return new DateTime(year, (int)month, day, hour, minute, 0, DateTimeKind.Utc); }
 		}
+
+		/// <summary>
+		/// The date as news shows it, e.g. "5 March 2026".
+		/// </summary>
+		public string GetDateString()
+		{
+			return ToDateTime.ToString("d MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture);
+		}
 	}
 }

@@ -9,5 +9,9 @@ namespace PRIDALIN.ArenaStars
 	public class IAPChestDef : TinyDefinition
 	{
 		public int chestDefId;
+		/// <summary>
+		/// Where the chest's tile stands in the store's chest group, lowest first.
+		/// </summary>
+		public int sortOrder;
 	}
 }

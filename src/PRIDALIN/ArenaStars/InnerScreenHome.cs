@@ -711,23 +711,23 @@ namespace PRIDALIN.ArenaStars
 		/// </summary>
 		IEnumerator<object> ShowChestSlotsCR()
 		{
-			yield return TinyCR.Move(ChestContainer_Transform, _chestHiddenPosition, _chestShowingPosition, 0.2f, curve: TinyUI.CurrentSettings.curves.transIn);
+			yield return TinyCR.Move(ChestContainer_Transform, _chestHiddenPosition, _chestShowingPosition, 0.2f, animCurve: TinyUI.CurrentSettings.curves.transIn);
 		}
 
 
 		IEnumerator<object> HideChestSlotsCR()
 		{
-			yield return TinyCR.Move(ChestContainer_Transform, _chestShowingPosition, _chestHiddenPosition, 0.2f, curve: TinyUI.CurrentSettings.curves.transOut);
+			yield return TinyCR.Move(ChestContainer_Transform, _chestShowingPosition, _chestHiddenPosition, 0.2f, animCurve: TinyUI.CurrentSettings.curves.transOut);
 		}
 
 		IEnumerator<object> ShowHelpSlotsCR()
 		{
-			yield return TinyCR.Move(HelpContainer_Transform, _helpHiddenPosition, _helpShowingPosition, 0.2f, curve: TinyUI.CurrentSettings.curves.transIn);
+			yield return TinyCR.Move(HelpContainer_Transform, _helpHiddenPosition, _helpShowingPosition, 0.2f, animCurve: TinyUI.CurrentSettings.curves.transIn);
 		}
 
 		IEnumerator<object> HideHelpSlotsCR()
 		{
-			yield return TinyCR.Move(HelpContainer_Transform, _helpShowingPosition, _helpHiddenPosition, 0.2f, curve: TinyUI.CurrentSettings.curves.transOut);
+			yield return TinyCR.Move(HelpContainer_Transform, _helpShowingPosition, _helpHiddenPosition, 0.2f, animCurve: TinyUI.CurrentSettings.curves.transOut);
 		}
 
 

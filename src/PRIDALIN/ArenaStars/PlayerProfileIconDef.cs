@@ -15,5 +15,20 @@ namespace PRIDALIN.ArenaStars
 		{
 			get { return spriteName; }
 		}
+
+		/// <summary>
+		/// Whether the player may use the icon: default icons always, others once the server lists
+		/// them among the player's icons. lockedText says how the icon is unlocked.
+		/// </summary>
+		public bool PlayerOwns(out string lockedText)
+		{
+			lockedText = TinyLoc.GetText("ui_profile_icon_unlock_" + unlockType.ToString().ToLowerInvariant());
+			if (unlockType == ePlayerProfileUnlockType.DefaultOwned)
+			{
+				return true;
+			}
+			int[] owned = PlayerManager.playerData != null ? PlayerManager.playerData.ownedProfileIconIds : null;
+			return owned != null && Array.IndexOf(owned, id) >= 0;
+		}
 	}
 }

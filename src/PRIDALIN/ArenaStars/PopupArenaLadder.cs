@@ -56,6 +56,10 @@ namespace PRIDALIN.ArenaStars
         public Transform previousArenaT;
 
         bool _shouldShowTutorialEndDialog;
+        /// <summary>
+        /// The size of the ladder's drag area, one screen width per arena.
+        /// </summary>
+        Vector2 dimensions;
 
         /// <summary>
         /// Looks up every child component by name once; the Set calls expect keys of the form

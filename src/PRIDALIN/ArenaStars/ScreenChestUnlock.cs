@@ -607,7 +607,7 @@ namespace PRIDALIN.ArenaStars
                 {
                     cmp.progressBar.SetEmpty();
                     cmp.CountUpFinalRewards(numberCountingTime);
-                    var fillSound = cmp.rewardType == eRewardType.Card ? eSoundFXType.IU_CoinLoop : eSoundFXType.Null;
+                    var fillSound = cmp.rewardType == eRewardType.Card ? eSoundFXType.CardCollectLoop : eSoundFXType.None;
                     cmp.progressBar.FillEffect(numberCountingTime, fillSound);
                 }
                 else
@@ -654,10 +654,10 @@ namespace PRIDALIN.ArenaStars
                 {
                     //shift upper guys over before adding in new card
 
-                    int firstSound = (int)eSoundFXType.CardBack;
-                    int lastSound = (int)eSoundFXType.CardMoveMax;
+                    int firstSound = (int)eSoundFXType.CardTick_1;
+                    int lastSound = (int)eSoundFXType.CardTick_8;
 
-                    // The move sound steps up once per shift and is capped at CardMoveMax.
+                    // The move sound steps up once per shift and is capped at CardTick_8.
                     Game.PlaySound((eSoundFXType)Mathf.Min(lastSound, firstSound + currentSoundIndex));
                     currentSoundIndex++;
 

@@ -145,7 +145,7 @@ public class MainNavigationButton {
 
 		// we       just started selecting
 		if(stateChanging) {
-			button.TryHighlight(GameDefinition.buttonClickHighlight);
+			button.TryHighlight(ArenaStars.GameDefinition.buttonClickHighlight);
 			button.PlayButtonSound();
 		}
 	}
@@ -162,12 +162,12 @@ public class MainNavigationButton {
 		hidden = true;
 		// The collider is re-enabled only by the callback, so inTransition stays true until the
 		// move finishes.
-		return TinyCR.Move(t, t.localPosition, hiddenPos, TRANSITION_TIME, TinyUI.curves.transOut, callback:()=>DoneTransition());
+		return TinyCR.Move(t, t.localPosition, hiddenPos, TRANSITION_TIME, TinyUI.curves.transOut, finishAction:()=>DoneTransition());
 	}
 	public IEnumerator ShowCR() {
 		inTransition = true;
 		hidden = false;
-		return TinyCR.Move(t, hiddenPos, showingPos, TRANSITION_TIME, TinyUI.curves.transIn, callback:()=>DoneTransition());
+		return TinyCR.Move(t, hiddenPos, showingPos, TRANSITION_TIME, TinyUI.curves.transIn, finishAction:()=>DoneTransition());
 	}
 
 

@@ -15,7 +15,7 @@ namespace UnityEngine
 
     public partial class Texture2D
     {
-        Color32[] pixels;
+        internal Color32[] pixels;
 
         public Texture2D(int width, int height)
         {
