@@ -238,6 +238,15 @@ public static class NGUIExtensions
     }
 
     /// <summary>
+    /// Eases a whole number (a widget's size) towards the target as the float version does,
+    /// keeping its velocity between calls.
+    /// </summary>
+    public static float SmoothTo(this int current, float target, ref float velocity, float smoothingTime)
+    {
+        return ((float)current).SmoothTo(target, ref velocity, smoothingTime);
+    }
+
+    /// <summary>
     /// Sets UIWidget.fillAmount of a 'behind' sprite to that of the 'main' sprite, with smoothing included
     /// </summary>
     /// <param name="main">The UISprite to match mainSprite.fillAmount</param>

@@ -15,6 +15,44 @@ public static class TinyListExtensions
 			func(This[i]);
 	}
 
+	/// <summary>
+	/// Calls the function on each element in order, stopping after the first element for which
+	/// stopWhen then holds; a null collection does nothing.
+	/// </summary>
+	public static void RunFuncOnAll<T>(this IList<T> This, Action<T> func, Func<T, bool> stopWhen)
+	{
+		if (This == null)
+			return;
+		for (int i = 0; i < This.Count; i++)
+		{
+			func(This[i]);
+			if (stopWhen(This[i]))
+				return;
+		}
+	}
+
+	/// <summary>
+	/// The element at the index brought into the list's range: below 0 gives the first, past the
+	/// end the last; default for an empty list.
+	/// </summary>
+	public static T GetValueClampedAt<T>(this IList<T> This, int index)
+	{
+		if (This.Count == 0)
+			return default(T);
+		return This[index < 0 ? 0 : (index >= This.Count ? This.Count - 1 : index)];
+	}
+
+	/// <summary>The first element that matches, or default when none does.</summary>
+	public static T FindElement<T>(this IList<T> This, Func<T, bool> match)
+	{
+		for (int i = 0; i < This.Count; i++)
+		{
+			if (match(This[i]))
+				return This[i];
+		}
+		return default(T);
+	}
+
 	public static void Foreach<T>(this IEnumerable<T> This, Action<T> func)
 	{
 		if (This == null)

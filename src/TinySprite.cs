@@ -20,6 +20,8 @@ public class TinySprite
 
     public UIWidget widget;
     public Color originalColor = Color.white;
+    /// <summary>The bound widget's transform (none before Init).</summary>
+    public Transform transform { get { return widget != null ? widget.transform : null; } }
     Coroutine _highlightCR;
     bool _grey;
 
@@ -32,7 +34,7 @@ public class TinySprite
         }
     }
 
-    public static TinySprite[] Init(UIWidget[] widgets)
+    public static TinySprite[] Init(params UIWidget[] widgets)
     {
         var sprites = new TinySprite[widgets.Length];
         for (int i = 0; i < widgets.Length; i++)

@@ -57,6 +57,17 @@ public static class TinyTransformExtensions
 	}
 
 	/// <summary>
+	/// Switches the transform's game object over and back again, so it ends as it was and its
+	/// components see a disable and an enable (or the other way round), which makes them refresh.
+	/// </summary>
+	public static void GoodOldDoubleToggle(this Transform This)
+	{
+		bool active = This.gameObject.activeSelf;
+		This.gameObject.SetActive(!active);
+		This.gameObject.SetActive(active);
+	}
+
+	/// <summary>
 	/// Sets one coordinate of the world position.
 	/// </summary>
 	public static void SetX(this Transform This, float X) { This.position = new Vector3(X, This.position.y, This.position.z); }

@@ -31,6 +31,9 @@ public class UIBase : MonoBehaviour
     public State state = State.None;
     [NonSerialized]
     public bool hasFocus;
+    /// <summary>Whether the back key may close this UI now; a UI turns it off while it must not be left.</summary>
+    [NonSerialized]
+    public bool closeWithEscape = true;
     [NonSerialized]
     public UIPanel panel;
     [NonSerialized]
@@ -185,7 +188,7 @@ public class UIBase : MonoBehaviour
 
     public virtual bool CanCloseWithEscape()
     {
-        return state == State.Open && hasFocus;
+        return closeWithEscape && state == State.Open && hasFocus;
     }
 
     public virtual void OnScreenSizeChange()

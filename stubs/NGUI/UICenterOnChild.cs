@@ -5,7 +5,7 @@ public partial class UICenterOnChild : MonoBehaviour
 {
     public float springStrength = 8f;
     public SpringPanel.OnFinished onFinished;
-    public System.Action<GameObject> onCenter;
+    public OnCenterCallback onCenter;
 
     GameObject mCenteredObject;
     public GameObject centeredObject { get { return mCenteredObject; } }

@@ -15,6 +15,8 @@ namespace PRIDALIN.ArenaStars
 		public string uiAbilityIconDisabled;
 		public float coolDown;
 		public bool activatedFromUi;
+		/// <summary>Where the ability stands among the princess's abilities on screen, lowest first.</summary>
+		public int uiSortOrder;
 
 		public string Name
 		{

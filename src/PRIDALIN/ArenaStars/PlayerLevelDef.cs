@@ -11,6 +11,8 @@ namespace PRIDALIN.ArenaStars
 		public int level;
 		public int experienceRequired;
 		public ePlayerLevelUpgradeType upgradeType;
+		/// <summary>The bonus the upgrade gives, as a fraction (0.05 is 5 %).</summary>
+		public float upgradeValue;
 		public RewardInst[] rewards = new RewardInst[0];
 	}
 }

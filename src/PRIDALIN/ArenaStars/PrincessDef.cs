@@ -15,6 +15,16 @@ namespace PRIDALIN.ArenaStars
 		public string uiIconSpriteName;
 		public UnitMaterialSwap[] materialSwaps = new UnitMaterialSwap[0];
 
+		/// <summary>
+		/// Plays one of the five lines of the voice type's bank, picked at random: the banks follow
+		/// the voice types in order from OnKO_0, 100 apart. Gives the line's length in seconds.
+		/// </summary>
+		public float PlayVoice(PrincessVoiceType voiceType)
+		{
+			int variant = UnityEngine.Random.Range(0, 5);
+			return TinyAudio.PlaySound(TinyAudio.LookupVoice, (int)eSoundFXType.OnKO_0 + (int)voiceType * 100 + variant);
+		}
+
 		public override UnitType UnitType
 		{
 			get { return UnitType.Princess; }

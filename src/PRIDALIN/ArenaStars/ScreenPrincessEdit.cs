@@ -775,7 +775,7 @@ namespace PRIDALIN.ArenaStars {
 
 		public override IEnumerator TransInCR() {
 			ScreenMain.ShowNavButtons(false);
-			ScreenMain.currentPrincessDisplayUnit.Show();
+			ScreenMain.currentPrincessDisplayUnit.Show(true);
 			yield return FadeInCR(ScreenPrincessEdit_UIPanel);
 		}
 

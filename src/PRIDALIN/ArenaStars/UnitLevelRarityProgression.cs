@@ -13,5 +13,7 @@ namespace PRIDALIN.ArenaStars
 		public int level;
 		public int amount;
 		public int cost;
+		/// <summary>The player experience the upgrade gives.</summary>
+		public int xp;
 	}
 }
