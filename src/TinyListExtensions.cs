@@ -37,6 +37,25 @@ public static class TinyListExtensions
 		return first;
 	}
 
+	/// <summary>The element at the index held inside the list's range; default when the list is empty.</summary>
+	public static T GetValueClampedAt<T>(this IList<T> This, int index)
+	{
+		if (This == null || This.Count == 0)
+			return default(T);
+		return This[index < 0 ? 0 : (index >= This.Count ? This.Count - 1 : index)];
+	}
+
+	/// <summary>Whether any element matches; a null list holds none.</summary>
+	public static bool Contains<T>(this IList<T> This, Predicate<T> match)
+	{
+		if (This == null)
+			return false;
+		for (int i = 0; i < This.Count; i++)
+			if (match(This[i]))
+				return true;
+		return false;
+	}
+
 	/// <summary>
 	/// A random valid index; 0 for an empty list.
 	/// </summary>

@@ -38,6 +38,11 @@ public static class TinyObjectPooling
     /// Gets available clone from pool (if there are any)
     /// Retains spawned clone name to track name per instance and allow caching
     /// </summary>
+    public static T Spawn<T>(T prefab, Vector3 pos) where T : Component
+    {
+        return Spawn(prefab, pos, Quaternion.identity);
+    }
+
     public static T Spawn<T>(T prefab, Vector3 pos, Quaternion rot) where T : Component
     {
         // The lookup key is the prefab's name. Clones made here are renamed to that same name, so

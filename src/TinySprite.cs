@@ -20,6 +20,11 @@ public class TinySprite
 
     public UIWidget widget;
     public Color originalColor = Color.white;
+    /// <summary>How far the widget is tinted towards the highlight colour (0 to 1); Apply shows it.</summary>
+    public float highlightAmount;
+    /// <summary>Whether the widget is drawn cut to a circle.</summary>
+    public bool circleMask;
+    Color _highlightColor = Color.white;
     Coroutine _highlightCR;
     bool _grey;
 
@@ -32,7 +37,7 @@ public class TinySprite
         }
     }
 
-    public static TinySprite[] Init(UIWidget[] widgets)
+    public static TinySprite[] Init(params UIWidget[] widgets)
     {
         var sprites = new TinySprite[widgets.Length];
         for (int i = 0; i < widgets.Length; i++)
@@ -74,15 +79,29 @@ public class TinySprite
         {
             float p = Mathf.Clamp01(t / time);
             float amount = curve != null && curve.length > 0 ? curve.Evaluate(p) : 1f - Mathf.Abs(p * 2f - 1f);
-            widget.color = Color.Lerp(BaseColor, color, amount * highlightMax);
+            _highlightColor = color;
+            highlightAmount = amount * highlightMax;
+            Apply();
             t += Time.unscaledDeltaTime;
             yield return null;
         }
+        highlightAmount = 0f;
+        Apply();
+        _highlightCR = null;
+    }
+
+    /// <summary>Shows the widget at its own colour tinted by highlightAmount.</summary>
+    public void Apply()
+    {
         if (widget != null)
         {
-            widget.color = BaseColor;
+            widget.color = Color.Lerp(BaseColor, _highlightColor, highlightAmount);
         }
-        _highlightCR = null;
+    }
+
+    public void UseCircleMask(bool use)
+    {
+        circleMask = use;
     }
 
     public void ClearHighlight()
@@ -92,10 +111,8 @@ public class TinySprite
             MonoBehaviorUtility.StopCR(_highlightCR);
             _highlightCR = null;
         }
-        if (widget != null)
-        {
-            widget.color = BaseColor;
-        }
+        highlightAmount = 0f;
+        Apply();
     }
 
     public void UseGreyScale(bool grey)

@@ -19,6 +19,16 @@ public static class TinyTransformExtensions
 		This.localPosition = p;
 	}
 
+	/// <summary>
+	/// The local y this transform would take (in its parent's space) to stand level with the other
+	/// transform's world position.
+	/// </summary>
+	public static float LocalYRelativeTo(this Transform This, Transform other)
+	{
+		Transform parent = This.parent;
+		return parent == null ? other.position.y : parent.InverseTransformPoint(other.position).y;
+	}
+
 	public static void SetLocalZ(this Transform This, float z)
 	{
 		var p = This.localPosition;

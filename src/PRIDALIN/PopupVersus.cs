@@ -1173,7 +1173,7 @@ namespace PRIDALIN {
         if (_voiceClickTime <= 0f) {
           _voiceClickTime = VOICECLICKTIME;
           var d = TinyDefinition.LookupDefinition<PrincessDef>(PlayerManager.CurrentPrincessCardDef.typeDefId);
-          d.PlayVoice(makeVoiceTypes.RandElement());
+          d.PlayVoice(makeVoiceTypes.RandomElement());
         }
       }
 

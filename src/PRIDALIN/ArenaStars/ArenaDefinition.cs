@@ -21,6 +21,9 @@ namespace PRIDALIN.ArenaStars
 		public eMusicType musicTrack;
 		public Vector3 cameraBounds;
 		public ArenaSpawnInfo[] spawnInfo = new ArenaSpawnInfo[0];
+		public Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
+		public bool fog;
+		public Color fogColor = Color.gray;
 
 		public string Name
 		{
@@ -35,6 +38,16 @@ namespace PRIDALIN.ArenaStars
 		public string LargeImage
 		{
 			get { return largeImage; }
+		}
+
+		/// <summary>
+		/// Lights the scene for this arena: its ambient light and fog.
+		/// </summary>
+		public void ApplyRenderSettings(Arena arena)
+		{
+			RenderSettings.ambientLight = ambientLight;
+			RenderSettings.fog = fog;
+			RenderSettings.fogColor = fogColor;
 		}
 
 		public override List<string> ErrorCheck()

@@ -255,7 +255,7 @@ namespace PRIDALIN.ArenaStars
 		{
 			if (spawnedInEffect != null)
 			{
-				Destroy(spawnedInEffect);
+				UnityEngine.Object.Destroy(spawnedInEffect);
 			}
 			Destroy();
 		}

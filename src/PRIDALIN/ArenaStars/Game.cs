@@ -828,7 +828,7 @@ namespace PRIDALIN.ArenaStars
 				// Entering overtime resets stateTime, so the stateTime comparison for direct
 				// updates starts again from 0.
 				stateTime = 0f;
-				TinyAudio.PlayMusic((int)eMusicType.Overtime, true, 0.5f, true, 1f);
+				TinyAudio.PlayMusic((int)eMusicType.MusicOvertime, true, 0.5f, true, 1f);
 				break;
 			case eGameState.PostMatch: //The match has ended, show results, and play again button
 				UpdatePlayerData(gameUpdate);//Call once more to get stats
@@ -920,7 +920,7 @@ namespace PRIDALIN.ArenaStars
 			}
 			else
 			{
-				endMusic = results.WinningTeam == _myTeamId ? eMusicType.VictoryLoop : eMusicType.DefeatLoop;
+				endMusic = results.WinningTeam == _myTeamId ? eMusicType.MusicVictoryLoopActual : eMusicType.DefeatLoop;
 			}
 
 			if (endMusic == eMusicType.VictoryFanFare)
@@ -958,8 +958,8 @@ namespace PRIDALIN.ArenaStars
 		{
 			LastKOData lastKO = gameDef.lastKOData;
 			OverlayElementType overlayMask = ScreenOverlay.currentMask;
-			overlayMask &= ~OverlayElementType.HideHPBars;
-			overlayMask &= ~OverlayElementType.HideProfilePics;
+			overlayMask &= ~OverlayElementType.leftInfo;
+			overlayMask &= ~OverlayElementType.rightInfo;
 			GAME.ShowOverlayBits(overlayMask);
 			Time.timeScale = lastKO.slowMoTimeScale;
 		}
@@ -1055,7 +1055,7 @@ namespace PRIDALIN.ArenaStars
 			}
 			else
 			{
-				endMusic = results.WinningTeam == _myTeamId ? eMusicType.VictoryLoop : eMusicType.DefeatLoop;
+				endMusic = results.WinningTeam == _myTeamId ? eMusicType.MusicVictoryLoopActual : eMusicType.DefeatLoop;
 			}
 
 			if (endMusic == eMusicType.VictoryFanFare)
@@ -1143,7 +1143,7 @@ namespace PRIDALIN.ArenaStars
 
 		private void DoCreateUnits(MatchUpdate matchUpdate)
 		{
-			if (!matchUpdate.creationUnits.IsEmpty())
+			if (!matchUpdate.creationUnits.IsNullOrEmpty())
 			{
 				foreach (MatchUpdate.Unit qUpd in matchUpdate.creationUnits)
 				{
@@ -1159,7 +1159,7 @@ namespace PRIDALIN.ArenaStars
 				}
 				matchUpdate.creationUnits.Clear();
 			}
-			if (!matchUpdate.creationProjectiles.IsEmpty())
+			if (!matchUpdate.creationProjectiles.IsNullOrEmpty())
 			{
 				foreach (MatchUpdate.Projectile qProj in matchUpdate.creationProjectiles)
 				{

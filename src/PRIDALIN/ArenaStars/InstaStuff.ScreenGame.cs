@@ -891,8 +891,8 @@ namespace PRIDALIN.ArenaStars {
 			// A full bar turns the label yellow; a dead engine overrides this with red once the
 			// grace wait is over.
 			bool canSummonPrincess = currentMana >= maxMana;
-			eLabelColorType manaColor = canSummonPrincess ? eLabelColorType.Yellow : eLabelColorType.White;
-			eLabelStrokeType manaStroke = canSummonPrincess ? eLabelStrokeType.Dark_Yellow : eLabelStrokeType.Black;
+			eLabelColorType manaColor = canSummonPrincess ? eLabelColorType.MaxManaColor : eLabelColorType.White;
+			eLabelStrokeType manaStroke = canSummonPrincess ? eLabelStrokeType.Orange : eLabelStrokeType.Black;
 			if (ourEngineDied && handlingEngineDeathWait <= 0) {
 				manaColor = eLabelColorType.Red;
 				manaStroke = eLabelStrokeType.Black;
@@ -1076,11 +1076,11 @@ namespace PRIDALIN.ArenaStars {
 		}
 
 		/// <summary>
-		/// Only Disconnect and Reconnect_Established change the reconnect panel; other events leave
+		/// Only Disconnect and Connect (a reconnect established) change the reconnect panel; other events leave
 		/// it as it is.
 		/// </summary>
 		private void OnServerEvent(eServerConnectionEvent e, ConnectionState state) {
-			if (e == eServerConnectionEvent.Reconnect_Established) {
+			if (e == eServerConnectionEvent.Connect) {
 				ScreenOverlay.instance.ReconnectContainer_Transform.gameObject.SetActive(false);
 			} else if (e == eServerConnectionEvent.Disconnect) {
 				ScreenOverlay.instance.ReconnectContainer_Transform.gameObject.SetActive(true);

@@ -14,5 +14,7 @@ namespace PRIDALIN.ArenaStars
 		public float zoomInPauseTime = 1f;
 		public float losingTeamDeathDelay = 0.5f;
 		public float zoomOutTime = 0.5f;
+		/// <summary>The time scale the battle runs at through the last knock-out.</summary>
+		public float slowMoTimeScale = 0.3f;
 	}
 }

@@ -283,7 +283,7 @@ namespace PRIDALIN.ArenaStars {
             // from skipping a whole conversation: _canSkipTimer stops each new line from being
             // finished right away, and _buttonsFinishedShowing stops the dialog from moving on
             // until EndCR has faded a button in.
-            if(state == eState.Active && hasFocus && Input.GetMouseButton(0)) {
+            if(state == State.Active && hasFocus && Input.GetMouseButton(0)) {
                 ScreenTapped();
             }
         }
@@ -354,7 +354,7 @@ namespace PRIDALIN.ArenaStars {
             // The character talks while the line types. A voice callout plays when the line has
             // one; otherwise a generic emote sound plays.
             Character_SkeletonAnimation.AnimationState.SetAnimation(0, "Talk", true);
-            if(data.voiceCallout != eVoiceType.None) {
+            if(data.voiceCallout != eSoundFXType.None) {
                 Game.PlayVoice(data.voiceCallout);
             } else {
                 Game.PlaySound(eSoundFXType.ArenaMasterEmote);

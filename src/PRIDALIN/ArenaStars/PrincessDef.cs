@@ -20,6 +20,16 @@ namespace PRIDALIN.ArenaStars
 			get { return UnitType.Princess; }
 		}
 
+		/// <summary>
+		/// Plays one of the five voice lines of the trigger's bank, picked at random. The banks of
+		/// eSoundFXType follow PrincessVoiceType's order from OnKO_0 (10000), a hundred apart.
+		/// </summary>
+		public float PlayVoice(PrincessVoiceType type)
+		{
+			int soundType = (int)eSoundFXType.OnKO_0 + 100 * (int)type + UnityEngine.Random.Range(0, 5);
+			return TinyAudio.PlaySound(TinyAudio.LookupVoice, soundType);
+		}
+
 		public override List<string> ErrorCheck()
 		{
 			var errors = base.ErrorCheck();

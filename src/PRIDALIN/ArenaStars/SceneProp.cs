@@ -81,7 +81,7 @@ namespace PRIDALIN.ArenaStars
     public static int brightness = Shader.PropertyToID("_Brightness");
     public static int tint = Shader.PropertyToID("_Color");
 
-    public Coroutine Show(bool currentStatus, float fadeTime = 0.3f)
+    public Coroutine Show(bool currentStatus = true, float fadeTime = 0.3f)
     {
       // The shadow toggles at once, while the skeleton fades over fadeTime.
       this.ShadowPlane_Prefab_MeshRenderer.enabled = currentStatus;
