@@ -31,17 +31,6 @@ public static class TinyListExtensions
 		}
 	}
 
-	/// <summary>
-	/// The element at the index brought into the list's range: below 0 gives the first, past the
-	/// end the last; default for an empty list.
-	/// </summary>
-	public static T GetValueClampedAt<T>(this IList<T> This, int index)
-	{
-		if (This.Count == 0)
-			return default(T);
-		return This[index < 0 ? 0 : (index >= This.Count ? This.Count - 1 : index)];
-	}
-
 	/// <summary>The first element that matches, or default when none does.</summary>
 	public static T FindElement<T>(this IList<T> This, Func<T, bool> match)
 	{
@@ -73,6 +62,25 @@ public static class TinyListExtensions
 		T first = This[0];
 		This.RemoveAt(0);
 		return first;
+	}
+
+	/// <summary>The element at the index held inside the list's range; default when the list is empty.</summary>
+	public static T GetValueClampedAt<T>(this IList<T> This, int index)
+	{
+		if (This == null || This.Count == 0)
+			return default(T);
+		return This[index < 0 ? 0 : (index >= This.Count ? This.Count - 1 : index)];
+	}
+
+	/// <summary>Whether any element matches; a null list holds none.</summary>
+	public static bool Contains<T>(this IList<T> This, Predicate<T> match)
+	{
+		if (This == null)
+			return false;
+		for (int i = 0; i < This.Count; i++)
+			if (match(This[i]))
+				return true;
+		return false;
 	}
 
 	/// <summary>
