@@ -25,6 +25,15 @@ namespace PRIDALIN.ArenaStars
 		overtime = 1 << 10,
 		KOContainers = 1 << 11,
 		arenaContainer = 1 << 12,
-		bountiesContainer = 1 << 13
+		bountiesContainer = 1 << 13,
+		/// <summary>
+		/// The battle HUD's two info panels, which hold the princess and engine HP bars; taken out
+		/// of a mask to hide the bars.
+		/// </summary>
+		HideHPBars = leftInfo | rightInfo,
+		/// <summary>
+		/// The tab with the player's profile picture; taken out of a mask to hide it.
+		/// </summary>
+		HideProfilePics = playerProfileTab
 	}
 }

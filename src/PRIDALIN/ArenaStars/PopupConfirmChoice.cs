@@ -303,11 +303,11 @@ namespace PRIDALIN.ArenaStars
 			{
 				if (_content.removeBackButtonMask)
 				{
-					prevMask = prevMask & ~OverlayElementType.BackButton;
+					prevMask = prevMask & ~OverlayElementType.backButton;
 				}
 				if (_content.removeProfileMask)
 				{
-					prevMask = prevMask & ~OverlayElementType.Profile;
+					prevMask = prevMask & ~OverlayElementType.playerProfileTab;
 				}
 			}
 			GAME.ShowOverlayBits(prevMask);
