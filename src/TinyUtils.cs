@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 
 /// <summary>
@@ -8,27 +9,29 @@ using UnityEngine;
 public static class TinyUtils
 {
 	/// <summary>
-	/// Writes the object as encrypted XML, replacing any file at the path.
+	/// Writes the object in binary form (TinyMiscExtensions.ToByteArray), replacing any file at
+	/// the path. Every type in the object must be serializable.
 	/// </summary>
 	public static void SaveDataFile<T>(string path, T data)
 	{
-		TinyXML.SaveXMLAs<T>(data, path, true);
+		File.WriteAllBytes(path, TinyMiscExtensions.ToByteArray(data));
 	}
 
 	/// <summary>
-	/// Reads an object written by SaveDataFile. The file stays encrypted on disk. A missing or
-	/// unreadable file gives null, with an error logged when logErrors is set.
+	/// Reads an object written by SaveDataFile. A missing or unreadable file gives null, with an
+	/// error logged when logErrors is set.
 	/// </summary>
-	public static T LoadDataFile<T>(string path, bool logErrors = true) where T : class, new()
+	public static T LoadDataFile<T>(string path, bool logErrors = true) where T : class
 	{
 		if (!File.Exists(path))
 			return null;
 
 		try
 		{
-			T data = TinyXML.LoadXMLAs<T>(path, true);
-			TinyXML.EncryptXML(path);
-			return data;
+			using (FileStream stream = File.OpenRead(path))
+			{
+				return new BinaryFormatter().Deserialize(stream) as T;
+			}
 		}
 		catch (Exception e)
 		{

@@ -21,6 +21,7 @@ namespace Tests
         [TS_Ignore] public int ignored;
     }
 
+    [System.Serializable]
     public class SaveFile
     {
         public int gold;
@@ -49,33 +50,39 @@ namespace Tests
         }
 
         [Fact]
-        public void DataFileIsSavedEncryptedAndReadBackAgain()
+        public void DataFileIsSavedAndReadBackAgain()
         {
-            string path = Path.Combine(Application.persistentDataPath, "core-test-save.xml");
+            string path = Path.Combine(Application.persistentDataPath, "core-test-save.dat");
             var save = new SaveFile { gold = 250, playerName = "Ann <&>", cards = { 3, 7 } };
 
             TinyUtils.SaveDataFile(path, save);
-            string onDisk = File.ReadAllText(path);
-            Assert.DoesNotContain("playerName", onDisk);
+            var loaded = TinyUtils.LoadDataFile<SaveFile>(path);
 
-            for (int i = 0; i < 2; i++)
-            {
-                var loaded = TinyUtils.LoadDataFile<SaveFile>(path);
-                Assert.Equal(250, loaded.gold);
-                Assert.Equal("Ann <&>", loaded.playerName);
-                Assert.Equal(new[] { 3, 7 }, loaded.cards);
-            }
+            Assert.Equal(250, loaded.gold);
+            Assert.Equal("Ann <&>", loaded.playerName);
+            Assert.Equal(new[] { 3, 7 }, loaded.cards);
+        }
+
+        [Fact]
+        public void EncryptedXmlIsUnreadableOnDiskAndLoadsBack()
+        {
+            string path = Path.Combine(Application.persistentDataPath, "core-test-save.xml");
+            TinyXML.SaveXMLAs(new SaveFile { gold = 9, playerName = "Bo" }, path, true);
             Assert.DoesNotContain("playerName", File.ReadAllText(path));
+
+            var loaded = TinyXML.LoadXMLAs<SaveFile>(path, true);
+            Assert.Equal(9, loaded.gold);
+            Assert.Equal("Bo", loaded.playerName);
         }
 
         [Fact]
         public void MissingOrDamagedDataFileGivesNull()
         {
-            string path = Path.Combine(Application.persistentDataPath, "core-test-damaged.xml");
+            string path = Path.Combine(Application.persistentDataPath, "core-test-damaged.dat");
             File.Delete(path);
             Assert.Null(TinyUtils.LoadDataFile<SaveFile>(path, false));
 
-            File.WriteAllText(path, "not an encrypted file");
+            File.WriteAllText(path, "not a data file");
             Assert.Null(TinyUtils.LoadDataFile<SaveFile>(path, false));
         }
     }

@@ -84,6 +84,7 @@ namespace UnityEngine
         internal Component AttachCreated(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
+            if (c is MonoBehaviour) InitSerializedFields(c);
             c.Bind(this);
             ComponentList.Add(c);
             return c;

@@ -111,6 +111,31 @@ namespace UnityEngine
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
 
+        /// <summary>
+        /// Fills the serialized fields left null as the engine's serializer does for a new object:
+        /// arrays and lists empty, strings empty, serializable classes new (a few levels deep).
+        /// </summary>
+        internal static void InitSerializedFields(object target, int depth = 0)
+        {
+            if (depth > 6) return;
+            foreach (var f in AllFields(target.GetType()))
+            {
+                if (!IsSerializedField(f) || f.GetValue(target) != null) continue;
+                var t = f.FieldType;
+                object value = null;
+                if (t == typeof(string)) value = string.Empty;
+                else if (t.IsArray && t.GetArrayRank() == 1) value = Array.CreateInstance(t.GetElementType(), 0);
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(t);
+                else if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t)
+                    && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null && t != target.GetType())
+                {
+                    value = Activator.CreateInstance(t);
+                    InitSerializedFields(value, depth + 1);
+                }
+                if (value != null) f.SetValue(target, value);
+            }
+        }
+
         static IEnumerable<FieldInfo> AllFields(Type t)
         {
             for (; t != null && t != typeof(Object); t = t.BaseType)
