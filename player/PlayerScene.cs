@@ -1,4 +1,5 @@
 // The host's part: the objects the game's scene holds, built as the engine would load them.
+using System;
 using System.Collections.Generic;
 using PRIDALIN.ArenaStars;
 using UnityEngine;
@@ -35,9 +36,31 @@ public static class PlayerScene
         arena.projectilePrefab = Resources.Load<ProjectileAvatar>("Prefabs/ProjectileAvatar");
         arena.propPrefab = Resources.Load<PropAvatar>("Prefabs/PropAvatar");
         arena.arenaPrefab = Resources.Load<Arena>("Prefabs/Arena");
-        arena.gameDef = Resources.Load<GameDef>("GameDef");
+        arena.gameDef = BuildGameDef();
         root.SetActive(true);
         return arena;
+    }
+
+    /// <summary>
+    /// The game definition asset with its references to other assets: the UI atlas, the loading
+    /// music, and an effect prefab for each effect and particle type (blank placeholders).
+    /// </summary>
+    static GameDef BuildGameDef()
+    {
+        var def = Resources.Load<GameDef>("GameDef");
+        def.uiAtlas = Resources.Load<UIAtlas>("Atlases/UIAtlas");
+        def.loadingMusic = Resources.Load<AudioClip>("Audio/LoadingMusic");
+        def.tracerPrefab = Resources.Load<TracerEffect>("Effects/TracerEffect");
+        var effect = Resources.Load<PrefabEffect>("Effects/PrefabEffect");
+        var effects = new List<PrefabEffects>();
+        foreach (ePrefabEffectType type in Enum.GetValues(typeof(ePrefabEffectType)))
+            effects.Add(new PrefabEffects { type = type, prefab = effect });
+        def.prefabEffects = effects.ToArray();
+        var particles = new List<ParticleSystemLookupEntry>();
+        foreach (eParticleSystemType type in Enum.GetValues(typeof(eParticleSystemType)))
+            particles.Add(new ParticleSystemLookupEntry { type = type, particleSystemPrefab = Resources.Load<ParticleSystem>("Effects/ParticleSystem").gameObject });
+        def.particleSystems = particles.ToArray();
+        return def;
     }
 
     /// <summary>"host:port" entries separated by commas.</summary>

@@ -1,5 +1,5 @@
 // The start: builds the scene and runs the engine stand-in's frame loop, taking typed commands
-// on standard input: tap NAME, wait SECONDS, show, back, quit.
+// on standard input: tap NAME, type NAME TEXT, wait SECONDS, show, back, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -46,6 +46,10 @@ public static class Program
                 case "tap":
                     Console.WriteLine(parts.Length > 1 && UICamera.Tap(parts[1]) ? "tapped " + parts[1] : "nothing to tap: " + command);
                     break;
+                case "type":
+                    var field = parts.Length > 1 ? parts[1].Split(' ', 2) : new string[0];
+                    Console.WriteLine(field.Length == 2 && UICamera.Type(field[0], field[1]) ? "typed into " + field[0] : "nothing to type into: " + command);
+                    break;
                 case "wait":
                     waitUntil = now + (parts.Length > 1 && double.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var s) ? s : 1);
                     break;
@@ -60,7 +64,7 @@ public static class Program
                 case "":
                     break;
                 default:
-                    Console.WriteLine("commands: tap NAME, wait SECONDS, show, back, quit");
+                    Console.WriteLine("commands: tap NAME, type NAME TEXT, wait SECONDS, show, back, quit");
                     break;
             }
         }

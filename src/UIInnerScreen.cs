@@ -2,17 +2,19 @@ using UnityEngine;
 
 /// <summary>
 /// One page of the main screen (home, team, events, guild). The main screen owns it and calls
-/// Init once, Tick every frame, OnCentered when its page comes to rest in the middle and
-/// OnLanguageChanged after a language switch.
+/// Init, Tick every frame once the page is initialized, OnCentered when its page comes to rest in
+/// the middle and OnLanguageChanged after a language switch.
 /// </summary>
 public class UIInnerScreen : MonoBehaviour
 {
+    /// <summary>
+    /// Set by the page itself at the end of its first Init, which it reads to do first-time setup.
+    /// </summary>
     [System.NonSerialized]
     public bool initialized;
 
     public virtual void Init()
     {
-        initialized = true;
     }
 
     public virtual void Tick(float dt)

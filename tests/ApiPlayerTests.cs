@@ -16,7 +16,7 @@ public class ApiPlayerTests : ApiTestBase
 		var created = JsonUtility.FromJson<EditorCreateAccountResponse>(Send("editor/createPlayer",
 			new EditorCreateAccountRequest { guid = guid, name = "Tester", settings = new ArenaStarPlayerSettings() }));
 		Assert.False(created.alreadyExists);
-		Assert.Null(created.nameErrorToken);
+		Assert.True(string.IsNullOrEmpty(created.nameErrorToken));
 		Assert.Equal(guid, created.guid);
 
 		var login = JsonUtility.FromJson<EditorLoadPlayerResponse>(Send("editor/login", new EditorLoadPlayerRequest { guid = guid }));

@@ -241,7 +241,7 @@ namespace PRIDALIN.ArenaStars {
             // routes.
             EnterNameInputBacking_UIInput.characterLimit = DefManager.globalGameDefs.maxNameLength;
             EnterNameInputBacking_UIInput.onValidate += OnValidateInput;
-            _validCharacters              = new Regex(@"[A-Za-z0-9\.\_\- \(\)]+");
+            _validCharacters              = new Regex(@"[A-Za-z0-9\._\- \(\)]+");
 
             // The off-screen test button triggers the same path as a real tap on the screen.
             OffscreenAutomatedTestButton_TinyButton.clickCallback = ScreenTapped;

@@ -46,6 +46,25 @@ namespace PRIDALIN.ArenaStars
 			_inScriptedBattle = true;
 			Instance = new TutorialManager();
 			UpdateScriptedBattleStep("scripted battle started");
+			MonoBehaviorUtility.StartCR(ScriptedBattleCR());
+		}
+
+		/// <summary>
+		/// The new player's first steps: the guide's greeting, then the name entry that creates the
+		/// account, then the main screen.
+		/// </summary>
+		static IEnumerator ScriptedBattleCR()
+		{
+			var greeting = new List<DialogData> { new DialogData("tutorial_intro_0"), new DialogData("tutorial_intro_1") };
+			yield return WaitForDialogCR(greeting, false);
+			UpdateScriptedBattleStep("greeting read");
+
+			var naming = new List<DialogData> { new DialogData("tutorial_name_0") };
+			yield return WaitForDialogCR(naming, true);
+			UpdateScriptedBattleStep("account created");
+
+			EndTutorials();
+			ArenaStars.instance.ShowMainScreen(eMainSelectionType.Home);
 		}
 
 		public static void StartFirstChestOpening()

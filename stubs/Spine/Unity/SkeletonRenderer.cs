@@ -4,8 +4,9 @@ using UnityEngine;
 
 namespace Spine.Unity {
 	/// <summary>
-	/// Initialize builds the skeleton from skeletonDataAsset (none without an asset), flipped as
-	/// initialFlipX says. Nothing is drawn: LateUpdate builds no mesh.
+	/// Initialize builds the skeleton from skeletonDataAsset, flipped as initialFlipX says. A
+	/// renderer without an asset (its art is not here) gets a blank one, whose animations are made
+	/// as they are asked for. Nothing is drawn: LateUpdate builds no mesh.
 	/// </summary>
 	public class SkeletonRenderer : MonoBehaviour, ISkeletonComponent, IHasSkeletonDataAsset {
 		public SkeletonDataAsset skeletonDataAsset;
@@ -29,7 +30,7 @@ namespace Spine.Unity {
 			ClearState();
 			valid = false;
 			skeleton = null;
-			if (skeletonDataAsset == null) return;
+			if (skeletonDataAsset == null) skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
 			SkeletonData data = skeletonDataAsset.GetSkeletonData(false);
 			if (data == null) return;
 			valid = true;

@@ -12,10 +12,17 @@ namespace UnityEngine
     public partial class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-        public static ScriptableObject CreateInstance(Type type)
+        public static ScriptableObject CreateInstance(Type type) { return Create(type, null); }
+
+        /// <summary>
+        /// A new asset of the type, its serialized fields read from the JSON first (as the engine
+        /// loads an asset's data before its Awake and OnEnable run).
+        /// </summary>
+        internal static ScriptableObject Create(Type type, string json)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             InitSerializedFields(so);
+            if (json != null) JsonUtility.FromJsonOverwrite(json, so);
             so.name = type.Name;
             var awake = type.GetMethod("Awake", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             awake?.Invoke(so, null);
@@ -38,8 +45,9 @@ namespace UnityEngine
 
     /// <summary>
     /// Assets by path: what the host registered, else a file under the resources folder
-    /// (UNITY_RESOURCES_PATH) for a TextAsset, else what a resolver builds (a component's prefab,
-    /// a blank placeholder for missing art).
+    /// (UNITY_RESOURCES_PATH, else Resources beside the program) for a TextAsset, or its data as
+    /// JSON for a ScriptableObject, else what a resolver builds (a component's prefab, a blank
+    /// placeholder for missing art).
     /// </summary>
     public static partial class Resources
     {
@@ -55,15 +63,21 @@ namespace UnityEngine
         public static Object Load(string path, Type type)
         {
             if (registered.TryGetValue(path, out var asset) && type.IsInstanceOfType(asset)) return asset;
+            var root = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
+            if (string.IsNullOrEmpty(root)) root = Path.Combine(AppContext.BaseDirectory, "Resources");
             if (type == typeof(TextAsset) || type == typeof(Object))
             {
-                var root = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
-                if (!string.IsNullOrEmpty(root))
-                    foreach (var ext in new[] { ".txt", ".json", ".xml", ".bytes", ".csv", "" })
-                    {
-                        var file = Path.Combine(root, path + ext);
-                        if (File.Exists(file)) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
-                    }
+                foreach (var ext in new[] { ".txt", ".json", ".xml", ".bytes", ".csv", "" })
+                {
+                    var file = Path.Combine(root, path + ext);
+                    if (File.Exists(file)) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+                }
+            }
+            else if (typeof(ScriptableObject).IsAssignableFrom(type) && File.Exists(Path.Combine(root, path + ".json")))
+            {
+                var loaded = ScriptableObject.Create(type, File.ReadAllText(Path.Combine(root, path + ".json")));
+                registered[path] = loaded;
+                return loaded;
             }
             foreach (var resolve in resolvers)
             {
@@ -135,7 +149,10 @@ namespace UnityEngine
         public static object FromJson(string json, Type type)
         {
             if (string.IsNullOrEmpty(json)) return null;
-            return JsonSerializer.Deserialize(json, type, compact);
+            var result = JsonSerializer.Deserialize(json, type, compact);
+            // As the engine's serializer does, nothing serialized comes back null.
+            if (result != null) Object.InitSerializedFields(result, 0, true);
+            return result;
         }
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {

@@ -29,7 +29,11 @@ namespace UnityEngine
             var methods = Find(target.GetType(), name);
             if (methods.Length == 0) return false;
             try { Call(target, methods, value); }
-            catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogError(name + " of " + target.GetType().Name + " on '" + (target.gameObject != null ? target.gameObject.name : "?") + "' threw:");
+                Debug.LogException(e.InnerException ?? e);
+            }
             return true;
         }
 

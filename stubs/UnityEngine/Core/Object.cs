@@ -115,12 +115,18 @@ namespace UnityEngine
         /// Fills the serialized fields left null as the engine's serializer does for a new object:
         /// arrays and lists empty, strings empty, serializable classes new (a few levels deep).
         /// </summary>
-        internal static void InitSerializedFields(object target, int depth = 0)
+        internal static void InitSerializedFields(object target, int depth = 0, bool intoValues = false)
         {
             if (depth > 6) return;
             foreach (var f in AllFields(target.GetType()))
             {
-                if (!IsSerializedField(f) || f.GetValue(target) != null) continue;
+                if (!IsSerializedField(f)) continue;
+                var current = f.GetValue(target);
+                if (current != null)
+                {
+                    if (intoValues) InitSerializedValue(current, depth + 1);
+                    continue;
+                }
                 var t = f.FieldType;
                 object value = null;
                 if (t == typeof(string)) value = string.Empty;
@@ -134,6 +140,21 @@ namespace UnityEngine
                 }
                 if (value != null) f.SetValue(target, value);
             }
+        }
+
+        /// <summary>Fills what a deserialized value left null, through its fields, arrays and lists.</summary>
+        internal static void InitSerializedValue(object value, int depth)
+        {
+            if (value == null || value is string || value is Object || depth > 6) return;
+            var t = value.GetType();
+            if (t.IsPrimitive || t.IsEnum) return;
+            if (value is IList list)
+            {
+                foreach (var item in list) InitSerializedValue(item, depth + 1);
+                return;
+            }
+            if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t))
+                InitSerializedFields(value, depth, true);
         }
 
         static IEnumerable<FieldInfo> AllFields(Type t)

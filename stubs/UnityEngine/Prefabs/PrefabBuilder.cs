@@ -130,7 +130,8 @@ namespace UnityEngine
                 string childName = KeyChild(f);
                 bool serialized = Object.IsSerializedField(f) && (typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(GameObject));
                 if (childName == null && !serialized) continue;
-                if (childName == null) childName = f.Name;
+                // A component that binds keys of its own needs the name its own root key gives it.
+                if (childName == null) childName = (typeof(Component).IsAssignableFrom(f.FieldType) ? RootName(f.FieldType) : null) ?? f.Name;
                 var target = childName == root.name ? root : Child(root, childName);
                 Object bound = target;
                 if (f.FieldType != typeof(GameObject))

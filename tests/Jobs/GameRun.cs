@@ -1,0 +1,94 @@
+using System;
+using System.IO;
+using System.Reflection;
+using PRIDALIN.ArenaStars;
+using UnityEngine;
+
+namespace Tests.Jobs
+{
+    /// <summary>
+    /// The program as the player starts it: the game server stand-in (API and match server) on
+    /// free loopback ports, then the scene with the ArenaStars object, run frame by frame. Taps go
+    /// through UICamera as the host's do.
+    /// </summary>
+    public sealed class GameRun : IDisposable
+    {
+        public readonly GameServer.ApiServer api;
+        public readonly GameServer.MatchServer match;
+        public readonly string dataFolder;
+        public ArenaStars arena;
+
+        public GameRun(string dataFolder = null)
+        {
+            this.dataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "arena-job-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(this.dataFolder);
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", this.dataFolder);
+
+            var options = new GameServer.ServerOptions { port = 0, defsFolder = GameServer.Program.FindDefs(), seed = 3, startingHardCurrency = 500, startingSoftCurrency = 1000 };
+            options.matchServers.Add(new GameServer.ServerSettingsDto { serverAddress = "127.0.0.1", serverPort = 0 });
+            api = new GameServer.ApiServer(options);
+            api.Start();
+            match = new GameServer.MatchServer(api.state, options.defsFolder, new GameServer.MatchOptions { port = 0, speed = 8f, botWaitSeconds = 0.5f });
+            match.Start();
+            options.matchServers[0].serverPort = (ushort)match.Port;
+            Environment.SetEnvironmentVariable("ARENA_API_URL", api.Url);
+        }
+
+        /// <summary>Builds the scene afresh (a restart of the app keeps the data folder).</summary>
+        public void Start()
+        {
+            EngineLoop.ResetScene();
+            arena = PlayerScene.Build(PlayerScene.ParseServers("127.0.0.1:" + match.Port));
+        }
+
+        /// <summary>Frames of 1/30 s, with a short real pause for the network, until the condition holds.</summary>
+        public bool RunUntil(Func<bool> condition, float seconds = 60f)
+        {
+            return EngineLoop.RunUntil(condition, (int)(seconds * 30), 1f / 30f, 2);
+        }
+
+        public void Run(float seconds)
+        {
+            RunUntil(() => false, seconds);
+        }
+
+        /// <summary>Taps the named object once it is there and can be tapped; false if it never is.</summary>
+        public bool Tap(string name, float seconds = 20f)
+        {
+            if (!RunUntil(() => UICamera.Tap(name), seconds)) return false;
+            return true;
+        }
+
+        public static bool Showing<T>() where T : UIBase { return TinyUI.IsShowingUI<T>(); }
+
+        /// <summary>A new player's first launch: language choice, the guide, the name entry, the main screen.</summary>
+        public void StartNewPlayer(string name = "Tester")
+        {
+            Start();
+            while (RunUntil(() => ScreenMain.instance != null && ScreenMain.instance.gameObject.activeInHierarchy
+                || UICamera.IsTappable("OffscreenAutomatedTestButton") || UICamera.IsTappable("EnterNameButton"), 60f))
+            {
+                if (ScreenMain.instance != null && ScreenMain.instance.gameObject.activeInHierarchy) return;
+                if (UICamera.IsTappable("EnterNameButton"))
+                {
+                    UICamera.Type("EnterNameLabel", name);
+                    UICamera.Tap("EnterNameButton");
+                    Run(1f);
+                }
+                else
+                {
+                    UICamera.Tap("OffscreenAutomatedTestButton");
+                    Run(0.5f);
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.ResetScene();
+            match.Dispose();
+            api.Dispose();
+            Environment.SetEnvironmentVariable("ARENA_API_URL", null);
+        }
+    }
+}
