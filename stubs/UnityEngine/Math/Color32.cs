@@ -1,3 +1,4 @@
+// Stand-in for the Unity engine (not the engine itself): Color32, computed for real.
 using System;
 using System.Globalization;
 

@@ -1,3 +1,4 @@
+// Stand-in for the Unity engine (not the engine itself): Gradient, computed for real.
 using System;
 using System.Linq;
 

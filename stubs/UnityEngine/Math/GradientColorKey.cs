@@ -1,3 +1,4 @@
+// Stand-in for the Unity engine (not the engine itself): GradientColorKey, computed for real.
 using System;
 
 namespace UnityEngine

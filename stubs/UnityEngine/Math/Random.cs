@@ -1,3 +1,4 @@
+// Stand-in for the Unity engine (not the engine itself): Random, computed for real.
 using System;
 
 namespace UnityEngine

@@ -1,3 +1,4 @@
+// Stand-in for the Unity engine (not the engine itself): Vector4, computed for real.
 using System;
 using System.Text.Json.Serialization;
 using System.Globalization;
