@@ -39,7 +39,9 @@ namespace UnityEngine
         public static string identifier { get { return "com.arena.stars"; } }
         public static int targetFrameRate { get; set; } = 60;
         public static bool runInBackground { get; set; }
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        /// <summary>The device's language: UNITY_SYSTEM_LANGUAGE names it (English by default).</summary>
+        public static SystemLanguage systemLanguage { get; set; } =
+            Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE"), out SystemLanguage l) ? l : SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         /// <summary>URLs the game asked to open; no browser is started.</summary>
