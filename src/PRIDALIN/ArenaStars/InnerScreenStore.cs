@@ -103,6 +103,7 @@ namespace PRIDALIN.ArenaStars
 			SetBGSize();
 			SetTabLabels();
 			RebuildSections();
+			initialized = true;
 		}
 
 		private void SetBGSize()
