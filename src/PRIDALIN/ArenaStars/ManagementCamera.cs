@@ -32,29 +32,15 @@ namespace PRIDALIN.ArenaStars
 
 		/// <summary>
 		/// Glides to where the bounds just fit the view, the camera keeping its rotation. A new call
-		/// replaces a glide under way, and the replaced glide's onDone never runs.
+		/// replaces a glide under way, and the replaced glide's onDone never runs. The glide runs on
+		/// the shared runner, so it goes on (and onDone comes after it) while the main screen that
+		/// holds the camera is put away, as it is under the chest opening.
 		/// </summary>
 		public void CenterOnBounds(Bounds bounds, Action onDone = null)
 		{
-			if (_centerCR != null)
-			{
-				StopCoroutine(_centerCR);
-				_centerCR = null;
-			}
+			MonoBehaviorUtility.StopCR(ref _centerCR);
 			centeringToBounds = true;
-			if (!gameObject.activeInHierarchy)
-			{
-				// A hidden camera jumps straight there.
-				Vector3 pos;
-				float size;
-				FramingFor(bounds, out pos, out size);
-				t.position = pos;
-				if (cam.orthographic) cam.orthographicSize = size;
-				centeringToBounds = false;
-				onDone.SafeInvoke();
-				return;
-			}
-			_centerCR = StartCoroutine(CenterCR(bounds, onDone));
+			_centerCR = MonoBehaviorUtility.StartCR(CenterCR(bounds, onDone));
 		}
 
 		/// <summary>

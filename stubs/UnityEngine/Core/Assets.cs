@@ -21,7 +21,8 @@ namespace UnityEngine
         internal static ScriptableObject Create(Type type, string json)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            InitSerializedFields(so);
+            // Into the values the field initializers made too: the engine leaves no serializable class null.
+            InitSerializedFields(so, 0, true);
             if (json != null) JsonUtility.FromJsonOverwrite(json, so);
             so.name = type.Name;
             var awake = type.GetMethod("Awake", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
