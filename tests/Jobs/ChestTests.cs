@@ -2,47 +2,87 @@ using System.Linq;
 using PRIDALIN.ArenaStars;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests.Jobs
 {
-    /// <summary>Job 3: chests on the home screen.</summary>
+    /// <summary>
+    /// Job 3: the chest slots on the home screen. The starting chest is unlocked (timer on the
+    /// server clock), looked at, sped up with gems and opened to its rewards; with every slot taken
+    /// the play button warns first.
+    /// </summary>
     public class ChestTests
     {
-        readonly ITestOutputHelper output;
-        public ChestTests(ITestOutputHelper output) { this.output = output; }
-
         [Fact]
         public void StartingChestUnlocksSpeedsUpWithGemsAndOpensToItsRewards()
         {
             using (var run = new GameRun())
             {
                 run.StartNewPlayer();
-                var slot = InnerScreenHome.instance.chestSlots[0];
-                Assert.Equal(ChestState.Locked, slot.chest.CurrentState);
-                long chestId = slot.chest.id;
+                var slots = InnerScreenHome.instance.chestSlots;
+                Assert.Equal(ChestState.Locked, slots[0].chest.CurrentState);
+                Assert.Equal("Tap to unlock", slots[0].LockedLabel_UILabel.text);
 
-                UICamera.Tap(slot.chestBorder_Transform.gameObject);
-                Assert.True(run.RunUntil(() => slot.chest != null && slot.chest.CurrentState == ChestState.Unlocking, 10f), "unlock");
+                // Three battle chests wait on the server; the unlock's answer brings them, filling the slots.
                 var account = run.api.state.FindById(PlayerManager.playerData.id);
-                Assert.True(account.data.chests.Single().openedAfterUnixTime > run.api.state.Now);
-                output.WriteLine("time " + slot.UnlockingTimeVal_UILabel.text + " cost " + slot.UnlockingCurrencyLabel_UILabel.text);
+                account.data.chests = account.data.chests.Concat(Enumerable.Range(0, 3).Select(i =>
+                    new GameServer.ChestInst { id = 100 + i, chestDefId = 2, openedAfterUnixTime = -1 })).ToArray();
 
-                UICamera.Tap(slot.chestBorder_Transform.gameObject);
-                Assert.True(run.RunUntil(() => GameRun.Showing<PopupChestInfo>() && PopupChestInfo.instance.BuyButton_TinyButton.clickCallback != null, 10f), "info");
-                int cost = slot.chest.SpeedUpUnlockingGemCost;
-                output.WriteLine("cost " + cost + " label " + PopupChestInfo.instance.CostLabel_UILabel.text);
+                UICamera.Tap(slots[0].chestBorder_Transform.gameObject);
+                Assert.True(run.RunUntil(() => slots[0].chest.CurrentState == ChestState.Unlocking && slots[3].chest != null, 10f));
+                var starting = account.data.chests[0];
+                Assert.Equal(run.api.state.Now + 900, starting.openedAfterUnixTime, 3f);
+                Assert.Matches("^1[45]:[0-5][0-9]$", slots[0].UnlockingTimeVal_UILabel.text);
+
+                // Another chest while one unlocks: its info only.
+                UICamera.Tap(slots[1].chestBorder_Transform.gameObject);
+                Assert.True(run.RunUntil(() => GameRun.Showing<PopupChestInfo>() && PopupChestInfo.instance.closeButton_TinyButton.clickCallback != null, 5f));
+                Assert.Equal("Silver chest", PopupChestInfo.instance.TitleLabel_UILabel.text);
+                Assert.Equal("In progress", PopupChestInfo.instance.TimeLabel_UILabel.text);
+                Assert.True(run.Tap("closeButton"));
+                Assert.True(run.RunUntil(() => !GameRun.Showing<PopupChestInfo>(), 5f));
+                Assert.Equal(-1, account.data.chests[1].openedAfterUnixTime);
+
+                // Every slot taken: play warns first.
+                Assert.True(run.Tap("PlayButton"));
+                Assert.True(run.RunUntil(() => GameRun.Showing<PopupConfirmChoice>(), 5f));
+                Assert.Equal("Chest slots full", Object.FindObjectOfType<PopupConfirmChoice>().titleLabel_UILabel.text);
+                Assert.True(run.Tap("noButton"));
+                Assert.True(run.RunUntil(() => !GameRun.Showing<PopupConfirmChoice>(), 5f));
+                Assert.False(GameRun.Showing<PopupVersus>());
+
+                // The unlocking chest: speed up for gems, then the opening shows its rewards.
+                UICamera.Tap(slots[0].chestBorder_Transform.gameObject);
+                Assert.True(run.RunUntil(() => GameRun.Showing<PopupChestInfo>() && PopupChestInfo.instance.BuyButton_TinyButton.clickCallback != null, 5f));
+                int cost = int.Parse(PopupChestInfo.instance.CostLabel_UILabel.text);
+                Assert.InRange(cost, 1, 10);
+                long soft = account.data.softCurrency;
                 Assert.True(run.Tap("BuyButton"));
-                Assert.True(run.RunUntil(() => GameRun.Showing<ScreenChestUnlock>(), 10f), "unlock screen");
-                System.IO.File.WriteAllText("/tmp/jc-screen.txt", UICamera.DescribeScreen());
-                Assert.Empty(PlayerManager.playerData.chests);
+                Assert.True(run.RunUntil(() => GameRun.Showing<ScreenChestUnlock>(), 10f));
+                Assert.Equal(3, account.data.chests.Length);
+                Assert.Equal(500 - cost, account.data.hardCurrency);
                 Assert.Equal(500 - cost, PlayerManager.HardCurrency);
+                Assert.Equal(account.data.softCurrency, PlayerManager.SoftCurrency);
+                Assert.True(account.data.softCurrency > soft);
+
                 var screen = Object.FindObjectOfType<ScreenChestUnlock>();
-                Assert.True(run.RunUntil(() => { UICamera.Tap("OffscreenAutomatedTestButton"); return screen.finishedTransition; }, 30f), "reveal");
+                Assert.Equal("Wooden chest", screen.nameLabel_UILabel.text);
+                Assert.True(run.RunUntil(() => { UICamera.Tap("OffscreenAutomatedTestButton"); return screen.finishedTransition; }, 30f));
+                Assert.True(screen.currentOnScreenCmps.Count > 0);
                 UICamera.Tap("OffscreenAutomatedTestButton");
-                Assert.True(run.RunUntil(() => !GameRun.Showing<ScreenChestUnlock>(), 10f), "closed");
-                Assert.True(ScreenMain.instance.gameObject.activeInHierarchy);
+                Assert.True(run.RunUntil(() => !GameRun.Showing<ScreenChestUnlock>() && ScreenMain.instance.gameObject.activeInHierarchy, 10f));
+                // The opened chest's slot is empty; the others keep theirs.
+                Assert.Null(slots[0].chest);
+                Assert.True(slots[0].None_Transform.gameObject.activeSelf);
+                Assert.Equal(new long[] { 100, 101, 102 }, slots.Skip(1).Select(s => s.chest.id));
+                WaitForApiIdle(run);
             }
+        }
+
+        /// <summary>The game's requests all answered, so none is cut off when the scene goes.</summary>
+        internal static void WaitForApiIdle(GameRun run)
+        {
+            var current = typeof(TinyApiServer).GetField("_currentRequest", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            Assert.True(run.RunUntil(() => current.GetValue(null) == null, 10f));
         }
     }
 }
