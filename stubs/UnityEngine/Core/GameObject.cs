@@ -84,7 +84,7 @@ namespace UnityEngine
         internal Component AttachCreated(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
-            if (c is MonoBehaviour) InitSerializedFields(c);
+            if (c is MonoBehaviour) InitSerializedFields(c, 0, true);
             c.Bind(this);
             ComponentList.Add(c);
             return c;
