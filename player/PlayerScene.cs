@@ -37,6 +37,8 @@ public static class PlayerScene
         arena.propPrefab = Resources.Load<PropAvatar>("Prefabs/PropAvatar");
         arena.arenaPrefab = Resources.Load<Arena>("Prefabs/Arena");
         arena.gameDef = BuildGameDef();
+        // The fx bundle's particle prefab the battle spawns on each unit's death.
+        Resources.Register("fx/SparklesParticles_Sys", Resources.Load<ParticleSystem>("fx/SparklesParticles_Sys").gameObject);
         root.SetActive(true);
         return arena;
     }

@@ -216,7 +216,6 @@ namespace GameServer
         // ---------------------------------------------------------------- the simulation
         internal void Tick(float dt)
         {
-            stateTime += dt;
             foreach (var u in units) { u.hit = false; u.damageTaken = 0; u.attackerId = -1; }
             foreach (var s in seats) { s.moveFrame = false; s.attackFrame = false; }
             // A disposed projectile went out once, in the update after the tick that disposed it.
@@ -245,6 +244,10 @@ namespace GameServer
                     if (stateTime >= POST_MATCH_SECONDS) { ChangeState(fb.eGameState.Ended); Finished = true; }
                     break;
             }
+            // After the state's step: the first update of a new state already carries time into
+            // it, which the client needs to take that update's units (Game takes a non-match
+            // update only with a state time past its own).
+            stateTime += dt;
         }
 
         void ChangeState(fb.eGameState next)

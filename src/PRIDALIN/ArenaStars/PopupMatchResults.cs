@@ -75,6 +75,9 @@ namespace PRIDALIN.ArenaStars
             {
                 return;
             }
+            // The match's rewards (trophies, a chest, crowns) are fetched while the results show,
+            // so the main screen has them once the popup closes.
+            PlayerDataMediator.CheckMatchResults(null);
             int ourTeam = Game.instance != null ? Game.instance.OurTeamId : 0;
             // A winning team of -1 is a draw.
             if (_results.WinningTeam == -1)

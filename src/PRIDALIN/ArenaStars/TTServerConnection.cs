@@ -286,9 +286,10 @@ namespace PRIDALIN.ArenaStars
 			ENetEvent inEvent = new ENetEvent();
 			while (_clientHost != null && _enet.enet_host_service(_clientHost, inEvent, 1) > 0) 
 			{
-				if (state != null)
+				// The current state: one event can switch it (a match server's disconnect starts the join).
+				if (this.state != null)
 				{
-					state.HandleEvent(inEvent);
+					this.state.HandleEvent(inEvent);
 				}
 
 				inEvent = new ENetEvent();
