@@ -8,37 +8,13 @@ using UnityEngine;
 using Xunit;
 using fb = PRIDALIN.ArenaStars.fb;
 
-// Waits for the battle files (Game, MatchUpdate, ScreenGame, the avatars, ArenaStars, ScreenOverlay)
-// to come into the build together; Tests.csproj leaves this file out until then.
+// Match updates the match server stand-in never sends (props) and exact values on the wire, fed to
+// Game in the scene the program builds (PlayerScene through GameRun, on the main screen).
 public class BattleTests
 {
 	const byte PRINCESS_DEF = 1, ENGINE_DEF = 1, PROJECTILE_DEF = 1, PROP_DEF = 1;
-
-	static string DefsFolder
-	{
-		get
-		{
-			string dir = System.AppContext.BaseDirectory;
-			while (dir != null && !Directory.Exists(Path.Combine(dir, "server", "defs")))
-			{
-				dir = Path.GetDirectoryName(dir);
-			}
-			return Path.Combine(dir, "server", "defs");
-		}
-	}
-
-	/// <summary>
-	/// The definitions as ArenaStars loads them from data.tar.gz, each file under its name less ".json".
-	/// </summary>
-	static void LoadDefs()
-	{
-		var files = new Dictionary<string, string>();
-		foreach (string path in Directory.GetFiles(DefsFolder, "*.json"))
-		{
-			files[Path.GetFileNameWithoutExtension(path)] = File.ReadAllText(path);
-		}
-		typeof(ArenaStars).GetMethod("LoadJSONDefs", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { files });
-	}
+	/// <summary>Our player's id, the account the start made; theirs is the next.</summary>
+	static uint myId;
 
 	/// <summary>
 	/// The room the match server hands out on joining, built with the fb tables: two players, the
@@ -72,7 +48,7 @@ public class BattleTests
 		return NetMultiJoinRoomResponse.GetRootAsNetMultiJoinRoomResponse(builder.DataBuffer);
 	}
 
-	/// <summary>A game update as the match server writes it, read back the way Game reads a packet.</summary>
+	/// <summary>A game update as the match server writes it.</summary>
 	class UpdateWriter
 	{
 		readonly MemoryStream _stream = new MemoryStream();
@@ -137,6 +113,17 @@ public class BattleTests
 			return this;
 		}
 
+		/// <summary>The projectile deaths: each id with where it ended (projectile 1 here, or none).</summary>
+		public UpdateWriter ProjectileDeaths(byte count, Vector3 pos)
+		{
+			_w.Write(count);
+			if (count > 0)
+			{
+				_w.Write((byte)1); Vector(pos);
+			}
+			return this;
+		}
+
 		public UpdateWriter Prop(byte id, byte team, Vector3 pos, bool disposed)
 		{
 			_w.Write(id); _w.Write(team); _w.Write(PROP_DEF); Vector(pos); _w.Write((byte)(disposed ? 1 : 0));
@@ -146,17 +133,23 @@ public class BattleTests
 		public UpdateWriter EndData(int winner, uint kos0, uint kos1)
 		{
 			_w.Write(winner); _w.Write(true); _w.Write(false);
-			_w.Write((byte)0); _w.Write(1u); _w.Write(kos0); _w.Write(winner == 0 ? 30 : -30);
-			_w.Write((byte)1); _w.Write(2u); _w.Write(kos1); _w.Write(winner == 1 ? 30 : -30);
+			_w.Write((byte)0); _w.Write(myId); _w.Write(kos0); _w.Write(winner == 0 ? 30 : -30);
+			_w.Write((byte)1); _w.Write(myId + 1); _w.Write(kos1); _w.Write(winner == 1 ? 30 : -30);
 			return this;
 		}
 
-		public MatchUpdate Build(ushort packetId, eGameState state, float stateTime)
+		/// <summary>The packet as the match server sends it: type, packet id, state and state time, then the body.</summary>
+		public byte[] Build(ushort packetId, eGameState state, float stateTime)
 		{
 			_w.Flush();
-			var update = new MatchUpdate { packetId = packetId, gameState = state, stateTime = stateTime };
-			update.Serialize(new BinaryReader(new MemoryStream(_stream.ToArray())));
-			return update;
+			var packet = new MemoryStream();
+			var header = new BinaryWriter(packet);
+			header.Write((byte)0); // PACKET_TYPE_GAMEUPDATE
+			header.Write(packetId);
+			header.Write((byte)state);
+			header.Write(stateTime);
+			header.Write(_stream.ToArray());
+			return packet.ToArray();
 		}
 	}
 
@@ -164,16 +157,16 @@ public class BattleTests
 	/// Units of both teams, a projectile and a prop for one tick: our princess at x, theirs and the
 	/// two engines fixed.
 	/// </summary>
-	static MatchUpdate Tick(ushort packetId, float time, bool create, float myX, float theirHp, ushort damage, bool projectileGone, bool propGone)
+	static byte[] Tick(ushort packetId, float time, bool create, float myX, float theirHp, ushort damage, bool projectileGone, bool propGone)
 	{
 		var w = new UpdateWriter().Count(4)
 			.Unit(1, create, UnitType.Princess, PRINCESS_DEF, 0, new Vector3(myX, 0f, 0f), 1000f, 1000f)
 			.Unit(2, create, UnitType.Princess, PRINCESS_DEF, 1, new Vector3(4f, 0f, 0f), theirHp, 1000f, damage)
 			.Unit(3, create, UnitType.Engine, ENGINE_DEF, 0, new Vector3(-6f, 0f, 0f), 3000f, 3000f)
 			.Unit(4, create, UnitType.Engine, ENGINE_DEF, 1, new Vector3(6f, 0f, 0f), 3000f, 3000f)
-			.Count(2).Player(1, 0, 2f).Player(2, 1, 2f)
+			.Count(2).Player(myId, 0, 2f).Player(myId + 1, 1, 2f)
 			.Count(1).Projectile(1, create, 0, 1, new Vector3(myX + 1f, 1f, 0f), projectileGone)
-			.Count(0)
+			.ProjectileDeaths(projectileGone ? (byte)1 : (byte)0, new Vector3(myX + 1f, 1f, 0f))
 			.Count(1).Prop(1, 0, new Vector3(0f, 0f, 2f), propGone)
 			.Count(0);
 		return w.Build(packetId, eGameState.Match, time);
@@ -182,63 +175,62 @@ public class BattleTests
 	[Fact]
 	public void MatchUpdatesCreateMoveDamageAndRemoveTheBattlesObjectsUntilTheMatchEnds()
 	{
-		EngineLoop.ResetScene();
-		LoadDefs();
-		PlayerManager.playerData = new PlayerClientData { id = 1 };
-		var host = new GameObject("ArenaStars");
-		host.SetActive(false);
-		var arenaStars = host.AddComponent<ArenaStars>();
-		arenaStars.battleCamera = new GameObject("BattleCamera").AddComponent<Camera>();
-		ArenaStars.instance = arenaStars;
-		ArenaStars.localSettings = new ArenaStarPlayerSettings { preferLeftSide = true };
-
-		var game = new Game(null, JoinRoomResponse(1, 2, 0));
-		arenaStars.SetGameReferences(game);
-		Assert.Equal(0, game.OurTeamId);
-		Assert.Equal("player1", game.theirPlayerData.name);
-		game.Load();
-
-		// The first tick of the match creates every unit, the projectile and the prop.
-		game.ReceiveServerGameUpdate(Tick(1, 0.05f, true, -4f, 1000f, 0, false, false));
-		for (int i = 2; i <= 4; i++)
+		using (var run = new Tests.Jobs.GameRun())
 		{
-			game.ReceiveServerGameUpdate(Tick((ushort)i, 0.05f * i, false, -4f + 0.5f * (i - 1), 1000f, 0, false, false));
-		}
-		for (int frame = 0; frame < 10; frame++)
-		{
-			EngineLoop.Tick(0.05f);
-			game.Tick(0.05f);
-		}
-		Assert.Equal(eGameState.Match, game.gameState);
-		Assert.Equal(4, game.GetUnits().Count);
-		Assert.Same(game.GetUnit(1), Game.currentPrincessAvatar);
-		Assert.Same(game.GetUnit(2), Game.opponentPrincessAvatar);
-		Assert.Single(Game.currentProjs);
-		Assert.Single(Game.currentProps);
-		// Our princess walked from x = -4 towards -2.5 with the buffered ticks.
-		float x = Game.currentPrincessAvatar.transform.position.x;
-		Assert.True(x > -4f + 0.01f, "princess at " + x);
+			run.StartNewPlayer();
+			myId = PlayerManager.playerData.id;
+			var arenaStars = ArenaStars.instance;
+			// The room's packets reach Game through the join state, as TTServerConnection hands them on.
+			var room = new JoinMultiServerState();
+			var connection = new TTServerConnection { state = room };
+			var game = new Game(connection, JoinRoomResponse(myId, myId + 1, 0));
+			arenaStars.SetGameReferences(game);
+			Assert.Equal(0, game.OurTeamId);
+			Assert.Equal("player1", game.theirPlayerData.name);
+			game.Load();
 
-		// Their princess is hit for 250; the projectile and prop are gone.
-		game.ReceiveServerGameUpdate(Tick(5, 0.25f, false, -2.5f, 750f, 250, true, true));
-		game.ReceiveServerGameUpdate(Tick(6, 0.3f, false, -2.5f, 750f, 0, true, true));
-		for (int frame = 0; frame < 10; frame++)
-		{
-			EngineLoop.Tick(0.05f);
-			game.Tick(0.05f);
-		}
-		Assert.Equal(0.75f, Game.opponentPrincessAvatar.healthPercent, 2);
-		Assert.Empty(Game.currentProjs);
-		Assert.Empty(Game.currentProps);
+			// The first tick of the match creates every unit, the projectile and the prop.
+			room.OnNetPacket(Tick(1, 0.05f, true, -4f, 1000f, 0, false, false));
+			for (int i = 2; i <= 4; i++)
+			{
+				room.OnNetPacket(Tick((ushort)i, 0.05f * i, false, -4f + 0.5f * (i - 1), 1000f, 0, false, false));
+			}
+			for (int frame = 0; frame < 10; frame++)
+			{
+				EngineLoop.Tick(0.05f);
+				game.Tick(0.05f);
+			}
+			Assert.Equal(eGameState.Match, game.gameState);
+			Assert.Equal(4, game.GetUnits().Count);
+			Assert.Same(game.GetUnit(1), Game.currentPrincessAvatar);
+			Assert.Same(game.GetUnit(2), Game.opponentPrincessAvatar);
+			Assert.Single(Game.currentProjs);
+			Assert.Single(Game.currentProps);
+			// Our princess walked from x = -4 towards -2.5 with the buffered ticks.
+			float x = Game.currentPrincessAvatar.transform.position.x;
+			Assert.True(x > -4f + 0.01f, "princess at " + x);
 
-		// The end: team 0 wins on their princess's last KO.
-		var end = new UpdateWriter().Count(0).Count(2).Player(1, 0, 0f).Player(2, 1, 0f).Count(0).Count(0).Count(0).Count(0).EndData(0, 3, 0)
-			.Build(7, eGameState.PostMatch, 0.35f);
-		game.ReceiveServerGameUpdate(end);
-		Assert.Equal(eGameState.PostMatch, game.gameState);
-		Assert.NotNull(game.results);
-		Assert.Equal(0, game.results.WinningTeam);
-		Assert.Equal(3u, game.results.Team0Data.HeroKOs);
-		Assert.Equal(30, game.results.Team0Data.TrophyDelta);
+			// Their princess is hit for 250; the projectile ends (in the deaths list) and the prop is disposed.
+			room.OnNetPacket(Tick(5, 0.25f, false, -2.5f, 750f, 250, true, true));
+			room.OnNetPacket(Tick(6, 0.3f, false, -2.5f, 750f, 0, true, true));
+			for (int frame = 0; frame < 10; frame++)
+			{
+				EngineLoop.Tick(0.05f);
+				game.Tick(0.05f);
+			}
+			Assert.Equal(0.75f, Game.opponentPrincessAvatar.healthPercent, 2);
+			Assert.Empty(Game.currentProjs);
+			Assert.Empty(Game.currentProps);
+
+			// The end: team 0 wins on their princess's last KO.
+			var end = new UpdateWriter().Count(0).Count(2).Player(myId, 0, 0f).Player(myId + 1, 1, 0f).Count(0).Count(0).Count(0).Count(0).EndData(0, 3, 0)
+				.Build(7, eGameState.PostMatch, 0.35f);
+			room.OnNetPacket(end);
+			Assert.Equal(eGameState.PostMatch, game.gameState);
+			Assert.NotNull(game.results);
+			Assert.Equal(0, game.results.WinningTeam);
+			Assert.Equal(3u, game.results.Team0Data.HeroKOs);
+			Assert.Equal(30, game.results.Team0Data.TrophyDelta);
+		}
 	}
 }

@@ -89,6 +89,8 @@ namespace UnityEngine
         public static void ResetScene()
         {
             GameObject.DestroyAll();
+            // A fresh start runs at normal speed, whatever slow motion the last scene left.
+            Time.timeScale = 1f;
             behaviours.Clear();
             registered.Clear();
             coroutines.Clear();
