@@ -1,5 +1,5 @@
 // The start: builds the scene and runs the engine stand-in's frame loop, taking typed commands
-// on standard input: tap NAME, type NAME TEXT, wait SECONDS, show, back, quit.
+// on standard input: tap NAME, type NAME TEXT, wait SECONDS, show, back, pause, resume, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -59,12 +59,20 @@ public static class Program
                 case "back":
                     Input.PressKey(KeyCode.Escape);
                     break;
+                case "pause":
+                    EngineLoop.Pause();
+                    foreach (var n in Assets.SimpleAndroidNotifications.NotificationManager.scheduled.Values)
+                        Console.WriteLine("notification " + n.notification.Id + " at " + n.fireTime.ToString("u") + ": " + n.notification.Title + " / " + n.notification.Message);
+                    break;
+                case "resume":
+                    EngineLoop.Resume();
+                    break;
                 case "quit":
                     return 0;
                 case "":
                     break;
                 default:
-                    Console.WriteLine("commands: tap NAME, type NAME TEXT, wait SECONDS, show, back, quit");
+                    Console.WriteLine("commands: tap NAME, type NAME TEXT, wait SECONDS, show, back, pause, resume, quit");
                     break;
             }
         }

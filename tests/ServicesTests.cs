@@ -2,27 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The game's services: localization and ads (billing, notifications and audio wait for the files they stand on).</summary>
+/// <summary>The game's services: the language file parser and ads (the jobs' own paths are in tests/Jobs/ServicesJobTests.cs).</summary>
 public class ServicesTests
 {
-    [Fact]
-    public void TinyLoc_returns_each_languages_text_after_a_switch()
-    {
-        EngineLoop.ResetScene();
-        TinyLoc.ChangeLanguage(eTinyLocLanguage.English);
-        TinyLoc.LoadLanguage(eTinyLocLanguage.English, true);
-        Assert.Equal("Purchase failed", TinyLoc.GetText("ui_iap_error_title"));
-
-        TinyLoc.ChangeLanguage(eTinyLocLanguage.French);
-        Assert.Equal("Échec de l'achat", TinyLoc.GetText("ui_iap_error_title"));
-        Assert.Equal("Niveau 3", TinyLoc.GetText("generic_level").Replace("{LEVEL}", "3"));
-
-        TinyLoc.ChangeLanguage(eTinyLocLanguage.English);
-        Assert.Equal("Level 3", TinyLoc.GetText("generic_level").Replace("{LEVEL}", "3"));
-        // A key no file has shows as itself.
-        Assert.Equal("no_such_key", TinyLoc.GetText("no_such_key"));
-    }
-
     [Fact]
     public void TinyLoc_parse_skips_bad_lines_keeps_first_duplicate_and_unescapes_new_lines()
     {

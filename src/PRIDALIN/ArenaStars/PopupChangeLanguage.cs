@@ -138,7 +138,9 @@ namespace PRIDALIN.ArenaStars {
 			_languageSelector.Refresh();
 			// Assigned in Init rather than Awake, so the exit button does nothing until Init has
 			// run.
-			exitButton_TinyButton.clickCallback = Close;
+			// Opened from the options (no content), closing keeps the language picked; the first
+			// launch's content callback saves it itself.
+			exitButton_TinyButton.clickCallback = _content != null ? (Action)Close : LanguageSelected;
 		}
 		public override void Tick(float dt) {
 			base.Tick(dt);
