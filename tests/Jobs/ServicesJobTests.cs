@@ -34,7 +34,9 @@ namespace Tests.Jobs
                 Assert.True(TapSettled(run, "exitButton"));
                 Assert.True(TapSettled(run, "NewsButton"));
                 Assert.True(run.RunUntil(() => GameRun.Showing<PopupDevNews>(), 5f));
-                run.Run(6f); // the settings go to the server after five seconds
+                // The settings go to the server five seconds after the last change.
+                Assert.True(run.RunUntil(() => run.api.state.Locked(() => !run.api.state.FindByGuid(guid).data.settings.musicEnabled), 10f));
+                run.Run(1f); // and its answer comes back before the app closes
 
                 run.Start();
                 Assert.True(run.RunUntil(() => MainScreenShown() || UICamera.IsTappable("OffscreenAutomatedTestButton") || UICamera.IsTappable("EnterNameButton"), 30f));
@@ -64,6 +66,8 @@ namespace Tests.Jobs
 
                 EngineLoop.Resume();
                 Assert.Empty(NotificationManager.scheduled);
+                run.Run(1f); // lets the time sync sent on coming back be answered before the scene goes
+
             }
         }
 
