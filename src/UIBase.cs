@@ -15,11 +15,12 @@ public class UIBase : MonoBehaviour
     /// </summary>
     protected static PRIDALIN.ArenaStars.GameDef GameDefinition { get { return PRIDALIN.ArenaStars.ArenaStars.GameDefinition; } }
 
+    /// <summary>Open is 0: PopupDevNews takes a state of 0 as open, no transition under way.</summary>
     public enum State
     {
-        None = 0,
+        Open = 0,
+        None,
         TransIn,
-        Open,
         TransOut,
         Closed,
         Active = Open

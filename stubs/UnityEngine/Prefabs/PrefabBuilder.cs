@@ -93,7 +93,35 @@ namespace UnityEngine
             var root = NewAsset(rootName);
             if (typeof(Component).IsAssignableFrom(type)) Attach(root, type);
             Bind(root, type, 0, new HashSet<Type> { type });
+            NestScrollContents(root);
             return root;
+        }
+
+        /// <summary>
+        /// A centring list works only inside its scroll view (it looks for one among its parents),
+        /// so a child carrying one goes under the prefab's scroll view whose name it shares the
+        /// longest start with (InnerScreensGrid under InnerScreens), or under the only one there is.
+        /// </summary>
+        static void NestScrollContents(GameObject root)
+        {
+            var children = new List<Transform>();
+            foreach (Transform c in root.transform) children.Add(c);
+            var views = children.Where(c => c.GetComponent("UIScrollView") != null).ToList();
+            if (views.Count == 0) return;
+            foreach (var c in children)
+            {
+                if (c.GetComponent("UIScrollView") != null || (c.GetComponent("UICenterOnChild") == null && c.GetComponent("TinyCenterOnChild") == null)) continue;
+                var best = views.OrderByDescending(v => SharedStart(v.name, c.name)).First();
+                if (views.Count > 1 && SharedStart(best.name, c.name) == 0) continue;
+                c.AttachSilently(best);
+            }
+        }
+
+        static int SharedStart(string a, string b)
+        {
+            int n = 0;
+            while (n < a.Length && n < b.Length && a[n] == b[n]) n++;
+            return n;
         }
 
         /// <summary>The name the type's own key gives its root (InnerScreenGuild binds Guild_InnerScreenGuild).</summary>
