@@ -93,7 +93,43 @@ namespace UnityEngine
             var root = NewAsset(rootName);
             if (typeof(Component).IsAssignableFrom(type)) Attach(root, type);
             Bind(root, type, 0, new HashSet<Type> { type });
+            NestUnderScrollViews(root.transform);
             return root;
+        }
+
+        // What centres a scroll view's children works only inside that scroll view.
+        static readonly string[] scrolledContent = { "UICenterOnChild", "TinyCenterOnChild", "UIWrapContent" };
+
+        /// <summary>
+        /// A child built flat that centres a scroll view's content (InnerScreensGrid, ContentGrid)
+        /// goes under the sibling scroll view whose name shares the longest start with its own
+        /// (InnerScreens, Content), as it sits in the scene.
+        /// </summary>
+        static void NestUnderScrollViews(Transform parent)
+        {
+            foreach (var child in parent.ChildList.ToArray())
+            {
+                NestUnderScrollViews(child);
+                if (!child.GetComponents<Component>().Any(c => scrolledContent.Contains(c.GetType().Name))) continue;
+                if (HasScrollView(child)) continue;
+                Transform best = null;
+                int bestLength = 0;
+                foreach (var sibling in parent.ChildList)
+                {
+                    if (sibling == child || !sibling.GetComponents<Component>().Any(c => c.GetType().Name == "UIScrollView")) continue;
+                    int n = 0;
+                    while (n < sibling.name.Length && n < child.name.Length && sibling.name[n] == child.name[n]) n++;
+                    if (n > bestLength) { best = sibling; bestLength = n; }
+                }
+                if (best != null) child.AttachSilently(best);
+            }
+        }
+
+        static bool HasScrollView(Transform t)
+        {
+            for (; t != null; t = t.parent)
+                if (t.GetComponents<Component>().Any(c => c.GetType().Name == "UIScrollView")) return true;
+            return false;
         }
 
         /// <summary>The name the type's own key gives its root (InnerScreenGuild binds Guild_InnerScreenGuild).</summary>
