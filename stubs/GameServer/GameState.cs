@@ -113,7 +113,7 @@ namespace GameServer
             data.ownedProfileIconIds = icons.Take(1).ToArray();
 
             // Starting cards: the first hero and engine of the first arena and the starting troops,
-            // all at level 1, in team 0.
+            // all at level 1, in each of the team presets (maxTeams), team 0 the current one.
             var hero = defs.Cards.FirstOrDefault(c => defs.CardType(c) == 1 && defs.ArenaTier(c) == 0);
             var engine = defs.Cards.FirstOrDefault(c => defs.CardType(c) == 3 && defs.ArenaTier(c) == 0);
             var cardIds = new List<int>();
@@ -121,7 +121,7 @@ namespace GameServer
             if (engine != null) cardIds.Add(Defs.IntOf(engine, "id"));
             cardIds.AddRange(defs.StartingEquippedCards);
             data.cards = cardIds.Distinct().Select(id => new CardInst { cardDefId = id, level = 1, progress = 0 }).ToArray();
-            data.teams = new[] { new TeamInst { teamIndex = 0, princessCardDefId = hero != null ? Defs.IntOf(hero, "id") : 0, engineCardDefId = engine != null ? Defs.IntOf(engine, "id") : 0, equippedCardsDefIds = defs.StartingEquippedCards } };
+            data.teams = Enumerable.Range(0, Defs.IntOf(defs.GlobalGameDefs, "maxTeams", 3)).Select(i => new TeamInst { teamIndex = i, princessCardDefId = hero != null ? Defs.IntOf(hero, "id") : 0, engineCardDefId = engine != null ? Defs.IntOf(engine, "id") : 0, equippedCardsDefIds = defs.StartingEquippedCards }).ToArray();
             data.teamId = 0;
 
             var account = new Account { guid = string.IsNullOrEmpty(guid) ? Guid.NewGuid().ToString("N") : guid, platformId = platformId, data = data };

@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using PRIDALIN.ArenaStars;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    /// <summary>Job 4: the team page, a card's upgrade, the fighter and princess editors.</summary>
+    public class TeamJobTests
+    {
+        const int Knight = 3, Guard = 8;
+
+        /// <summary>
+        /// A new player whose account then gets cards on the server (four knights and a guard, as a
+        /// chest opened elsewhere would give), and who starts the game again to see them.
+        /// </summary>
+        static GameServer.Account StartWithCards(GameRun run)
+        {
+            run.StartNewPlayer();
+            var account = run.api.state.FindById(PlayerManager.PlayerId);
+            run.api.state.Locked(() => run.api.state.Grant(account, new[]
+            {
+                new GameServer.RewardInst { rewardType = 7, defId = Knight, amount = 4 },
+                new GameServer.RewardInst { rewardType = 7, defId = Guard, amount = 1 },
+            }));
+            Assert.True(Idle(run));
+            var before = ScreenMain.instance;
+            run.StartNewPlayer();
+            Assert.True(run.RunUntil(() => ScreenMain.instance != before && ScreenMain.instance.gameObject.activeInHierarchy, 30f));
+            return account;
+        }
+
+        /// <summary>
+        /// No request of the client's is under way. A run ends so: the client's request statics
+        /// outlive the scene within one process, where a real restart clears them.
+        /// </summary>
+        static bool Idle(GameRun run)
+        {
+            var current = typeof(TinyApiServer).GetField("_currentRequest", BindingFlags.NonPublic | BindingFlags.Static);
+            var queued = typeof(TinyApiServer).GetField("_queuedRequests", BindingFlags.NonPublic | BindingFlags.Static);
+            return run.RunUntil(() => current.GetValue(null) == null && ((System.Collections.ICollection)queued.GetValue(null)).Count == 0, 10f);
+        }
+
+        static bool Settled(GameRun run) { return run.RunUntil(() => ScreenMain.instance.NOT_IN_TRANSITION() && !TinyUI.TransitionInProgress(), 10f); }
+
+        static List<CmpUnitRosterPortrait> RosterPortraits(ScreenTeamEdit screen)
+        {
+            return (List<CmpUnitRosterPortrait>)typeof(ScreenTeamEdit).GetField("_rosterPortraits", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
+        }
+
+        [Fact]
+        public void UpgradeACardSwapAFighterAndEditThePrincess()
+        {
+            using (var run = new GameRun())
+            {
+                var account = StartWithCards(run);
+                long gold = PlayerManager.playerData.softCurrency;
+
+                // The team page: the knight's portrait offers the upgrade, which opens its details.
+                Assert.True(run.Tap("teamButton"));
+                Assert.True(Settled(run));
+                var knight = InnerScreenTeam.instance.rosterPortraits.First(p => p.cardInst != null && p.cardInst.cardDefId == Knight);
+                UICamera.Tap(knight.upgradeButton_TinyButton.gameObject);
+                Assert.True(run.RunUntil(() => GameRun.Showing<PopupUnitDetails>(), 5f));
+                Assert.True(run.Tap("UpgradeButton"));
+                Assert.True(run.RunUntil(() => GameRun.Showing<ScreenLevelUp>(), 10f));
+                Assert.Equal(2, PlayerManager.cards.GetInst(Knight).level);
+                Assert.Equal(2, account.data.cards.Single(c => c.cardDefId == Knight).level);
+                Assert.True(PlayerManager.playerData.softCurrency < gold);
+                Assert.Equal(account.data.softCurrency, PlayerManager.playerData.softCurrency);
+                Assert.True(run.Tap("TapArea"));
+                run.Run(0.5f);
+                Assert.True(run.Tap("TapArea"));
+                Assert.True(run.RunUntil(() => !GameRun.Showing<ScreenLevelUp>(), 10f));
+                Assert.True(Settled(run));
+
+                // The fighter editor: pick the guard, use it, and put it in the second slot.
+                Assert.True(run.Tap("EditFightersButton"));
+                Assert.True(run.RunUntil(() => GameRun.Showing<ScreenTeamEdit>(), 5f));
+                Assert.True(Settled(run));
+                var guard = RosterPortraits(ScreenTeamEdit.instance).First(p => p.cardInst != null && p.cardInst.cardDefId == Guard);
+                UICamera.Tap(guard.TeamFighterSprite_TinyButton.gameObject);
+                run.Run(0.3f);
+                UICamera.Tap(guard.UseButton_TinyButton.gameObject);
+                run.Run(0.3f);
+                Assert.True(ScreenTeamEdit.selectAnyMode);
+                UICamera.Tap(InnerScreenTeam.instance.displayUnitsUI[1].selector_TinyButton.gameObject);
+                Assert.Equal(new[] { Knight, Guard, 5, 6 }, InnerScreenTeam.teamInst.EquippedCardsDefIds());
+                Assert.True(run.RunUntil(() => account.data.teams.Single(t => t.teamIndex == 0).equippedCardsDefIds.SequenceEqual(new[] { Knight, Guard, 5, 6 }), 5f));
+                Assert.True(run.Tap("backButton"));
+                Assert.True(run.RunUntil(() => !GameRun.Showing<ScreenTeamEdit>(), 5f));
+                Assert.True(Settled(run));
+
+                // The princess editor: an ability's info, then a skin and a colour.
+                Assert.True(run.Tap("EditPrincessButton"));
+                Assert.True(run.RunUntil(() => GameRun.Showing<ScreenPrincessEdit>(), 5f));
+                Assert.True(Settled(run));
+                var edit = ScreenPrincessEdit.instance;
+                Assert.True(run.Tap("CmpAbilityPreview"));
+                Assert.True(run.RunUntil(() => GameRun.Showing<PopupSmallInfo>(), 5f));
+                Assert.True(run.Tap("exitButtonBacking"));
+                Assert.True(run.RunUntil(() => !GameRun.Showing<PopupSmallInfo>(), 5f));
+                Assert.True(run.Tap("SkinsButton"));
+                run.Run(1f);
+                Assert.True(edit.SkinsBG_Transform.gameObject.activeInHierarchy);
+                UICamera.Tap(edit.cmpSkins[2].PrincessSprite_TinyButton.gameObject);
+                Assert.Equal("2", edit.SkinSelectedLabel_UILabel.text);
+                Assert.Equal(new[] { false, false, true, false, false, false }, edit.cmpSkins.Select(s => s.Selected_Transform.gameObject.activeSelf));
+                UICamera.Tap(edit.cmpColors[1].ColorSprite_TinyButton.gameObject);
+                Assert.Equal(new[] { false, true, false, false }, edit.cmpColors.Select(c => c.Selected_Transform.gameObject.activeSelf));
+                Assert.True(run.Tap("backButton"));
+                Assert.True(run.RunUntil(() => !GameRun.Showing<ScreenPrincessEdit>(), 5f));
+                Assert.True(Idle(run));
+            }
+        }
+
+        /// <summary>
+        /// The pager's second page shows the account's second preset (its princess too) and makes it
+        /// the current team on the server.
+        /// </summary>
+        [Fact]
+        public void TheSecondTeamPageBecomesTheCurrentTeamOnTheServer()
+        {
+            using (var run = new GameRun())
+            {
+                run.StartNewPlayer();
+                var account = run.api.state.FindById(PlayerManager.PlayerId);
+                Assert.True(run.Tap("teamButton"));
+                Assert.True(Settled(run));
+                UICamera.Tap(InnerScreenTeam.instance.pageDisplayer.pageNumbers[1].buttonBacking_TinyButton.gameObject);
+                Assert.Equal(1, PlayerManager.playerData.teamId);
+                Assert.Equal(account.data.teams[1].equippedCardsDefIds, InnerScreenTeam.teamInst.EquippedCardsDefIds());
+                Assert.Equal(account.data.teams[1].princessCardDefId, ScreenMain.currentPrincessDisplayUnit.cardDefId);
+                Assert.True(run.RunUntil(() => account.data.teamId == 1, 5f));
+                Assert.True(Idle(run));
+            }
+        }
+    }
+}
