@@ -118,7 +118,8 @@ namespace Tests.Jobs
 
         /// <summary>
         /// The pager's second page shows the account's second preset (its princess too) and makes it
-        /// the current team on the server.
+        /// the current team on the server. The fighter editor then lists every troop, the guard not
+        /// owned (level 0) among them.
         /// </summary>
         [Fact]
         public void TheSecondTeamPageBecomesTheCurrentTeamOnTheServer()
@@ -134,6 +135,11 @@ namespace Tests.Jobs
                 Assert.Equal(account.data.teams[1].equippedCardsDefIds, InnerScreenTeam.teamInst.EquippedCardsDefIds());
                 Assert.Equal(account.data.teams[1].princessCardDefId, ScreenMain.currentPrincessDisplayUnit.cardDefId);
                 Assert.True(run.RunUntil(() => account.data.teamId == 1, 5f));
+                Assert.True(run.Tap("EditFightersButton"));
+                Assert.True(run.RunUntil(() => GameRun.Showing<ScreenTeamEdit>() && RosterPortraits(ScreenTeamEdit.instance).Count > 0, 5f));
+                var roster = RosterPortraits(ScreenTeamEdit.instance);
+                Assert.Equal(5, roster.Count);
+                Assert.Null(roster.Last().cardInst);
                 Assert.True(Idle(run));
             }
         }
