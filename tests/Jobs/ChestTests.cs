@@ -74,15 +74,8 @@ namespace Tests.Jobs
                 Assert.Null(slots[0].chest);
                 Assert.True(slots[0].None_Transform.gameObject.activeSelf);
                 Assert.Equal(new long[] { 100, 101, 102 }, slots.Skip(1).Select(s => s.chest.id));
-                WaitForApiIdle(run);
+                Assert.True(run.WaitForApiIdle());
             }
-        }
-
-        /// <summary>The game's requests all answered, so none is cut off when the scene goes.</summary>
-        internal static void WaitForApiIdle(GameRun run)
-        {
-            var current = typeof(TinyApiServer).GetField("_currentRequest", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-            Assert.True(run.RunUntil(() => current.GetValue(null) == null, 10f));
         }
     }
 }

@@ -37,6 +37,7 @@ namespace Tests.Jobs
         /// <summary>Builds the scene afresh (a restart of the app keeps the data folder).</summary>
         public void Start()
         {
+            if (arena != null) WaitForApiIdle();
             EngineLoop.ResetScene();
             arena = PlayerScene.Build(PlayerScene.ParseServers("127.0.0.1:" + match.Port));
         }
@@ -83,8 +84,21 @@ namespace Tests.Jobs
             }
         }
 
+        /// <summary>
+        /// Frames until no request of the client's is under way or queued: its statics outlive the
+        /// scene within one process (a real restart clears them), so a scene must not go mid-request.
+        /// </summary>
+        public bool WaitForApiIdle()
+        {
+            var current = typeof(TinyApiServer).GetField("_currentRequest", BindingFlags.NonPublic | BindingFlags.Static);
+            var queued = typeof(TinyApiServer).GetField("_queuedRequests", BindingFlags.NonPublic | BindingFlags.Static);
+            return RunUntil(() => current.GetValue(null) == null
+                && (queued.GetValue(null) == null || ((System.Collections.ICollection)queued.GetValue(null)).Count == 0), 10f);
+        }
+
         public void Dispose()
         {
+            if (arena != null) WaitForApiIdle();
             EngineLoop.ResetScene();
             match.Dispose();
             api.Dispose();

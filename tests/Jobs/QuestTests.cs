@@ -46,14 +46,14 @@ namespace Tests.Jobs
                 Assert.True(account.data.softCurrency > soft);
                 Assert.Equal(account.data.softCurrency, PlayerManager.SoftCurrency);
                 Assert.Empty(PlayerManager.FilterAndGetQuests());
-                ChestTests.WaitForApiIdle(run);
+                Assert.True(run.WaitForApiIdle());
             }
         }
 
         /// <summary>The app closed and started again on the same data folder, once the game's requests are answered.</summary>
         static void Restart(GameRun run)
         {
-            ChestTests.WaitForApiIdle(run);
+            Assert.True(run.WaitForApiIdle());
             run.Start();
         }
 

@@ -25,22 +25,11 @@ namespace Tests.Jobs
                 new GameServer.RewardInst { rewardType = 7, defId = Knight, amount = 4 },
                 new GameServer.RewardInst { rewardType = 7, defId = Guard, amount = 1 },
             }));
-            Assert.True(Idle(run));
+            Assert.True(run.WaitForApiIdle());
             var before = ScreenMain.instance;
             run.StartNewPlayer();
             Assert.True(run.RunUntil(() => ScreenMain.instance != before && ScreenMain.instance.gameObject.activeInHierarchy, 30f));
             return account;
-        }
-
-        /// <summary>
-        /// No request of the client's is under way. A run ends so: the client's request statics
-        /// outlive the scene within one process, where a real restart clears them.
-        /// </summary>
-        static bool Idle(GameRun run)
-        {
-            var current = typeof(TinyApiServer).GetField("_currentRequest", BindingFlags.NonPublic | BindingFlags.Static);
-            var queued = typeof(TinyApiServer).GetField("_queuedRequests", BindingFlags.NonPublic | BindingFlags.Static);
-            return run.RunUntil(() => current.GetValue(null) == null && ((System.Collections.ICollection)queued.GetValue(null)).Count == 0, 10f);
         }
 
         static bool Settled(GameRun run) { return run.RunUntil(() => ScreenMain.instance.NOT_IN_TRANSITION() && !TinyUI.TransitionInProgress(), 10f); }
@@ -112,7 +101,7 @@ namespace Tests.Jobs
                 Assert.Equal(new[] { false, true, false, false }, edit.cmpColors.Select(c => c.Selected_Transform.gameObject.activeSelf));
                 Assert.True(run.Tap("backButton"));
                 Assert.True(run.RunUntil(() => !GameRun.Showing<ScreenPrincessEdit>(), 5f));
-                Assert.True(Idle(run));
+                Assert.True(run.WaitForApiIdle());
             }
         }
 
@@ -140,7 +129,7 @@ namespace Tests.Jobs
                 var roster = RosterPortraits(ScreenTeamEdit.instance);
                 Assert.Equal(5, roster.Count);
                 Assert.Null(roster.Last().cardInst);
-                Assert.True(Idle(run));
+                Assert.True(run.WaitForApiIdle());
             }
         }
     }
