@@ -28,18 +28,17 @@ public static class NGUIExtensions
     }
 
     /// <summary>
-    /// Centres the child at once: CenterOn starts the panel's spring, which is then jumped to its
-    /// end.
+    /// Centres the child at once: CenterOn starts the panel's spring, made so stiff that it
+    /// arrives on its next update, which reports it finished as a spring does.
     /// </summary>
     public static void InstaCenterOn(this UICenterOnChild centerOnChild, Transform target)
     {
         centerOnChild.CenterOn(target);
         UIScrollView scrollView = NGUITools.FindInParents<UIScrollView>(centerOnChild.gameObject);
         SpringPanel spring = scrollView != null ? scrollView.GetComponent<SpringPanel>() : null;
-        if (spring != null && spring.enabled)
+        if (spring != null)
         {
-            scrollView.MoveRelative(spring.target - scrollView.transform.localPosition);
-            spring.enabled = false;
+            spring.strength = 100000f;
         }
     }
 

@@ -245,39 +245,38 @@ public class UIBase : MonoBehaviour
         }
     }
 
-    /// <summary>Fades the widget or panel from clear to alpha after the delay.</summary>
-    public IEnumerator FadeInCR(UIRect rect, float alpha = 1f, float delay = 0f, Action onDone = null)
+    /// <summary>
+    /// Fades the widget or panel from clear to alpha over the time in seconds (the window
+    /// transition's time when none is given; 0 shows it at once).
+    /// </summary>
+    public IEnumerator FadeInCR(UIRect rect, float alpha = 1f, float time = -1f, Action onDone = null)
     {
         if (rect != null)
         {
             rect.alpha = 0f;
         }
-        if (delay > 0f)
-        {
-            yield return new WaitForSeconds(delay);
-        }
-        yield return FadeCR(rect, alpha, TinyUI.curves.transIn);
+        yield return FadeCR(rect, alpha, TinyUI.curves.transIn, time < 0f ? windowTransSpeed : time);
         onDone.SafeInvoke();
     }
 
     /// <summary>Fades the widget or panel from where it is to alpha.</summary>
     public IEnumerator FadeOutCR(UIRect rect, float alpha = 0f, Action onDone = null)
     {
-        yield return FadeCR(rect, alpha, TinyUI.curves.transOut);
+        yield return FadeCR(rect, alpha, TinyUI.curves.transOut, windowTransSpeed);
         onDone.SafeInvoke();
     }
 
-    static IEnumerator FadeCR(UIRect rect, float to, AnimationCurve curve)
+    static IEnumerator FadeCR(UIRect rect, float to, AnimationCurve curve, float time)
     {
         if (rect == null)
         {
             yield break;
         }
         float from = rect.alpha;
-        float t = 0f;
+        float t = time > 0f ? 0f : 1f;
         while (t < 1f && rect != null)
         {
-            t += Time.unscaledDeltaTime / windowTransSpeed;
+            t += Time.unscaledDeltaTime / time;
             rect.alpha = Mathf.Lerp(from, to, curve.Evaluate(Mathf.Clamp01(t)));
             yield return null;
         }

@@ -139,6 +139,8 @@ namespace Tests.Jobs
                     var before = ScreenOverlay.currentMask;
                     Assert.True(run.Tap("trophyCurIcon"));
                     Assert.True(run.RunUntil(() => GameRun.Showing<PopupArenaLadder>() && ScreenOverlay.currentMask.HasFlag(OverlayElementType.backButton), 5f));
+                    // The intro runs to its end: centred on the player's arena, no transition left.
+                    Assert.True(run.RunUntil(() => !PopupArenaLadder.instance.waitingOnCenterOn && !TinyUI.TransitionInProgress(), 5f));
                     Close<PopupArenaLadder>(run, "Dim");
                     Assert.Equal(before, ScreenOverlay.currentMask);
                 }
