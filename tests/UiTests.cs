@@ -43,7 +43,7 @@ public class TestConfirmPopup : UIBase
 	public override IEnumerator TransInCR()
 	{
 		StartCoroutine(FadeInCR(Dim_UISprite, 0.75f, 0f, null));
-		yield return FadeInCR(TestConfirmPopup_UIPanel, 1f, 0f);
+		yield return FadeInCR(TestConfirmPopup_UIPanel, 1f);
 	}
 
 	public override IEnumerator TransOutCR()
