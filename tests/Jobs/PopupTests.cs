@@ -64,22 +64,6 @@ namespace Tests.Jobs
         }
 
         [Fact]
-        public void RateUsAndPrivacyOpenFromTheOptionsAsTheShellsTheyAre()
-        {
-            using (var run = new GameRun())
-            {
-                run.StartNewPlayer();
-                NavigationTests.Settle(run);
-                Open<PopupOptions>(run, "SettingsButton");
-                Open<PopupRateUs>(run, "rateButton");
-                // The rate-us shell wires none of its buttons.
-                Assert.Null(TinyUI.uiStack.LastElement().GetComponentInChildren<PopupRateUs>().closeButton_TinyButton.clickCallback);
-                Assert.True(run.Tap("privacyButton"));
-                Assert.True(run.RunUntil(() => GameRun.Showing<PopupGDPR>(), 5f));
-            }
-        }
-
-        [Fact]
         public void ConfirmChoiceDialogueAndSmallInfoAnswerTheirButtons()
         {
             var errors = NavigationTests.WatchErrors(out var stop);
@@ -149,7 +133,7 @@ namespace Tests.Jobs
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
-        /// <summary>Nothing in the game opens these; shown directly they open empty and close.</summary>
+        /// <summary>Nothing in the game opens these shells; shown directly they open empty and close.</summary>
         [Fact]
         public void PlaceholderScreensOpenEmptyAndClose()
         {
@@ -166,6 +150,8 @@ namespace Tests.Jobs
                     ShowAndClose<PopupStoreItemInfo>(run);
                     ShowAndClose<ScreenEvents>(run);
                     ShowAndClose<ScreenGuild>(run);
+                    ShowAndClose<PopupRateUs>(run);
+                    ShowAndClose<PopupGDPR>(run);
                     Assert.True(TinyUI.IsTopUI<ScreenMain>());
                 }
             }

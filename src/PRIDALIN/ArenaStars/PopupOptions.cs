@@ -4,8 +4,8 @@ using UnityEngine;
 
 namespace PRIDALIN.ArenaStars {
 	/// <summary>
-	/// The options: music and sound switches, and the ways to the language choice, help, news,
-	/// rating, privacy settings and the beta sign-up. Switches are saved as they change.
+	/// The options: music and sound switches, and the ways to the language choice, help, news and
+	/// the beta sign-up. Switches are saved as they change.
 	/// </summary>
 	public class PopupOptions : UIBase {
 
@@ -23,10 +23,6 @@ namespace PRIDALIN.ArenaStars {
 		public TinyButton helpButton_TinyButton;
 		[System.NonSerialized]
 		public TinyButton newsButton_TinyButton;
-		[System.NonSerialized]
-		public TinyButton rateButton_TinyButton;
-		[System.NonSerialized]
-		public TinyButton privacyButton_TinyButton;
 		[System.NonSerialized]
 		public TinyButton betaButton_TinyButton;
 		[System.NonSerialized]
@@ -55,8 +51,6 @@ namespace PRIDALIN.ArenaStars {
 			InstaFinderUtils.Set(ref languageButton_TinyButton, "languageButton_TinyButton", d);
 			InstaFinderUtils.Set(ref helpButton_TinyButton, "helpButton_TinyButton", d);
 			InstaFinderUtils.Set(ref newsButton_TinyButton, "newsButton_TinyButton", d);
-			InstaFinderUtils.Set(ref rateButton_TinyButton, "rateButton_TinyButton", d);
-			InstaFinderUtils.Set(ref privacyButton_TinyButton, "privacyButton_TinyButton", d);
 			InstaFinderUtils.Set(ref betaButton_TinyButton, "betaButton_TinyButton", d);
 			InstaFinderUtils.Set(ref Window_Transform, "Window_Transform", d);
 			InstaFinderUtils.Set(ref Dim_UISprite, "Dim_UISprite", d);
@@ -76,8 +70,6 @@ namespace PRIDALIN.ArenaStars {
 			languageButton_TinyButton.clickCallback = () => TinyUI.Show<PopupChangeLanguage>(false);
 			helpButton_TinyButton.clickCallback = () => TinyUI.Show<PopupHelp>(false);
 			newsButton_TinyButton.clickCallback = ArenaStars.ShowNews;
-			rateButton_TinyButton.clickCallback = () => TinyUI.Show<PopupRateUs>(false);
-			privacyButton_TinyButton.clickCallback = () => TinyUI.Show<PopupGDPR>(false);
 			betaButton_TinyButton.clickCallback = () => TinyUI.Show<PopupBeta>(false);
 			Refresh();
 		}
