@@ -141,7 +141,7 @@ namespace PRIDALIN.ArenaStars {
 					_wasOnCooldown = false;
 					SpineAnim_SkeletonAnimation.state.SetAnimation(0, "Ready", true);
 					effects.RunFuncOnAll(x => {
-						x.Highlight(ArenaStars.GameDefinition.buttonClickHighlight);
+						x.Highlight(GameDefinition.buttonClickHighlight);
 					});
 				}
 
@@ -202,7 +202,7 @@ namespace PRIDALIN.ArenaStars {
 			_abilityButtonData.canUse = true;
 			SpineAnim_SkeletonAnimation.state.SetAnimation(0, "Ready", true);
 			effects.RunFuncOnAll(x => {
-				x.Highlight(ArenaStars.GameDefinition.buttonClickHighlight);
+				x.Highlight(GameDefinition.buttonClickHighlight);
 			});
 		}
 

@@ -77,7 +77,7 @@ namespace PRIDALIN.ArenaStars {
 		}
 
         public void ShowEffect() {
-            sprite.Highlight(ArenaStars.GameDefinition.buttonClickHighlight);
+            sprite.Highlight(GameDefinition.buttonClickHighlight);
             TinyCR.Pop(CmpAbilityPreview_Transform, 0.1f, 0.1f);
         }
 

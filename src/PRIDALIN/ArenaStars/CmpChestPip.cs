@@ -183,7 +183,7 @@ public class CmpChestPip : TinyCmp {
 		// but never animated or given a path.
 		currentChestPips.Add(obj);
 		if( args == null ) { return obj;  }
-		obj.MiniIcon_UISprite.atlas = ArenaStars.GameDefinition.uiAtlas;
+		obj.MiniIcon_UISprite.atlas = GameDefinition.uiAtlas;
 		obj.speedMult = 1;
 		obj.scaleMult = scaleMult;
 		// Clearing the trail stops a reused pooled pip from drawing a streak from its last

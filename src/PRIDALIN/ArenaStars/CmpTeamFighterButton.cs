@@ -125,7 +125,7 @@ namespace PRIDALIN.ArenaStars {
 
 			if (ready && !_wasReady) {
 				ReadyAnim_SkeletonAnimation.state.SetAnimation(0, "Ready", true);
-				iconEffects.RunFuncOnAll(x => x.Highlight(ArenaStars.GameDefinition.buttonClickHighlight));
+				iconEffects.RunFuncOnAll(x => x.Highlight(GameDefinition.buttonClickHighlight));
 			}
 			_wasReady = ready;
 		}
