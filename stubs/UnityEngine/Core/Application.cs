@@ -44,11 +44,10 @@ namespace UnityEngine
             Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE"), out SystemLanguage l) ? l : SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-        /// <summary>URLs the game asked to open; no browser is started.</summary>
-        public static readonly List<string> openedUrls = new List<string>();
-        public static void OpenURL(string url) { openedUrls.Add(url); Debug.Log("OpenURL: " + url); }
-        public static event Action quitting;
-        public static void Quit() { quitting?.Invoke(); }
+        /// <summary>No browser is started: the address is logged.</summary>
+        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+        /// <summary>The host ends the program (its quit command); the game can't.</summary>
+        public static void Quit() { }
     }
 
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
