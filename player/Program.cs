@@ -1,5 +1,5 @@
 // The start: builds the scene and runs the engine stand-in's frame loop, taking typed commands
-// on standard input: tap NAME, type NAME TEXT, wait SECONDS, show, back, pause, resume, quit.
+// on standard input: tap NAME [N], type NAME [N] TEXT, wait SECONDS, show, back, pause, resume, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -44,11 +44,20 @@ public static class Program
             switch (parts[0])
             {
                 case "tap":
-                    Console.WriteLine(parts.Length > 1 && UICamera.Tap(parts[1]) ? "tapped " + parts[1] : "nothing to tap: " + command);
+                    // tap NAME N: the N-th of that name as `show` lists them.
+                    var name = parts.Length > 1 ? parts[1].Split(' ') : new string[0];
+                    bool tapped = name.Length > 1 && int.TryParse(name[name.Length - 1], out int nth)
+                        ? Tap(UICamera.FindShown(string.Join(" ", name, 0, name.Length - 1), nth))
+                        : parts.Length > 1 && UICamera.Tap(parts[1]);
+                    Console.WriteLine(tapped ? "tapped " + parts[1] : "nothing to tap: " + command);
                     break;
                 case "type":
-                    var field = parts.Length > 1 ? parts[1].Split(' ', 2) : new string[0];
-                    Console.WriteLine(field.Length == 2 && UICamera.Type(field[0], field[1]) ? "typed into " + field[0] : "nothing to type into: " + command);
+                    // type NAME N TEXT: into the N-th of that name as `show` lists them.
+                    var field = parts.Length > 1 ? parts[1].Split(' ', 3) : new string[0];
+                    bool typed = field.Length == 3 && int.TryParse(field[1], out int fieldNth)
+                        ? UICamera.Type(UICamera.FindShown(field[0], fieldNth), field[2])
+                        : field.Length >= 2 && UICamera.Type(field[0], parts[1].Substring(field[0].Length + 1));
+                    Console.WriteLine(typed ? "typed into " + field[0] : "nothing to type into: " + command);
                     break;
                 case "wait":
                     waitUntil = now + (parts.Length > 1 && double.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var s) ? s : 1);
@@ -72,9 +81,16 @@ public static class Program
                 case "":
                     break;
                 default:
-                    Console.WriteLine("commands: tap NAME, type NAME TEXT, wait SECONDS, show, back, pause, resume, quit");
+                    Console.WriteLine("commands: tap NAME [N], type NAME [N] TEXT, wait SECONDS, show, back, pause, resume, quit");
                     break;
             }
         }
+    }
+
+    static bool Tap(GameObject target)
+    {
+        if (target == null) return false;
+        UICamera.Tap(target);
+        return true;
     }
 }

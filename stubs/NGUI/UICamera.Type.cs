@@ -17,7 +17,11 @@ public partial class UICamera
     /// </summary>
     public static bool Type(string objectName, string text)
     {
-        var target = FindTappable(objectName);
+        return Type(FindTappable(objectName), text);
+    }
+
+    public static bool Type(GameObject target, string text)
+    {
         if (target == null) return false;
         var input = target.GetComponent<UIInput>();
         if (input != null)

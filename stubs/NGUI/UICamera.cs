@@ -101,19 +101,27 @@ public partial class UICamera : MonoBehaviour
     /// text, the sprite's name, and [button] for what a tap reaches. Hidden widgets (clear or
     /// disabled) and objects with nothing to show under them are left out.
     /// </summary>
-    public static string DescribeScreen()
+    public static string DescribeScreen(List<GameObject> listed = null)
     {
         var sb = new StringBuilder();
         var roots = FindObjectsOfType<Transform>().Where(t => t.parent == null).OrderBy(t => t.GetInstanceID());
         foreach (var root in roots)
         {
             if (root.GetComponentInChildren<UIRect>() == null && root.GetComponentInChildren<Collider2D>() == null) continue;
-            Describe(root, 0, sb);
+            Describe(root, 0, sb, listed);
         }
         return sb.ToString();
     }
 
-    static bool Describe(Transform t, int indent, StringBuilder sb)
+    /// <summary>The n-th object of that name (1 for the first) in the order DescribeScreen lists them, or null.</summary>
+    public static GameObject FindShown(string objectName, int n)
+    {
+        var listed = new List<GameObject>();
+        DescribeScreen(listed);
+        return listed.Where(go => go.name == objectName).ElementAtOrDefault(n - 1);
+    }
+
+    static bool Describe(Transform t, int indent, StringBuilder sb, List<GameObject> listed)
     {
         if (!t.gameObject.activeInHierarchy) return false;
         var line = new StringBuilder();
@@ -130,8 +138,10 @@ public partial class UICamera : MonoBehaviour
         if (IsButton(t.gameObject)) line.Append(" [button]");
         var children = new StringBuilder();
         bool any = false;
-        foreach (Transform child in t) any |= Describe(child, indent + 1, children);
+        int at = listed != null ? listed.Count : 0;
+        foreach (Transform child in t) any |= Describe(child, indent + 1, children, listed);
         if (line.Length == 0 && !any && t.GetComponent<UIRect>() == null) return false;
+        if (listed != null) listed.Insert(at, t.gameObject);
         sb.Append(' ', indent * 2).Append(t.name).Append(line).Append('\n').Append(children);
         return true;
     }
