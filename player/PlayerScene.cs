@@ -37,6 +37,13 @@ public static class PlayerScene
         arena.propPrefab = Resources.Load<PropAvatar>("Prefabs/PropAvatar");
         arena.arenaPrefab = Resources.Load<Arena>("Prefabs/Arena");
         arena.gameDef = BuildGameDef();
+        // The audio mixer asset with the groups and snapshots TinyAudio names.
+        var mixer = new UnityEngine.Audio.AudioMixer();
+        mixer.AddGroup("Master/Music");
+        mixer.AddGroup("Master/SoundFX");
+        mixer.AddSnapshot(TinyAudio.MAIN_SNAPSHOT);
+        mixer.AddSnapshot(TinyAudio.LOW_PASS_SNAPSHOT);
+        Resources.Register("Audio/MasterMixer", mixer);
         // The fx bundle's particle prefab the battle spawns on each unit's death.
         Resources.Register("fx/SparklesParticles_Sys", Resources.Load<ParticleSystem>("fx/SparklesParticles_Sys").gameObject);
         root.SetActive(true);

@@ -64,6 +64,8 @@ public static class Program
                     break;
                 case "show":
                     Console.WriteLine(UICamera.DescribeScreen());
+                    foreach (var music in TinyAudio.musicSources)
+                        if (music.isPlaying) Console.WriteLine("music: " + music.clip.name);
                     break;
                 case "back":
                     Input.PressKey(KeyCode.Escape);

@@ -98,7 +98,7 @@ public partial class UICamera : MonoBehaviour
 
     /// <summary>
     /// The active UI as text, one object a line, indented under its parent: the name, the label's
-    /// text, the sprite's name, and [button] for what a tap reaches. Hidden widgets (clear or
+    /// text, the sprite's name and how full it is (when not full), and [button] for what a tap reaches. Hidden widgets (clear or
     /// disabled) and objects with nothing to show under them are left out.
     /// </summary>
     public static string DescribeScreen(List<GameObject> listed = null)
@@ -132,6 +132,7 @@ public partial class UICamera : MonoBehaviour
             if (label != null && label.text.Length > 0) line.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
             var sprite = w as UISprite;
             if (sprite != null && sprite.spriteName.Length > 0) line.Append(" sprite:").Append(sprite.spriteName);
+            if (sprite != null && sprite.fillAmount < 1f) line.Append(" fill:").Append(sprite.fillAmount.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
             var tex = w as UITexture;
             if (tex != null && tex.mainTexture != null) line.Append(" texture:").Append(tex.mainTexture.name);
         }

@@ -39,6 +39,9 @@ namespace Tests.Jobs
         {
             if (arena != null) WaitForApiIdle();
             EngineLoop.ResetScene();
+            // The game's object pools held objects of the last scene; a new process starts them empty.
+            foreach (var pool in typeof(TinyObjectPooling).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+                ((System.Collections.IDictionary)pool.GetValue(null)).Clear();
             arena = PlayerScene.Build(PlayerScene.ParseServers("127.0.0.1:" + match.Port));
         }
 
@@ -62,26 +65,38 @@ namespace Tests.Jobs
 
         public static bool Showing<T>() where T : UIBase { return TinyUI.IsShowingUI<T>(); }
 
-        /// <summary>A new player's first launch: language choice, the guide, the name entry, the main screen.</summary>
-        public void StartNewPlayer(string name = "Tester")
+        /// <summary>
+        /// A new player's first launch by taps: the scripted battle (the guide's lines, the pointer's
+        /// taps, the results), its chest, the name entry, then the main screen. Each tap's target is
+        /// handed to watch first, and null on every frame between.
+        /// </summary>
+        public void StartNewPlayer(string name = "Tester", Action<string> watch = null)
         {
             Start();
-            while (RunUntil(() => ScreenMain.instance != null && ScreenMain.instance.gameObject.activeInHierarchy
-                || UICamera.IsTappable("OffscreenAutomatedTestButton") || UICamera.IsTappable("EnterNameButton"), 60f))
+            // The name field is tapped only once the guide asks for the name: the stand-in's flat
+            // prefab has no hidden container around it before that.
+            string[] targets = { "TapButton", "continueButton", "OffscreenAutomatedTestButton" };
+            Func<string> next = () => TutorialManager.Instance != null && TutorialManager.Instance.steps.Exists(s => s.EndsWith("slideout hidden"))
+                ? (UICamera.IsTappable("EnterNameButton") ? "EnterNameButton" : null)
+                : Array.Find(targets, UICamera.IsTappable);
+            string target = null;
+            while (RunUntil(() =>
             {
-                if (ScreenMain.instance != null && ScreenMain.instance.gameObject.activeInHierarchy) return;
-                if (UICamera.IsTappable("EnterNameButton"))
-                {
-                    UICamera.Type("EnterNameLabel", name);
-                    UICamera.Tap("EnterNameButton");
-                    Run(1f);
-                }
-                else
-                {
-                    UICamera.Tap("OffscreenAutomatedTestButton");
-                    Run(0.5f);
-                }
+                if (watch != null) watch(null);
+                return OnMainScreen() || (target = next()) != null;
+            }, 60f))
+            {
+                if (OnMainScreen()) return;
+                if (watch != null) watch(target);
+                if (target == "EnterNameButton") UICamera.Type("EnterNameLabel", name);
+                UICamera.Tap(target);
+                Run(0.5f);
             }
+        }
+
+        static bool OnMainScreen()
+        {
+            return ScreenMain.instance != null && ScreenMain.instance.gameObject.activeInHierarchy && !TutorialManager.InScriptedBattle;
         }
 
         /// <summary>

@@ -76,7 +76,11 @@ namespace Tests.Jobs
         {
             using (var run = new GameRun())
             {
+                // The second start plays the loading music on to the main screen (the first ends
+                // on the scripted battle's victory music).
                 run.StartNewPlayer();
+                run.Start();
+                Assert.True(run.RunUntil(MainScreenShown, 30f));
                 var music = TinyAudio.musicSources.Single(s => s.isPlaying);
                 Assert.Same(ArenaStars.GameDefinition.loadingMusic, music.clip);
                 Assert.Equal(1f, music.volume);

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using PRIDALIN.ArenaStars;
 using UnityEngine;
 using Xunit;
@@ -7,13 +9,46 @@ namespace Tests.Jobs
     /// <summary>Job 1: the start, from the loading screen to the main screen.</summary>
     public class StartTests
     {
+        /// <summary>
+        /// A new player wins the scripted battle (two hits of the ability bring the dummies down),
+        /// opens its chest without being granted it, names the account and reaches the main screen;
+        /// on the next start the main screen comes straight away.
+        /// </summary>
         [Fact]
-        public void NewPlayerGoesThroughTheGuideAndNameEntryToTheMainScreen()
+        public void ANewPlayerWinsTheScriptedBattleOpensItsChestAndNamesTheAccount()
         {
             using (var run = new GameRun())
             {
-                run.StartNewPlayer("Tester");
-                Assert.True(ScreenMain.instance != null && ScreenMain.instance.gameObject.activeInHierarchy);
+                TutorialManager tutorial = null;
+                var dummiesHealth = new List<float>();
+                bool fanfare = false, chestShownNotGranted = false;
+                run.StartNewPlayer("Tester", target =>
+                {
+                    tutorial = TutorialManager.Instance ?? tutorial;
+                    if (target == "TapButton" && GameRun.Showing<ScreenGame>())
+                        dummiesHealth.Add(Object.FindObjectsOfType<TutorialUnit>().Sum(d => d.health));
+                    if (target == null && TinyAudio.musicSources != null)
+                        fanfare |= TinyAudio.musicSources.Any(s => s.isPlaying && s.clip.name == "VictoryFanFare");
+                    if (target == "OffscreenAutomatedTestButton" && GameRun.Showing<ScreenChestUnlock>())
+                        chestShownNotGranted |= PlayerManager.SoftCurrency == 0 && PlayerManager.PlayerId == 0;
+                });
+
+                Assert.Equal(new[] { 300f, 150f }, dummiesHealth);
+                Assert.True(fanfare);
+                Assert.True(chestShownNotGranted);
+                Assert.Equal(new[] { "scripted battle started", "battle started", "ability used", "ability used", "battle won", "chest opened", "account created and slideout hidden", "account created" },
+                    tutorial.steps.Select(s => s.Substring(s.IndexOf(' ') + 1)));
+                Assert.Null(TutorialManager.Instance);
+                run.Run(1f);
+                Assert.False(GameRun.Showing<PopupDialogue>()); // no request went out without the account
+                Assert.Equal("Tester", PlayerManager.Name);
+                Assert.Equal("Tester", run.api.state.FindById(PlayerManager.PlayerId).data.name);
+
+                var before = ScreenMain.instance;
+                run.Start();
+                bool tutorialAgain = false;
+                Assert.True(run.RunUntil(() => (tutorialAgain |= TutorialManager.InScriptedBattle) || ScreenMain.instance != before && ScreenMain.instance.gameObject.activeInHierarchy, 30f));
+                Assert.False(tutorialAgain);
                 Assert.Equal("Tester", PlayerManager.Name);
             }
         }

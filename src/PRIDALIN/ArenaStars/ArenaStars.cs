@@ -1553,8 +1553,9 @@ namespace PRIDALIN.ArenaStars
 
 			fb.NetMultiJoinRoomResponse msg = fb.NetMultiJoinRoomResponse.GetRootAsNetMultiJoinRoomResponse(builder.DataBuffer);
 			// The fake game has no server connection. It is built only from the message the
-			// builder just finished.
+			// builder just finished, and becomes the game LoadGame shows.
 			Game game = new Game(null, msg);
+			instance._game = game;
 			instance.SetGameReferences(game);
 			game.SetVisuallyFlipped(0);
 			return game;

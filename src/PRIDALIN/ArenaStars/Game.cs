@@ -342,6 +342,11 @@ namespace PRIDALIN.ArenaStars
 
 		public void SendClientLoaded()
 		{
+			// A game with no connection (the scripted battle) has nobody to tell.
+			if (_connection == null)
+			{
+				return;
+			}
 			FlatBufferBuilder builder = new FlatBufferBuilder(1024);
 			ClientReadyRequest.StartClientReadyRequest(builder);
 			Offset<ClientReadyRequest> offset = ClientReadyRequest.EndClientReadyRequest(builder);
@@ -350,8 +355,6 @@ namespace PRIDALIN.ArenaStars
 			VectorOffset messageVector = NetMessage.CreateMessageVector(builder, new Offset<NetMessageTable>[] { netMessageTable });
 			Offset<NetMessage> message = NetMessage.CreateNetMessage(builder, _connection.GetLocalTimeStamp(), _connection.GetMessageVersion(), messageVector);
 			builder.Finish(message.Value);
-			// The message is built before the null check, and the connection is already used for
-			// its timestamp and version.
 			if (_connection != null)
 			{
 				byte[] data = builder.SizedByteArray();

@@ -132,6 +132,8 @@ namespace PRIDALIN.ArenaStars
 		/// </summary>
 		public void RebuildSections()
 		{
+			// The goods are the account's: the scripted battle's stand-in player has none to fetch.
+			if (TutorialManager.InScriptedBattle) return;
 			TinyCmp.CleanupTinyCmpList(heroPackages);
 			List<PlayerOfferData> offers = PlayerManager.offerData.GetList();
 			long now = TinyApiServer.CurrentUnixTime;

@@ -73,6 +73,7 @@ namespace PRIDALIN.ArenaStars {
 		private CmpSpinner _waitingSpinner;
 		private List<CmpTeamFighterButton> _teamFighterButtons = new List<CmpTeamFighterButton>();
 		private List<CmpAbilityButton> _abilityButtons = new List<CmpAbilityButton>();
+		public List<CmpAbilityButton> AbilityButtons { get { return _abilityButtons; } }
 
 		public float timerStartCountTime = 0.5f;
 		public float hpBarFillTime = 0.75f;

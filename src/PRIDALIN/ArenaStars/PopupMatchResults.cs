@@ -76,8 +76,11 @@ namespace PRIDALIN.ArenaStars
                 return;
             }
             // The match's rewards (trophies, a chest, crowns) are fetched while the results show,
-            // so the main screen has them once the popup closes.
-            PlayerDataMediator.CheckMatchResults(null);
+            // so the main screen has them once the popup closes. The scripted battle has none.
+            if (!TutorialManager.InScriptedBattle)
+            {
+                PlayerDataMediator.CheckMatchResults(null);
+            }
             int ourTeam = Game.instance != null ? Game.instance.OurTeamId : 0;
             // A winning team of -1 is a draw.
             if (_results.WinningTeam == -1)

@@ -400,10 +400,14 @@ namespace PRIDALIN.ArenaStars
 			inNavButtonTransition = false;
 		}
 
-		/// <summary>The home HUD: currencies, profile and arena, and the navigation bar.</summary>
+		/// <summary>The home HUD: currencies, profile and arena, and the navigation bar; none in the scripted battle.</summary>
 		public static void ShowMainHudElements()
 		{
-			if (TutorialManager.InScriptedBattle) return;
+			if (TutorialManager.InScriptedBattle)
+			{
+				GAME.ShowOverlayBits(OverlayElementType.None);
+				return;
+			}
 			GAME.ShowOverlayBits(OverlayElementType.currencies | OverlayElementType.playerProfileTab | OverlayElementType.arenaContainer);
 			ShowNavButtons(true);
 		}
