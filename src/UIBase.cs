@@ -37,7 +37,10 @@ public class UIBase : MonoBehaviour
     public State state = State.None;
     [NonSerialized]
     public bool hasFocus;
-    /// <summary>Whether the back key may close this UI now; a UI turns it off while it must not be left.</summary>
+    /// <summary>
+    /// Whether the back key may close this UI now: a popup may unless it turns it off while it must
+    /// not be left; a screen only once it turns it on.
+    /// </summary>
     [NonSerialized]
     public bool closeWithEscape = true;
     [NonSerialized]
@@ -85,6 +88,7 @@ public class UIBase : MonoBehaviour
         }
         state = State.None;
         hasFocus = false;
+        closeWithEscape = isPopup;
     }
 
     public virtual void SetContent(object content = null)
@@ -97,8 +101,25 @@ public class UIBase : MonoBehaviour
         hasFocus = true;
     }
 
+    /// <summary>
+    /// On the device's back key, the UI on top, if it may be left now, does what its own exit or
+    /// close button does (it closes when it has none).
+    /// </summary>
     public virtual void Tick(float dt)
     {
+        var stack = TinyUI.uiStack;
+        if (Input.GetKeyUp(KeyCode.Escape) && stack.Count > 0 && stack[stack.Count - 1] == this && CanCloseWithEscape())
+        {
+            var button = Array.Find(GetComponentsInChildren<TinyButton>(), b => b.name.StartsWith("exitButton", StringComparison.OrdinalIgnoreCase) || b.name.StartsWith("closeButton", StringComparison.OrdinalIgnoreCase));
+            if (button != null)
+            {
+                button.RunButtonCode();
+            }
+            else
+            {
+                Close();
+            }
+        }
     }
 
     /// <summary>Plays the way in; the UI counts as open once TransInCR ends.</summary>

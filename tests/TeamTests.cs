@@ -3,8 +3,9 @@ using Xunit;
 
 public class TeamTests
 {
-	// The team editor, the level-up popup and the bundle purchase turn closeWithEscape off while
-	// the UI must not be left: an open, focused UI then refuses the back key until it is on again.
+	// A screen starts with closeWithEscape off (the team editor turns it on after its fade-in); the
+	// level-up popup and the bundle purchase turn it off while they must not be left: an open,
+	// focused UI refuses the back key while it is off.
 	[Fact]
 	public void OpenFocusedScreenRefusesEscapeWhileItsFlagIsOff()
 	{
@@ -18,11 +19,11 @@ public class TeamTests
 			TinyUI.Tick(EngineLoop.DefaultDeltaTime);
 		}
 		Assert.Equal(UIBase.State.Open, screen.state);
-		Assert.True(screen.CanCloseWithEscape());
-
-		screen.closeWithEscape = false;
 		Assert.False(screen.CanCloseWithEscape());
+
 		screen.closeWithEscape = true;
 		Assert.True(screen.CanCloseWithEscape());
+		screen.closeWithEscape = false;
+		Assert.False(screen.CanCloseWithEscape());
 	}
 }

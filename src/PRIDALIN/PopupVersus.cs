@@ -799,6 +799,8 @@ namespace PRIDALIN {
 
       public override void Init() {
         base.Init();
+        // The back key is read in Tick, as Cancel.
+        closeWithEscape = false;
 
         _voiceClickTime = 0f;
         _triedCancellingBecauseOfPacketLosss = false;

@@ -262,6 +262,8 @@ namespace PRIDALIN.ArenaStars {
 
         public override void Init() {
             base.Init();
+            // The guide's lines and the name entry are not left by the back key.
+            closeWithEscape = false;
         }
 
         public override void Tick( float dt ) {
