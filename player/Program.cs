@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 
@@ -32,11 +33,16 @@ public static class Program
 
         var clock = Stopwatch.StartNew();
         double last = 0, waitUntil = 0;
+        string music = string.Empty;
         while (true)
         {
             double now = clock.Elapsed.TotalSeconds;
             EngineLoop.Tick((float)Math.Min(now - last, 0.1));
             last = now;
+            // The host's speaker: the music the game starts is printed.
+            string playing = TinyAudio.musicSources == null ? string.Empty : string.Join(", ", TinyAudio.musicSources.Where(m => m.isPlaying).Select(m => m.clip.name));
+            if (playing != music && playing.Length > 0) Console.WriteLine("music: " + playing);
+            music = playing;
             Thread.Sleep(15);
             if (now < waitUntil || !commands.TryTake(out var command)) continue;
 
@@ -64,8 +70,6 @@ public static class Program
                     break;
                 case "show":
                     Console.WriteLine(UICamera.DescribeScreen());
-                    foreach (var music in TinyAudio.musicSources)
-                        if (music.isPlaying) Console.WriteLine("music: " + music.clip.name);
                     break;
                 case "back":
                     Input.PressKey(KeyCode.Escape);

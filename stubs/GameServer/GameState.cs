@@ -462,7 +462,12 @@ namespace GameServer
                 d.trophies += TROPHIES_PER_WIN;
                 if (d.tier == 0) d.trainingBattlesWon++;
                 AdvanceQuests(a, now);
-                if (d.chests.Length < MAX_CHEST_SLOTS)
+                // The first won training battle brings the tutorial chest with its fixed rewards;
+                // the others the next chest of the sequence.
+                var tutorial = defs.TutorialChest;
+                if (d.chests.Length < MAX_CHEST_SLOTS && d.tier == 0 && d.trainingBattlesWon == 1 && tutorial != null)
+                    response.newChestId = AddChest(a, Defs.IntOf(tutorial, "chestDefId"), Rewards(tutorial["rewards"])).id;
+                else if (d.chests.Length < MAX_CHEST_SLOTS)
                 {
                     var seq = defs.ChestSequence;
                     if (seq.Length > 0) response.newChestId = AddChest(a, seq[a.chestSequenceIndex++ % seq.Length]).id;

@@ -77,5 +77,47 @@ namespace Tests.Jobs
                 Assert.True(run.WaitForApiIdle());
             }
         }
+
+        /// <summary>
+        /// The first won training battle brings the tutorial chest: back on the main screen the
+        /// pointer asks for it, it unlocks without a rush, then opens to its fixed rewards, and the
+        /// tutorial ends.
+        /// </summary>
+        [Fact]
+        public void TheFirstTrainingWinBringsTheTutorialChestThatThePointerUnlocksAndOpens()
+        {
+            using (var run = new GameRun())
+            {
+                run.StartNewPlayer();
+                var account = run.api.state.FindById(PlayerManager.PlayerId);
+                Assert.True(run.Tap("PlayButton"));
+                Assert.True(run.RunUntil(() => ArenaStars.InBattle && Game.instance.gameState == PRIDALIN.ArenaStars.fb.eGameState.Match, 30f));
+                // Fighters on every tap the mana allows, at a faster match clock, until the match is over.
+                run.match.options.speed = 30f;
+                Assert.True(run.RunUntil(() => { UICamera.Tap("TeamFighterSprite"); return GameRun.Showing<PopupMatchResults>(); }, 600f));
+                Assert.Equal(Game.instance.OurTeamId, Game.instance.results.WinningTeam);
+                Assert.True(run.RunUntil(() => PlayerManager.playerData.trainingBattlesWon == 1, 10f));
+                Assert.True(run.Tap("continueButton"));
+
+                Assert.True(run.RunUntil(() => TutorialManager.InFirstChestOpen, 10f));
+                var slot = InnerScreenHome.instance.GetFirstTutorialChestSlot();
+                Assert.True(run.RunUntil(() => { UICamera.Tap("OffscreenAutomatedTestButton"); return UICamera.IsTappable("TapButton"); }, 20f));
+                Assert.False(ScreenTeamEdit.instance != null && ScreenTeamEdit.instance.CanCloseWithEscape());
+                Assert.True(run.Tap("TapButton"));
+                Assert.True(run.RunUntil(() => slot.chest.CurrentState == ChestState.Unlocking, 10f));
+                Assert.False(slot.UnlockingCurrencyLabel_Transform.gameObject.activeSelf); // no rush
+                Assert.Null(slot.chestBorder_TinyButton.clickCallback);
+                run.api.options.timeOffsetSeconds += 10; // the server's clock keeps up with the frames' (5 s to unlock)
+                Assert.True(run.RunUntil(() => { UICamera.Tap("OffscreenAutomatedTestButton"); return UICamera.IsTappable("TapButton"); }, 20f));
+                Assert.True(run.Tap("TapButton"));
+                Assert.True(run.RunUntil(() => GameRun.Showing<ScreenChestUnlock>(), 10f));
+                Assert.True(run.RunUntil(() => { UICamera.Tap("OffscreenAutomatedTestButton"); return !GameRun.Showing<ScreenChestUnlock>(); }, 30f));
+                Assert.False(TutorialManager.InFirstChestOpen);
+                Assert.Null(TutorialManager.Instance);
+                Assert.Equal(5, account.data.cards.Single(c => c.cardDefId == 3).progress);
+                Assert.DoesNotContain(account.data.chests, c => c.chestDefId == ChestDef.ID_TUTORIAL_CHEST);
+                Assert.True(run.WaitForApiIdle());
+            }
+        }
     }
 }

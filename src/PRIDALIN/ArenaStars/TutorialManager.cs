@@ -253,6 +253,34 @@ namespace PRIDALIN.ArenaStars
 			{
 				Instance = new TutorialManager();
 			}
+			MonoBehaviorUtility.StartCR(Instance.FirstChestOpeningCR());
+		}
+
+		/// <summary>
+		/// The chest of the first won training battle: the pointer asks for it, it unlocks (its
+		/// slot hides the rush and ignores taps meanwhile), then it asks again and the chest opens
+		/// to its rewards. New offers wait until it is over.
+		/// </summary>
+		IEnumerator FirstChestOpeningCR()
+		{
+			yield return new WaitWhile(() => !TinyUI.IsTopUI<ScreenMain>() || !ScreenMain.instance.NOT_IN_TRANSITION());
+			CmpChestSlot chestSlot = InnerScreenHome.instance.GetFirstTutorialChestSlot();
+			yield return WaitForDialogCR(new List<DialogData> { new DialogData("tutorial_first_chest_0") }, false);
+			yield return ScreenOverlay.instance.WaitForAreaTapCR(PointerPosition(chestSlot.transform), new Vector2(200f, 250f), chestSlot.chestBorder_TinyButton);
+			// The tap on the chest: its unlock, unless another chest is unlocking already.
+			chestSlot.chestBorder_TinyButton.RunButtonCode();
+			yield return new WaitWhile(() => InnerScreenHome.curChestServerAction != InnerScreenHome.eChestServerAction.None);
+			if (chestSlot.chest != null && chestSlot.chest.CurrentState != ChestState.Locked)
+			{
+				yield return new WaitWhile(() => chestSlot.chest.CurrentState != ChestState.Unlocked);
+				yield return WaitForDialogCR(new List<DialogData> { new DialogData("tutorial_first_chest_1") }, false);
+				yield return ScreenOverlay.instance.WaitForAreaTapCR(PointerPosition(chestSlot.transform), new Vector2(200f, 250f), chestSlot.chestBorder_TinyButton);
+				chestSlot.chestBorder_TinyButton.RunButtonCode();
+				yield return new WaitWhile(() => !TinyUI.IsShowingUI<ScreenChestUnlock>());
+				yield return new WaitWhile(() => TinyUI.IsShowingUI<ScreenChestUnlock>());
+			}
+			EndTutorials();
+			ArenaStars.instance.CheckForNewOffers();
 		}
 
 		/// <summary>
