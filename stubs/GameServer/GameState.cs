@@ -474,6 +474,7 @@ namespace GameServer
             Stat(a, 4).value = d.wins;
             Stat(a, 3).value += result.crowns;
             Stat(a, 6).value = (int)d.trophies;
+            if (result.won && d.tier >= 1) Stat(a, 8).value++;
             response.newSoftCurrencyBalance = d.softCurrency;
             response.newTier = d.tier;
             response.newTrophyAmount = d.trophies;

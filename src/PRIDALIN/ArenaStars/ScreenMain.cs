@@ -234,7 +234,7 @@ namespace PRIDALIN.ArenaStars
 
 		/// <summary>
 		/// Every page is initialised, the starting one last so that its overlay and HUD win, then the
-		/// starting page is centred.
+		/// starting page is centred and the overlay's daily crowns are brought up to date.
 		/// </summary>
 		public override void Init()
 		{
@@ -257,6 +257,7 @@ namespace PRIDALIN.ArenaStars
 			RefreshStoreButton();
 			RefreshNotifFlags();
 			CenterTo(start);
+			ScreenOverlay.instance.TryShowBountyContainer();
 		}
 
 		void MakeLabels()
@@ -400,11 +401,11 @@ namespace PRIDALIN.ArenaStars
 			inNavButtonTransition = false;
 		}
 
-		/// <summary>The home HUD: currencies, profile and arena, and the navigation bar.</summary>
+		/// <summary>The home HUD: currencies, profile and arena (and the daily crowns once unlocked), and the navigation bar.</summary>
 		public static void ShowMainHudElements()
 		{
 			if (TutorialManager.InScriptedBattle) return;
-			GAME.ShowOverlayBits(OverlayElementType.currencies | OverlayElementType.playerProfileTab | OverlayElementType.arenaContainer);
+			GAME.ShowOverlayBits(OverlayElementType.currencies | OverlayElementType.playerProfileTab | OverlayElementType.arenaContainer | (PlayerManager.CanShowBountys() ? OverlayElementType.bountiesContainer : OverlayElementType.None));
 			ShowNavButtons(true);
 		}
 		#endregion
