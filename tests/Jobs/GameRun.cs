@@ -39,6 +39,8 @@ namespace Tests.Jobs
         {
             if (arena != null) WaitForApiIdle();
             EngineLoop.ResetScene();
+            // A static that a real restart clears: the slide of a scene gone would block every later slide.
+            InnerScreenTeam.currentPrincessSlideoutCR = null;
             arena = PlayerScene.Build(PlayerScene.ParseServers("127.0.0.1:" + match.Port));
         }
 

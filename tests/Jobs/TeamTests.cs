@@ -47,9 +47,11 @@ namespace Tests.Jobs
                 var account = StartWithCards(run);
                 long gold = PlayerManager.playerData.softCurrency;
 
-                // The team page: the knight's portrait offers the upgrade, which opens its details.
+                // The team page: the current princess's slide-out comes in; the knight's portrait
+                // offers the upgrade, which opens its details.
                 Assert.True(run.Tap("teamButton"));
                 Assert.True(Settled(run));
+                Assert.True(run.RunUntil(() => InnerScreenTeam.instance.CurPrincessSlideout_UIWidget.rightAnchor.absolute == InnerScreenTeam.PRINCESS_SLIDEOUT_SHOWING_LEFT, 5f));
                 var knight = InnerScreenTeam.instance.rosterPortraits.First(p => p.cardInst != null && p.cardInst.cardDefId == Knight);
                 UICamera.Tap(knight.upgradeButton_TinyButton.gameObject);
                 Assert.True(run.RunUntil(() => GameRun.Showing<PopupUnitDetails>(), 5f));
@@ -82,8 +84,8 @@ namespace Tests.Jobs
                 Assert.True(run.RunUntil(() => !GameRun.Showing<ScreenTeamEdit>(), 5f));
                 Assert.True(Settled(run));
 
-                // The princess editor: an ability's info, then a skin and a colour.
-                Assert.True(run.Tap("EditPrincessButton"));
+                // The princess editor, from the slide-out: an ability's info, then a skin and a colour.
+                Assert.True(run.Tap("CurPrincessBG2"));
                 Assert.True(run.RunUntil(() => GameRun.Showing<ScreenPrincessEdit>(), 5f));
                 Assert.True(Settled(run));
                 var edit = ScreenPrincessEdit.instance;
@@ -101,6 +103,10 @@ namespace Tests.Jobs
                 Assert.Equal(new[] { false, true, false, false }, edit.cmpColors.Select(c => c.Selected_Transform.gameObject.activeSelf));
                 Assert.True(run.Tap("backButton"));
                 Assert.True(run.RunUntil(() => !GameRun.Showing<ScreenPrincessEdit>(), 5f));
+
+                // Away from the team page the slide-out goes.
+                Assert.True(run.Tap("homeButton"));
+                Assert.True(run.RunUntil(() => InnerScreenTeam.instance.CurPrincessSlideout_UIWidget.rightAnchor.absolute == InnerScreenTeam.PRINCESS_SLIDEOUT_HIDDEN_LEFT, 5f));
                 Assert.True(run.WaitForApiIdle());
             }
         }

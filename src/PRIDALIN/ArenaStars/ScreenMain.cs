@@ -288,6 +288,7 @@ namespace PRIDALIN.ArenaStars
 			{
 				if (innerScreens[i].initialized) innerScreens[i].Tick(dt);
 			}
+			InnerScreenTeam.ShowPrincessSlideout(selectedInnerScreen == innerTeam);
 			// The fighter editor ticks the units itself while it is up.
 			if (!TinyUI.IsShowingUI<ScreenTeamEdit>())
 			{
