@@ -39,9 +39,11 @@ namespace Tests.Jobs
         {
             if (arena != null) WaitForApiIdle();
             EngineLoop.ResetScene();
-            // The game's object pools held objects of the last scene; a new process starts them empty.
+            // Statics a real restart clears: the game's object pools held objects of the last
+            // scene, and the slide of a scene gone would block every later slide.
             foreach (var pool in typeof(TinyObjectPooling).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
                 ((System.Collections.IDictionary)pool.GetValue(null)).Clear();
+            InnerScreenTeam.currentPrincessSlideoutCR = null;
             arena = PlayerScene.Build(PlayerScene.ParseServers("127.0.0.1:" + match.Port));
         }
 
