@@ -22,6 +22,8 @@ namespace GameServer
         public string defsFolder;
         public long startingSoftCurrency = 100;
         public long startingHardCurrency = 50;
+        /// <summary>The arena tier a new account starts in (0, the training arena).</summary>
+        public int startingTier;
         /// <summary>Match servers handed out by game/getServers (the match stand-in's address).</summary>
         public List<ServerSettingsDto> matchServers = new List<ServerSettingsDto>();
         /// <summary>Moves the server clock, e.g. to let a chest timer run out.</summary>

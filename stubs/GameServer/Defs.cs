@@ -69,6 +69,8 @@ namespace GameServer
         }
         public int[] ProfileIconIds { get { return Enabled(File("GlobalGameDefs")["profileIconDefs"]).Select(d => Int(d, "id")).ToArray(); } }
 
+        public JsonNode Arena(int tier) { return Enabled(File("ArenaDataFile")["arenas"]).FirstOrDefault(a => Int(a, "tierNumber") == tier); }
+
         public JsonNode GoldItem(int id) { return Enabled(File("ShopDefsFile")["goldItems"]).FirstOrDefault(d => Int(d, "id") == id); }
         public JsonNode StoreChest(int id) { return Enabled(File("ShopDefsFile")["chests"]).FirstOrDefault(d => Int(d, "id") == id); }
         public JsonNode[] AdRewards { get { return File("ShopDefsFile")["rewardedAdsConfig"]?["adRewards"]?.AsArray().ToArray() ?? new JsonNode[0]; } }

@@ -105,6 +105,8 @@ namespace GameServer
                 settings = settings ?? new Settings(),
                 softCurrency = options.startingSoftCurrency,
                 hardCurrency = options.startingHardCurrency,
+                tier = options.startingTier,
+                highestTier = options.startingTier,
                 connectedWithPlatform = !string.IsNullOrEmpty(platformId),
             };
             data.playerCode = PlayerCode(data.id);
@@ -475,6 +477,10 @@ namespace GameServer
             }
             else { d.losses++; d.trophies = Math.Max(0, d.trophies - TROPHIES_PER_LOSS); }
             d.highestTrophies = Math.Max(d.highestTrophies, d.trophies);
+            // Past its arena's trophy limit the player moves up to the next arena.
+            var arena = defs.Arena(d.tier);
+            if (arena != null && defs.Arena(d.tier + 1) != null && d.trophies >= Defs.IntOf(arena, "trophyUpperLimit"))
+                d.highestTier = Math.Max(d.highestTier, ++d.tier);
             if (!d.dailyCrownsData.collected) d.dailyCrownsData.currentCrowns = Math.Min(d.dailyCrownsData.requiredCrowns, d.dailyCrownsData.currentCrowns + result.crowns);
             Stat(a, 4).value = d.wins;
             Stat(a, 3).value += result.crowns;

@@ -11,7 +11,8 @@ namespace GameServer
     /// --version V / GAME_SERVER_VERSION (the client version accepted, default the client's 0.9.2),
     /// --defs DIR / GAME_SERVER_DEFS (default server/defs, looked for upwards from here and the program),
     /// --match HOST:PORT / GAME_SERVER_MATCH (a match server handed out by game/getServers; repeatable),
-    /// --gold N / GAME_SERVER_START_GOLD and --gems N / GAME_SERVER_START_GEMS (a new account's currencies).
+    /// --gold N / GAME_SERVER_START_GOLD and --gems N / GAME_SERVER_START_GEMS (a new account's currencies),
+    /// --tier N / GAME_SERVER_START_TIER (the arena tier a new account starts in, default 0: training).
     /// The match server (ENet on 127.0.0.1): --match-port N / GAME_SERVER_MATCH_PORT (default the first
     /// --match address's port; without either no match server runs; 0 takes a free port),
     /// --match-tick N / GAME_SERVER_MATCH_TICK (match updates a second, default 10),
@@ -33,6 +34,8 @@ namespace GameServer
             if (gold != null) options.startingSoftCurrency = long.Parse(gold);
             var gems = Setting(args, "--gems", "GAME_SERVER_START_GEMS");
             if (gems != null) options.startingHardCurrency = long.Parse(gems);
+            var tier = Setting(args, "--tier", "GAME_SERVER_START_TIER");
+            if (tier != null) options.startingTier = int.Parse(tier);
             for (int i = 0; i < args.Length - 1; i++)
                 if (args[i] == "--match") options.matchServers.Add(MatchServer(args[i + 1]));
             var envMatch = Environment.GetEnvironmentVariable("GAME_SERVER_MATCH");
