@@ -133,7 +133,6 @@ namespace PRIDALIN.ArenaStars
 			UpdateScriptedBattleStep("battle won");
 			yield return new WaitWhile(() => !TinyUI.IsShowingUI<PopupMatchResults>());
 			yield return new WaitWhile(() => TinyUI.IsShowingUI<PopupMatchResults>() || !ScreenMain.instance.NOT_IN_TRANSITION());
-			SetGameState(eGameState.NotInitialized);
 			_game = null;
 
 			// The chest won: the pointer asks for it, and it opens to the starting chest's rewards.
@@ -214,10 +213,7 @@ namespace PRIDALIN.ArenaStars
 			_gameState = state;
 			_stateTime = 0f;
 			_updateTimer = 0f;
-			if (state != eGameState.NotInitialized)
-			{
-				SendUpdate();
-			}
+			SendUpdate();
 		}
 
 		/// <summary>
