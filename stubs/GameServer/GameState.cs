@@ -464,28 +464,27 @@ namespace GameServer
                 d.trophies += TROPHIES_PER_WIN;
                 if (d.tier == 0) d.trainingBattlesWon++;
                 AdvanceQuests(a, now);
-                // The first won training battle brings the tutorial chest with its fixed rewards;
-                // the others the next chest of the sequence.
-                var tutorial = defs.TutorialChest;
-                if (d.chests.Length < MAX_CHEST_SLOTS && d.tier == 0 && d.trainingBattlesWon == 1 && tutorial != null)
-                    response.newChestId = AddChest(a, Defs.IntOf(tutorial, "chestDefId"), Rewards(tutorial["rewards"])).id;
-                else if (d.chests.Length < MAX_CHEST_SLOTS)
+                if (d.chests.Length < MAX_CHEST_SLOTS)
                 {
+                    // The first won training battle brings the tutorial chest with its fixed
+                    // rewards; the others the next chest of the sequence.
+                    var tutorial = defs.TutorialChest;
                     var seq = defs.ChestSequence;
-                    if (seq.Length > 0) response.newChestId = AddChest(a, seq[a.chestSequenceIndex++ % seq.Length]).id;
+                    if (d.tier == 0 && d.trainingBattlesWon == 1 && tutorial != null) response.newChestId = AddChest(a, Defs.IntOf(tutorial, "chestDefId"), Rewards(tutorial["rewards"])).id;
+                    else if (seq.Length > 0) response.newChestId = AddChest(a, seq[a.chestSequenceIndex++ % seq.Length]).id;
                 }
             }
             else { d.losses++; d.trophies = Math.Max(0, d.trophies - TROPHIES_PER_LOSS); }
             d.highestTrophies = Math.Max(d.highestTrophies, d.trophies);
-            // Past its arena's trophy limit the player moves up to the next arena.
-            var arena = defs.Arena(d.tier);
-            if (arena != null && defs.Arena(d.tier + 1) != null && d.trophies >= Defs.IntOf(arena, "trophyUpperLimit"))
-                d.highestTier = Math.Max(d.highestTier, ++d.tier);
             if (!d.dailyCrownsData.collected) d.dailyCrownsData.currentCrowns = Math.Min(d.dailyCrownsData.requiredCrowns, d.dailyCrownsData.currentCrowns + result.crowns);
             Stat(a, 4).value = d.wins;
             Stat(a, 3).value += result.crowns;
             Stat(a, 6).value = (int)d.trophies;
             if (result.won && d.tier >= 1) Stat(a, 8).value++;
+            // Past its arena's trophy limit the player moves up to the next arena.
+            var arena = defs.Arena(d.tier);
+            if (arena != null && defs.Arena(d.tier + 1) != null && d.trophies >= Defs.IntOf(arena, "trophyUpperLimit"))
+                d.highestTier = Math.Max(d.highestTier, ++d.tier);
             response.newSoftCurrencyBalance = d.softCurrency;
             response.newTier = d.tier;
             response.newTrophyAmount = d.trophies;
