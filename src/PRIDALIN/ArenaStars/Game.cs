@@ -355,11 +355,8 @@ namespace PRIDALIN.ArenaStars
 			VectorOffset messageVector = NetMessage.CreateMessageVector(builder, new Offset<NetMessageTable>[] { netMessageTable });
 			Offset<NetMessage> message = NetMessage.CreateNetMessage(builder, _connection.GetLocalTimeStamp(), _connection.GetMessageVersion(), messageVector);
 			builder.Finish(message.Value);
-			if (_connection != null)
-			{
-				byte[] data = builder.SizedByteArray();
-				_connection.Send(data, 0, true);
-			}
+			byte[] data = builder.SizedByteArray();
+			_connection.Send(data, 0, true);
 		}
 
 		public void Disconnect()
