@@ -89,8 +89,10 @@ namespace Tests.Jobs
                 Assert.True(run.RunUntil(() => GameRun.Showing<ScreenPrincessEdit>(), 5f));
                 Assert.True(Settled(run));
                 var edit = ScreenPrincessEdit.instance;
+                Assert.Equal("Rose, the Brave Shield", edit.loreTitle_UILabel.text);
                 Assert.True(run.Tap("CmpAbilityPreview"));
                 Assert.True(run.RunUntil(() => GameRun.Showing<PopupSmallInfo>(), 5f));
+                Assert.Matches(@"^\d+s$", Object.FindObjectOfType<PopupSmallInfo>().RechargeLabel_UILabel.text);
                 Assert.True(run.Tap("exitButtonBacking"));
                 Assert.True(run.RunUntil(() => !GameRun.Showing<PopupSmallInfo>(), 5f));
                 Assert.True(run.Tap("SkinsButton"));
