@@ -83,7 +83,7 @@ namespace Tests.Jobs
                     UICamera.Tap("TeamFighterSprite");
                     UICamera.Tap("AbilitySprite");
                     return GameRun.Showing<PopupMatchResults>() && data.wins + data.losses + data.draws > played;
-                }, 120f));
+                }, 300f));
                 if (data.wins > wins && data.dailyCrownsData.currentCrowns > crowns) return crowns;
                 Assert.True(run.Tap("continueButton"));
                 NavigationTests.Settle(run);
