@@ -29,13 +29,19 @@ namespace GameServer
         /// <summary>Moves the server clock, e.g. to let a chest timer run out.</summary>
         public int timeOffsetSeconds;
         public int? seed;
+        /// <summary>Seconds from the server's start to the maintenance (every request then answered inMaintenance), or -1 for none.</summary>
+        public int maintenanceStartSeconds = -1;
+        /// <summary>Seconds from the server's start to the new version's start, or -1 for none.</summary>
+        public int newVersionStartSeconds = -1;
+        /// <summary>The name of a player whose requests are answered banned.</summary>
+        public string bannedName;
     }
 
     /// <summary>
     /// Routes: POST /version.php (the version check, at the root), POST /v{version}/{area}/{function}
     /// (the game's requests), GET /data.tar.gz and /v{version}/data.tar.gz (server/defs packed).
     /// Every answer is JSON with status 200, as the client reads it: the response class, or a
-    /// special case (invalid session, version mismatch, error with a message).
+    /// special case (in maintenance, invalid session, version mismatch, error with a message, banned).
     /// </summary>
     public class ApiServer : IDisposable
     {
@@ -44,6 +50,8 @@ namespace GameServer
         public readonly Defs defs;
         readonly HttpListener listener = new HttpListener();
         Task loop;
+        /// <summary>The server clock at its start, from which the maintenance and new version are timed.</summary>
+        readonly int startTime;
 
         static readonly JsonSerializerOptions json = new JsonSerializerOptions { IncludeFields = true, DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull };
 
@@ -52,7 +60,10 @@ namespace GameServer
             this.options = options;
             defs = new Defs(options.defsFolder);
             state = new GameState(defs, options);
+            startTime = state.Now;
         }
+
+        int StartTimeOf(int seconds) { return seconds < 0 ? -1 : startTime + seconds; }
 
         public string Url { get { return "http://127.0.0.1:" + options.port; } }
 
@@ -119,6 +130,8 @@ namespace GameServer
         /// <summary>The answer to a POST at the path, or null when no route matches.</summary>
         public object Answer(string path, string body)
         {
+            int maintenance = StartTimeOf(options.maintenanceStartSeconds);
+            if (maintenance != -1 && state.Now >= maintenance) return new SpecialCaseResponse { inMaintenance = true };
             if (path == "/version.php")
             {
                 var request = Read<BaseRequest>(body);
@@ -147,6 +160,8 @@ namespace GameServer
         BaseResponse Stamp(BaseResponse response)
         {
             response.serverTime = state.Now;
+            response.maintenanceStartUnixTime = StartTimeOf(options.maintenanceStartSeconds);
+            response.newVersionStartUnixTime = StartTimeOf(options.newVersionStartSeconds);
             return response;
         }
 

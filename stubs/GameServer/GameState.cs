@@ -81,6 +81,8 @@ namespace GameServer
             var account = FindById(request.playerId);
             if (account == null || string.IsNullOrEmpty(request.authToken) || account.data.authToken != request.authToken)
                 throw new SpecialCaseException(new SpecialCaseResponse { invalidSession = true });
+            if (options.bannedName != null && account.data.name == options.bannedName)
+                throw new SpecialCaseException(new SpecialCaseResponse { banned = true, bannedPlayerId = (int)account.data.id });
             return account;
         }
 

@@ -12,7 +12,11 @@ namespace GameServer
     /// --defs DIR / GAME_SERVER_DEFS (default server/defs, looked for upwards from here and the program),
     /// --match HOST:PORT / GAME_SERVER_MATCH (a match server handed out by game/getServers; repeatable),
     /// --gold N / GAME_SERVER_START_GOLD and --gems N / GAME_SERVER_START_GEMS (a new account's currencies),
-    /// --tier N / GAME_SERVER_START_TIER (the arena tier a new account starts in, default 0: training).
+    /// --tier N / GAME_SERVER_START_TIER (the arena tier a new account starts in, default 0: training),
+    /// --maintenance S / GAME_SERVER_MAINTENANCE and --new-version S / GAME_SERVER_NEW_VERSION (seconds from
+    /// the server's start to the maintenance, from which every request is answered inMaintenance, and to the
+    /// new version's start; every response carries both), --ban NAME / GAME_SERVER_BAN (a player, by name,
+    /// whose requests are answered banned).
     /// The match server (ENet on 127.0.0.1): --match-port N / GAME_SERVER_MATCH_PORT (default the first
     /// --match address's port; without either no match server runs; 0 takes a free port),
     /// --match-tick N / GAME_SERVER_MATCH_TICK (match updates a second, default 10),
@@ -36,6 +40,11 @@ namespace GameServer
             if (gems != null) options.startingHardCurrency = long.Parse(gems);
             var tier = Setting(args, "--tier", "GAME_SERVER_START_TIER");
             if (tier != null) options.startingTier = int.Parse(tier);
+            var maintenance = Setting(args, "--maintenance", "GAME_SERVER_MAINTENANCE");
+            if (maintenance != null) options.maintenanceStartSeconds = int.Parse(maintenance);
+            var newVersion = Setting(args, "--new-version", "GAME_SERVER_NEW_VERSION");
+            if (newVersion != null) options.newVersionStartSeconds = int.Parse(newVersion);
+            options.bannedName = Setting(args, "--ban", "GAME_SERVER_BAN");
             for (int i = 0; i < args.Length - 1; i++)
                 if (args[i] == "--match") options.matchServers.Add(MatchServer(args[i + 1]));
             var envMatch = Environment.GetEnvironmentVariable("GAME_SERVER_MATCH");

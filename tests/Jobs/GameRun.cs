@@ -44,6 +44,7 @@ namespace Tests.Jobs
             foreach (var pool in typeof(TinyObjectPooling).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
                 ((System.Collections.IDictionary)pool.GetValue(null)).Clear();
             InnerScreenTeam.currentPrincessSlideoutCR = null;
+            CmpIAPRewardAd.fetchedInitialData = false;
             arena = PlayerScene.Build(PlayerScene.ParseServers("127.0.0.1:" + match.Port));
         }
 
@@ -75,8 +76,7 @@ namespace Tests.Jobs
         public void StartNewPlayer(string name = "Tester", Action<string> watch = null)
         {
             Start();
-            // The name field is tapped only once the guide asks for the name: the stand-in's flat
-            // prefab has no hidden container around it before that.
+            // The name field is tapped only once the guide asks for the name.
             string[] targets = { "TapButton", "continueButton", "OffscreenAutomatedTestButton" };
             Func<string> next = () => TutorialManager.Instance != null && TutorialManager.Instance.steps.Exists(s => s.EndsWith("slideout hidden"))
                 ? (UICamera.IsTappable("EnterNameButton") ? "EnterNameButton" : null)

@@ -37,9 +37,14 @@ namespace PRIDALIN.ArenaStars
 			containerTransform.SetActive(false);
 		}
 
-		/// <summary>Sets the event's start (unix seconds), or none with a value of zero or less; the warnings start over.</summary>
+		/// <summary>Sets the event's start (unix seconds), or none with a value of zero or less; a new start time starts the warnings over.</summary>
 		public void SetStartTime(int startTime)
 		{
+			// Every server response carries the start time: the same one again changes nothing.
+			if (startTime > 0 && startTime == _startTime)
+			{
+				return;
+			}
 			_startTime = startTime > 0 ? startTime : -1;
 			shownInitial = false;
 			shownTimeWarnings.Clear();

@@ -94,7 +94,28 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type)) Attach(root, type);
             Bind(root, type, 0, new HashSet<Type> { type });
             NestScrollContents(root);
+            NestInContainers(root);
             return root;
+        }
+
+        /// <summary>
+        /// A container (a child named XContainer) holds the widgets named after it (XLabel, XBg), as
+        /// the game's prefabs group them, so that hiding or moving it hides or moves them: a child
+        /// goes under the container with the longest such start of its name. Containers, scroll
+        /// views and grids stay where they are.
+        /// </summary>
+        static void NestInContainers(GameObject root)
+        {
+            const string container = "Container";
+            var children = new List<Transform>();
+            foreach (Transform c in root.transform) children.Add(c);
+            var containers = children.Where(c => c.name.Length > container.Length && c.name.EndsWith(container)).ToList();
+            foreach (var c in children)
+            {
+                if (c.name.EndsWith(container) || c.GetComponent("UIScrollView") != null || c.GetComponent("UIGrid") != null || c.GetComponent("UITable") != null) continue;
+                var best = containers.Where(k => c.name.StartsWith(k.name.Substring(0, k.name.Length - container.Length))).OrderByDescending(k => k.name.Length).FirstOrDefault();
+                if (best != null) c.AttachSilently(best);
+            }
         }
 
         /// <summary>
