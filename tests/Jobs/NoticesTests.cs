@@ -13,14 +13,6 @@ namespace Tests.Jobs
             return ((PopupDialogue)TinyUI.uiStack.LastElement()).messageLabel_UILabel.text;
         }
 
-        static void OpenAndCloseLeaderboard(GameRun run)
-        {
-            Assert.True(run.Tap("LeaderboardButton"));
-            Assert.True(run.RunUntil(() => GameRun.Showing<PopupLeaderboards>() && !TinyUI.TransitionInProgress(), 10f));
-            Assert.True(run.Tap("closeButton"));
-            Assert.True(run.RunUntil(() => !GameRun.Showing<PopupLeaderboards>() && !TinyUI.TransitionInProgress(), 10f));
-        }
-
         [Fact]
         public void MaintenanceBannerWarnsThenTheDialogueComesAndABannedPlayerIsStopped()
         {
@@ -35,7 +27,8 @@ namespace Tests.Jobs
                 Func<bool> bannerDown = () => overlay.MaintenanceModeContainer_Transform.gameObject.activeInHierarchy;
 
                 // The leaderboard's request brings the start time: the banner comes down with the time left.
-                OpenAndCloseLeaderboard(run);
+                PopupTests.Open<PopupLeaderboards>(run, "LeaderboardButton");
+                PopupTests.Close<PopupLeaderboards>(run, "closeButton");
                 Assert.True(run.RunUntil(bannerDown, 10f));
                 Assert.Matches(@"^Maintenance starts in 1:\d\d\.$", overlay.MaintenanceModeLabel_UILabel.text);
                 Assert.True(run.Tap("MaintenanceModeBg"));

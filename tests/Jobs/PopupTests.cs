@@ -9,13 +9,13 @@ namespace Tests.Jobs
     public class PopupTests
     {
         /// <summary>Taps the name, then waits until the UI shows and no UI is moving in or out.</summary>
-        static void Open<T>(GameRun run, string tap) where T : UIBase
+        internal static void Open<T>(GameRun run, string tap) where T : UIBase
         {
             Assert.True(run.Tap(tap), "nothing to tap: " + tap);
             Assert.True(run.RunUntil(() => GameRun.Showing<T>() && !TinyUI.TransitionInProgress(), 10f), typeof(T).Name + " did not open from " + tap);
         }
 
-        static void Close<T>(GameRun run, string tap) where T : UIBase
+        internal static void Close<T>(GameRun run, string tap) where T : UIBase
         {
             Assert.True(run.Tap(tap), "nothing to tap: " + tap);
             Assert.True(run.RunUntil(() => !GameRun.Showing<T>() && !TinyUI.TransitionInProgress(), 10f), typeof(T).Name + " did not close from " + tap);
