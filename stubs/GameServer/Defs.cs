@@ -73,7 +73,10 @@ namespace GameServer
 
         public JsonNode GoldItem(int id) { return Enabled(File("ShopDefsFile")["goldItems"]).FirstOrDefault(d => Int(d, "id") == id); }
         public JsonNode StoreChest(int id) { return Enabled(File("ShopDefsFile")["chests"]).FirstOrDefault(d => Int(d, "id") == id); }
+        /// <summary>The shop's offer given on a move up to a new arena (niceName "new_tier").</summary>
+        public JsonNode NewTierOffer { get { return Enabled(File("ShopDefsFile")["offers"]).FirstOrDefault(o => (string)o["niceName"] == "new_tier"); } }
         public JsonNode[] AdRewards { get { return File("ShopDefsFile")["rewardedAdsConfig"]?["adRewards"]?.AsArray().ToArray() ?? new JsonNode[0]; } }
+        public float AdGrowthPerStep { get { return Float(File("ShopDefsFile")["rewardedAdsConfig"], "growthPerStep"); } }
 
         public static int IntOf(JsonNode n, string key, int fallback = 0) { return Int(n, key, fallback); }
         public static float FloatOf(JsonNode n, string key) { return Float(n, key); }

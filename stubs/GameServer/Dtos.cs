@@ -117,7 +117,8 @@ namespace GameServer
     public class PurchaseData { public string identifier; public int purchaseCount; public int firstPurchaseUnixTimestamp; public int lastPurchaseUnixTimestamp; }
     public class OfferData { public int offerId; public int packageTier; public int purchasesLeft; public int shownAtUnixTimestamp; public int visibleUntilUnixTimestamp; public int representUnixTimestamp; public int representUntilUnixTimestamp; public bool newTierBundle; }
     public class PackageData { public int packageId; public int purchasesLeft; }
-    public class DailyStoreData { public int expiresAtUnixTimestamp; public JsonNode[] items = new JsonNode[0]; }
+    public class DailyStoreData { public int expiresAtUnixTimestamp; public DailyStoreItem[] items = new DailyStoreItem[0]; }
+    public class DailyStoreItem { public RewardInst reward; public int currencyType; public int cost; public bool stockLimited; public int stockRemaining; }
     public class DailyCrownData { public int currentCrowns; public int requiredCrowns; public bool collected; public int endUnixTimestamp; }
     public class QuestRewardDef { public int goal; public RewardInst reward; }
     public class QuestInst { public long id; public string nameToken; public string descToken; public int styleDefId; public int endTime; public int level; public int progress; public bool collected; public QuestRewardDef[] rewards = new QuestRewardDef[0]; }

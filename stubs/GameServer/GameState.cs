@@ -19,6 +19,8 @@ namespace GameServer
         public int adRewardIndex;
         public int adRewardsLeft = 3;
         public int nextAdUnixTime;
+        /// <summary>When the day of the ad rewards ends (the next midnight, UTC); then they start over.</summary>
+        public int adDayEndUnixTime;
         /// <summary>Match results the match server has reported and checkMatchResults has not handed out yet.</summary>
         public Queue<MatchResult> pendingResults = new Queue<MatchResult>();
     }
@@ -144,11 +146,15 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Each login hands out a fresh pair of match keys (32 bytes each, base64), which the match
+        /// Each login draws the day's store items again once they have expired, replaces the quests
+        /// that ran out without a reached tier, and hands out a fresh pair of match keys (32 bytes each, base64), which the match
         /// server later uses to seal and check this player's packets.
         /// </summary>
         public PlayerData Login(Account account)
         {
+            int now = Now;
+            if (now >= account.data.dailyStoreData.expiresAtUnixTimestamp) account.data.dailyStoreData = DrawDailyStore(account.data.tier, now);
+            ReplaceExpiredQuests(account, now);
             account.data.clientWriteKeyEncoded = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
             account.data.serverWriteKeyEncoded = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
             return account.data;
@@ -421,6 +427,27 @@ namespace GameServer
         }
 
         /// <summary>
+        /// A quest whose time ran out before its first tier can never be collected (the client drops
+        /// it): a new quest takes its place.
+        /// </summary>
+        void ReplaceExpiredQuests(Account a, int now)
+        {
+            a.data.quests = a.data.quests.Select(q => !q.collected && q.level == 0 && q.endTime < now ? NewQuest(now) : q).ToArray();
+        }
+
+        /// <summary>
+        /// Once the daily crowns' window has ended the next one starts, as the client builds it: no
+        /// crowns, not collected, ending refreshHours from now.
+        /// </summary>
+        void StartDailyCrownsWindow(Account a, int now)
+        {
+            var d = a.data.dailyCrownsData;
+            if (now < d.endUnixTimestamp) return;
+            var def = defs.DailyCrowns;
+            a.data.dailyCrownsData = new DailyCrownData { requiredCrowns = Defs.IntOf(def, "requiredCrowns", 10), endUnixTimestamp = now + Defs.IntOf(def, "refreshHours", 24) * 3600 };
+        }
+
+        /// <summary>
         /// Collects a quest that has reached a tier and is over (every tier done, or its time up):
         /// the prize the client shows (the tier at the level, the last when past it); a new quest follows.
         /// </summary>
@@ -437,6 +464,7 @@ namespace GameServer
 
         public RewardData CollectDailyCrowns(Account a)
         {
+            StartDailyCrownsWindow(a, Now);
             var d = a.data.dailyCrownsData;
             if (d.collected || d.currentCrowns < d.requiredCrowns) throw new FailException();
             d.collected = true;
@@ -459,6 +487,8 @@ namespace GameServer
             var d = a.data;
             int now = Now;
             var response = new MatchResultsResponse { success = true };
+            ReplaceExpiredQuests(a, now);
+            StartDailyCrownsWindow(a, now);
             if (result.draw) d.draws++;
             else if (result.won)
             {
@@ -483,10 +513,15 @@ namespace GameServer
             Stat(a, 3).value += result.crowns;
             Stat(a, 6).value = (int)d.trophies;
             if (result.won && d.tier >= 1) Stat(a, 8).value++;
-            // Past its arena's trophy limit the player moves up to the next arena.
+            // Past its arena's trophy limit the player moves up to the next arena; an arena not
+            // reached before brings the new-tier offer.
             var arena = defs.Arena(d.tier);
+            OfferData newTierOffer = null;
             if (arena != null && defs.Arena(d.tier + 1) != null && d.trophies >= Defs.IntOf(arena, "trophyUpperLimit"))
-                d.highestTier = Math.Max(d.highestTier, ++d.tier);
+            {
+                if (++d.tier > d.highestTier) newTierOffer = GiveNewTierOffer(a, now);
+                d.highestTier = Math.Max(d.highestTier, d.tier);
+            }
             response.newSoftCurrencyBalance = d.softCurrency;
             response.newTier = d.tier;
             response.newTrophyAmount = d.trophies;
@@ -494,12 +529,63 @@ namespace GameServer
             response.newWins = d.wins; response.newLosses = d.losses; response.newDraws = d.draws;
             response.trainingBattlesWon = d.trainingBattlesWon;
             response.chests = d.chests;
-            response.offerData = d.offerData;
+            response.offerData = d.offerData.Select(o => newTierOffer != null && o.offerId == newTierOffer.offerId ? newTierOffer : o).ToArray();
             response.packageData = d.packageData;
             response.dailyCrownsData = d.dailyCrownsData;
             response.stats = d.stats;
             response.quests = d.quests;
             return response;
+        }
+
+        /// <summary>
+        /// Gives the account the shop's new-tier offer afresh (package tier 0, its purchase limit,
+        /// visible for availableForMinutes from now, shown again representHours after now for as long).
+        /// The account keeps it with newTierBundle off; the copy returned has it on, for the answer
+        /// of the move up only, so the client shows the popup once.
+        /// </summary>
+        OfferData GiveNewTierOffer(Account a, int now)
+        {
+            var def = defs.NewTierOffer;
+            if (def == null) return null;
+            int available = Defs.IntOf(def, "availableForMinutes") * 60;
+            int represent = now + Defs.IntOf(def, "representHours") * 3600;
+            Func<bool, OfferData> offer = newTierBundle => new OfferData
+            {
+                offerId = Defs.IntOf(def, "id"), packageTier = 0, purchasesLeft = Defs.IntOf(def, "purchaseLimit"),
+                shownAtUnixTimestamp = now, visibleUntilUnixTimestamp = now + available,
+                representUnixTimestamp = represent, representUntilUnixTimestamp = represent + available, newTierBundle = newTierBundle,
+            };
+            a.data.offerData = a.data.offerData.Where(o => o.offerId != Defs.IntOf(def, "id")).Append(offer(false)).ToArray();
+            return offer(true);
+        }
+
+        /// <summary>
+        /// The day's store items, until the next midnight (UTC): gold for gems, gems for gold, a card
+        /// of the player's arena and a chest of the sequence at its tier, each in a small stock.
+        /// </summary>
+        DailyStoreData DrawDailyStore(int tier, int now)
+        {
+            var items = new List<DailyStoreItem>
+            {
+                DailyItem(new RewardInst { rewardType = 2, defId = 0, amount = 500 * (tier + 1) }, 1, 25 * (tier + 1), 1),
+                DailyItem(new RewardInst { rewardType = 1, defId = 0, amount = 20 }, 0, 1000, 1),
+            };
+            var cards = defs.Cards.Where(c => defs.ArenaTier(c) == tier && defs.CardType(c) != 3).ToList();
+            if (cards.Count > 0)
+            {
+                var card = cards[random.Next(cards.Count)];
+                bool hero = defs.CardType(card) == 1;
+                items.Add(DailyItem(new RewardInst { rewardType = 7, defId = Defs.IntOf(card, "id"), amount = hero ? 1 : 10 }, 0, hero ? 1000 : 200, 3));
+            }
+            var chests = defs.ChestSequence.Distinct().ToArray();
+            if (chests.Length > 0)
+                items.Add(DailyItem(new RewardInst { rewardType = 6, defId = chests[random.Next(chests.Length)], amount = 1, tier = tier }, 1, 50, 1));
+            return new DailyStoreData { expiresAtUnixTimestamp = (now / 86400 + 1) * 86400, items = items.ToArray() };
+        }
+
+        static DailyStoreItem DailyItem(RewardInst reward, int currencyType, int cost, int stock)
+        {
+            return new DailyStoreItem { reward = reward, currencyType = currencyType, cost = cost, stockLimited = true, stockRemaining = stock };
         }
 
         // ---------------------------------------------------------------- store, ads, leaderboard
@@ -519,25 +605,42 @@ namespace GameServer
             int cost = Defs.IntOf(chest, "cost");
             int currency = Defs.IntOf(chest, "currencyType", -1);
             Spend(a, currency == 0 ? cost : 0, currency == 1 ? cost : 0);
-            return Grant(a, new[] { new RewardInst { rewardType = 6, defId = Defs.IntOf(chest, "id"), amount = 1, tier = a.data.tier } });
+            return Grant(a, RollChest(Defs.IntOf(chest, "id"), a.data.tier));
         }
 
         public AdData AdData(Account a)
         {
-            return new AdData { rewardIndex = a.adRewardIndex, rewardsLeft = a.adRewardsLeft, nextDatetimeUNIX = a.nextAdUnixTime, nextDayDatetimeUNIX = (Now / 86400 + 1) * 86400 };
+            StartAdDay(a);
+            return new AdData { rewardIndex = a.adRewardIndex, rewardsLeft = a.adRewardsLeft, nextDatetimeUNIX = a.nextAdUnixTime, nextDayDatetimeUNIX = a.adDayEndUnixTime };
         }
 
-        /// <summary>A watched ad pays the next reward of the list; a few a day, one every few minutes.</summary>
+        /// <summary>At the next day (midnight, UTC) the ladder starts again from its first step, with the day's ads.</summary>
+        void StartAdDay(Account a)
+        {
+            int now = Now;
+            if (now < a.adDayEndUnixTime) return;
+            a.adRewardIndex = 0;
+            a.adRewardsLeft = 3;
+            a.adDayEndUnixTime = (now / 86400 + 1) * 86400;
+        }
+
+        /// <summary>
+        /// A watched ad pays the ladder's next step (the last one past its end) grown by growthPerStep
+        /// a step, as the store shows it; a few a day, one every few minutes.
+        /// </summary>
         public RewardData WatchedAd(Account a)
         {
+            StartAdDay(a);
             var rewards = defs.AdRewards;
             if (a.adRewardsLeft <= 0 || rewards.Length == 0 || Now < a.nextAdUnixTime) throw new FailException();
-            var r = rewards[a.adRewardIndex % rewards.Length];
+            int step = Math.Min(a.adRewardIndex, rewards.Length - 1);
+            var r = rewards[step];
             a.adRewardIndex++;
             a.adRewardsLeft--;
             a.nextAdUnixTime = Now + 300;
             int currency = Defs.IntOf(r, "currency");
-            return Grant(a, new[] { new RewardInst { rewardType = currency == 1 ? 1 : 2, defId = 0, amount = Defs.IntOf(r, "amount") } });
+            int amount = (int)Math.Round(Defs.IntOf(r, "amount") * (1f + defs.AdGrowthPerStep * step));
+            return Grant(a, new[] { new RewardInst { rewardType = currency == 1 ? 1 : 2, defId = 0, amount = amount } });
         }
 
         /// <summary>All players by trophies, best first; ties by the earlier account.</summary>

@@ -59,6 +59,14 @@ namespace Tests.Jobs
                     Assert.True(run.RunUntil(() => GameRun.Showing<ScreenChestUnlock>(), 10f));
                     Assert.True(account.data.dailyCrownsData.collected && PlayerManager.playerData.dailyCrownsData.collected);
                     Assert.True(account.data.softCurrency > gold);
+
+                    // Past the window's end the next one starts: a won match counts its crowns again.
+                    run.api.options.timeOffsetSeconds += 86400;
+                    Restart(run);
+                    WinAMatch(run);
+                    Assert.False(account.data.dailyCrownsData.collected);
+                    Assert.InRange(account.data.dailyCrownsData.currentCrowns, 1, 9);
+                    Assert.Equal(account.data.dailyCrownsData.currentCrowns, PlayerManager.playerData.dailyCrownsData.currentCrowns);
                     Assert.True(run.WaitForApiIdle());
                 }
             }
@@ -93,7 +101,7 @@ namespace Tests.Jobs
         }
 
         /// <summary>The app closed and started again on the same data folder, up to its main screen.</summary>
-        static void Restart(GameRun run)
+        internal static void Restart(GameRun run)
         {
             Assert.True(run.WaitForApiIdle());
             var before = ScreenMain.instance;

@@ -46,6 +46,14 @@ namespace Tests.Jobs
                 Assert.True(account.data.softCurrency > soft);
                 Assert.Equal(account.data.softCurrency, PlayerManager.SoftCurrency);
                 Assert.Empty(PlayerManager.FilterAndGetQuests());
+
+                // The next quest runs out before its first tier: the next login brings a new one.
+                var unreached = account.data.quests.Single();
+                run.api.options.timeOffsetSeconds += GameServer.GameState.QUEST_SECONDS + 60;
+                Restart(run);
+                Assert.True(run.RunUntil(() => Label("QuestTitleLabel") == "Win battles" && Active("InProgressContainer"), 30f));
+                Assert.NotEqual(unreached.id, account.data.quests.Single().id);
+                Assert.Matches("^Ends in 2[34]:", Label("InProgressTimeLabel"));
                 Assert.True(run.WaitForApiIdle());
             }
         }

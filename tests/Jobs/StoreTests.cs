@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PRIDALIN.ArenaStars;
 using UnityEngine;
 using Xunit;
@@ -10,7 +11,7 @@ namespace Tests.Jobs
     public class StoreTests
     {
         [Fact]
-        public void TheBundleEndsUnpaidNoAdIsFilledAndGemsBuyGoldAndAChest()
+        public void NoAdIsFilledGemsBuyGoldAndAChestWhoseCardsArriveAndTheDaysItemsShow()
         {
             var exceptions = new List<string>();
             Action<LogType, string> logged = (type, message) => { if (type == LogType.Exception) exceptions.Add(message); };
@@ -20,29 +21,12 @@ namespace Tests.Jobs
                 using (var run = new GameRun())
                 {
                     run.StartNewPlayer();
-                    // The store is shut in the training arena: this player has left it, and the
-                    // server holds the new arena's bundle for a day. The app starts again.
+                    // The store is shut in the training arena: this player has left it. The app starts again.
                     var account = run.api.state.FindById(PlayerManager.PlayerId);
                     account.data.tier = account.data.highestTier = 1;
-                    account.data.offerData = new[] { new GameServer.OfferData { offerId = 1, purchasesLeft = 1, visibleUntilUnixTimestamp = run.api.state.Now + 86400, newTierBundle = true } };
                     run.Start();
                     Assert.True(run.RunUntil(() => ScreenMain.instance != null && ScreenMain.instance.gameObject.activeInHierarchy));
                     long hard = PlayerManager.HardCurrency, soft = PlayerManager.SoftCurrency;
-
-                    // The bundle pops up; it costs real money: billing answers unpaid, the store's
-                    // error shows once the bundle is closed, nothing is granted.
-                    Assert.True(run.RunUntil(() => GameRun.Showing<PopupNewTierBundle>(), 10f));
-                    run.Run(1f);
-                    var bundle = PopupNewTierBundle.instance;
-                    UICamera.Tap(Array.Find(bundle.BundleGrid_Transform.GetComponentsInChildren<Transform>(), t => t.name == "PurchaseButton").gameObject);
-                    run.Run(1f);
-                    Assert.Empty(account.data.packageData);
-                    Assert.Equal(hard, PlayerManager.HardCurrency);
-                    Assert.Equal(soft, PlayerManager.SoftCurrency);
-                    UICamera.Tap(bundle.ExitButtonBacking_TinyButton.gameObject);
-                    Assert.True(run.RunUntil(() => GameRun.Showing<PopupDialogue>(), 5f));
-                    Assert.True(run.Tap("yesButton"));
-                    Assert.True(run.RunUntil(() => !GameRun.Showing<PopupDialogue>(), 5f));
 
                     Assert.True(run.Tap("storeButton"));
                     var store = InnerScreenStore.instance;
@@ -76,6 +60,16 @@ namespace Tests.Jobs
                     Assert.True(run.Tap("BuyButton"));
                     Assert.True(run.RunUntil(() => GameRun.Showing<ScreenChestUnlock>(), 5f));
                     Assert.Equal(hard - 60 - 300, account.data.hardCurrency);
+                    // It reveals what it holds, and the cards count at once, as the server has them.
+                    Assert.True(run.RunUntil(() => { UICamera.Tap("OffscreenAutomatedTestButton"); return !GameRun.Showing<ScreenChestUnlock>(); }, 30f));
+                    Assert.All(account.data.cards, c => Assert.Equal(c.progress, PlayerManager.cards.GetInst(c.cardDefId).progress));
+                    Assert.Contains(account.data.cards, c => c.progress > 0);
+
+                    // The day's items, until midnight (UTC).
+                    var daily = store.cmpDailyGroup;
+                    Assert.Equal(account.data.dailyStoreData.items.Length, daily.Grid_Transform.GetComponentsInChildren<Transform>().Count(t => t.name == "CmpIAPDailyItem"));
+                    Assert.Equal((run.api.state.Now / 86400 + 1) * 86400, account.data.dailyStoreData.expiresAtUnixTimestamp);
+                    Assert.Matches(@"^[\d:]+\d:\d\d$", daily.topper.timeVal_UILabel.text);
                     Assert.Empty(exceptions);
                 }
             }
@@ -83,6 +77,51 @@ namespace Tests.Jobs
             {
                 Debug.LogMessage -= logged;
             }
+        }
+
+        /// <summary>
+        /// On the editor, whose platform reports each video watched, a watched ad pays the amount its
+        /// step shows on the ladder; after the cooldown the next step pays its own, and the next day
+        /// the ladder starts over.
+        /// </summary>
+        [Fact]
+        public void OnTheEditorAWatchedAdPaysItsStepAndTheLadderStartsOverTheNextDay()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PLATFORM", "Editor");
+            try
+            {
+                using (var run = new GameRun())
+                {
+                    run.StartNewPlayer();
+                    var account = run.api.state.FindById(PlayerManager.PlayerId);
+                    account.data.tier = account.data.highestTier = 1;
+                    for (int step = 0; step < 2; step++)
+                    {
+                        DailyCrownsTests.Restart(run);
+                        Assert.True(run.Tap("storeButton"));
+                        var ad = InnerScreenStore.instance.cmpRewardAd;
+                        Assert.True(run.RunUntil(() => ad.WatchButton_Transform.gameObject.activeInHierarchy, 10f));
+                        Assert.Equal(step, CmpIAPRewardAd.currentAdData.rewardIndex);
+                        int shown = int.Parse(ad.cmps.Single(c => c.Highlight_Transform.gameObject.activeSelf).AmountLabel_UILabel.text);
+                        long soft = PlayerManager.SoftCurrency;
+                        UICamera.Tap(ad.WatchButton_Transform.gameObject);
+                        Assert.True(run.RunUntil(() => account.adRewardIndex == step + 1 && PlayerManager.SoftCurrency != soft, 10f));
+                        Assert.Equal(soft + shown, PlayerManager.SoftCurrency);
+                        Assert.Equal(account.data.softCurrency, PlayerManager.SoftCurrency);
+                        run.api.options.timeOffsetSeconds += 301;
+                    }
+
+                    // The next day: every ad of the day again, from the first step.
+                    run.api.options.timeOffsetSeconds += 86400;
+                    DailyCrownsTests.Restart(run);
+                    Assert.True(run.Tap("storeButton"));
+                    Assert.True(run.RunUntil(() => InnerScreenStore.instance.cmpRewardAd.WatchButton_Transform.gameObject.activeInHierarchy, 10f));
+                    Assert.Equal(0, CmpIAPRewardAd.currentAdData.rewardIndex);
+                    Assert.Equal(3, CmpIAPRewardAd.currentAdData.rewardsLeft);
+                    Assert.True(run.WaitForApiIdle());
+                }
+            }
+            finally { Environment.SetEnvironmentVariable("UNITY_PLATFORM", null); }
         }
 
         /// <summary>The buy button of the currency pack under that name token.</summary>

@@ -16,10 +16,11 @@ namespace Tests.Jobs
         /// A new player whose account then gets cards on the server (four knights and a guard, as a
         /// chest opened elsewhere would give), and who starts the game again to see them.
         /// </summary>
-        static GameServer.Account StartWithCards(GameRun run)
+        static GameServer.Account StartWithCards(GameRun run, ulong xp = 0)
         {
             run.StartNewPlayer();
             var account = run.api.state.FindById(PlayerManager.PlayerId);
+            account.data.xp = xp;
             run.api.state.Locked(() => run.api.state.Grant(account, new[]
             {
                 new GameServer.RewardInst { rewardType = 7, defId = Knight, amount = 4 },
@@ -66,6 +67,12 @@ namespace Tests.Jobs
                 Assert.True(run.Tap("TapArea"));
                 Assert.True(run.RunUntil(() => !GameRun.Showing<ScreenLevelUp>(), 10f));
                 Assert.True(Settled(run));
+                // The page is drawn again: level 2, two of the four cards the next level needs, no upgrade.
+                knight = InnerScreenTeam.instance.rosterPortraits.First(p => p.cardInst != null && p.cardInst.cardDefId == Knight);
+                var labels = knight.GetComponentsInChildren<UILabel>();
+                Assert.Equal("2/4", labels.First(l => l.name == "progressText").text);
+                Assert.Equal("2", labels.First(l => l.name == "levelLabel").text);
+                Assert.False(knight.upgradeContainer_Transform.gameObject.activeSelf);
 
                 // The fighter editor: pick the guard, use it, and put it in the second slot.
                 Assert.True(run.Tap("EditFightersButton"));
@@ -109,6 +116,32 @@ namespace Tests.Jobs
                 // Away from the team page the slide-out goes.
                 Assert.True(run.Tap("homeButton"));
                 Assert.True(run.RunUntil(() => InnerScreenTeam.instance.CurPrincessSlideout_UIWidget.rightAnchor.absolute == InnerScreenTeam.PRINCESS_SLIDEOUT_HIDDEN_LEFT, 5f));
+                Assert.True(run.WaitForApiIdle());
+            }
+        }
+
+        /// <summary>
+        /// An upgrade that brings the player's experience to the next level's: the overlay's bar
+        /// fills and the level-up popup names the level's bonus with its percentage.
+        /// </summary>
+        [Fact]
+        public void AnUpgradeThatReachesTheNextLevelShowsItsBonus()
+        {
+            using (var run = new GameRun())
+            {
+                StartWithCards(run, 95);
+                Assert.True(run.Tap("teamButton"));
+                Assert.True(Settled(run));
+                var knight = InnerScreenTeam.instance.rosterPortraits.First(p => p.cardInst != null && p.cardInst.cardDefId == Knight);
+                UICamera.Tap(knight.upgradeButton_TinyButton.gameObject);
+                Assert.True(run.RunUntil(() => GameRun.Showing<PopupUnitDetails>(), 5f));
+                Assert.True(run.Tap("UpgradeButton"));
+                Assert.True(run.RunUntil(() => PlayerManager.PlayerLevel == 2, 10f));
+                Assert.True(run.RunUntil(() => { UICamera.Tap("TapArea"); return GameRun.Showing<PopupLevelUp>(); }, 20f));
+                var popup = PopupLevelUp.instance;
+                Assert.Equal("2", popup.levelLabel_UILabel.text);
+                Assert.Equal("New bonus: Hero health", popup.messageLabel_UILabel.text);
+                Assert.Equal("Hero health +5%", popup.statsLabel_UILabel.text);
                 Assert.True(run.WaitForApiIdle());
             }
         }

@@ -593,6 +593,7 @@ namespace PRIDALIN.ArenaStars
 						portrait.SetContent(cardDef, cardInst, ClickedTroopSlot, null, null, true, () => ScreenMain.instance.hasFocus, false, false);
 						portrait.SetUpgradeButton(() =>
 						{
+							RefreshCurrentTeamDisplay();
 							CenterOnEntire();
 						}, null);
 

@@ -113,7 +113,7 @@ namespace PRIDALIN.ArenaStars
 
 			CardInst card = _content.cardInst;
 			Name_UILabel.text = card != null ? card.Name : string.Empty;
-			Title_UILabel.text = TinyLoc.GetText("level_up_desc").Replace("{VALUE}", _content.finalLevel.ToString());
+			Title_UILabel.text = LevelText(_content.finalLevel);
 			LevelLabel_UILabel.text = LevelText(_content.currentLevel);
 			SetCardCount(_content.currentCardCount, _content.maxCardCount);
 			TapToContinue_UILabel.alpha = 0f;

@@ -27,10 +27,15 @@ namespace UnityEngine
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 
-        /// <summary>UNITY_PLATFORM names the platform the host plays (Android by default, the game's target).</summary>
+        /// <summary>UNITY_PLATFORM names the platform the host plays (Android by default, the game's target; Editor the editor on Linux).</summary>
         public static RuntimePlatform platform
         {
-            get { return Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.Android; }
+            get
+            {
+                string name = Environment.GetEnvironmentVariable("UNITY_PLATFORM");
+                if (name == "Editor") return RuntimePlatform.LinuxEditor;
+                return Enum.TryParse(name, out RuntimePlatform p) ? p : RuntimePlatform.Android;
+            }
         }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
