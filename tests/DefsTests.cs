@@ -214,7 +214,7 @@ public class DefsTests
 		bool top;
 		Assert.Equal(0, DefManager.arenaDefs.GetArenaForTierNumber(0, out top).tierNumber);
 		Assert.False(top);
-		Assert.Equal(1, DefManager.arenaDefs.GetArenaForTierNumber(1, out top).tierNumber);
+		Assert.Equal(2, DefManager.arenaDefs.GetArenaForTierNumber(2, out top).tierNumber);
 		Assert.True(top);
 	}
 

@@ -17,7 +17,7 @@ namespace GameServer
         public Dictionary<long, RewardInst[]> chestContents = new Dictionary<long, RewardInst[]>();
         public int chestSequenceIndex;
         public int adRewardIndex;
-        public int adRewardsLeft = 3;
+        public int adRewardsLeft = GameState.ADS_A_DAY;
         public int nextAdUnixTime;
         /// <summary>When the day of the ad rewards ends (the next midnight, UTC); then they start over.</summary>
         public int adDayEndUnixTime;
@@ -43,6 +43,8 @@ namespace GameServer
         public const int TROPHIES_PER_WIN = 30;
         public const int TROPHIES_PER_LOSS = 20;
         public const int QUEST_SECONDS = 24 * 3600;
+        /// <summary>The rewarded ads a player may watch a day.</summary>
+        public const int ADS_A_DAY = 3;
 
         readonly Defs defs;
         readonly ServerOptions options;
@@ -147,8 +149,8 @@ namespace GameServer
 
         /// <summary>
         /// Each login draws the day's store items again once they have expired, replaces the quests
-        /// that ran out without a reached tier, and hands out a fresh pair of match keys (32 bytes each, base64), which the match
-        /// server later uses to seal and check this player's packets.
+        /// that ran out without a reached tier, and hands out a fresh pair of match keys (32 bytes
+        /// each, base64), which the match server later uses to seal and check this player's packets.
         /// </summary>
         public PlayerData Login(Account account)
         {
@@ -620,7 +622,7 @@ namespace GameServer
             int now = Now;
             if (now < a.adDayEndUnixTime) return;
             a.adRewardIndex = 0;
-            a.adRewardsLeft = 3;
+            a.adRewardsLeft = ADS_A_DAY;
             a.adDayEndUnixTime = (now / 86400 + 1) * 86400;
         }
 

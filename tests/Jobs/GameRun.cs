@@ -44,7 +44,7 @@ namespace Tests.Jobs
             foreach (var pool in typeof(TinyObjectPooling).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
                 ((System.Collections.IDictionary)pool.GetValue(null)).Clear();
             InnerScreenTeam.currentPrincessSlideoutCR = null;
-            CmpIAPRewardAd.fetchedInitialData = false;
+            CmpIAPRewardAd.fetchedInitialData = CmpIAPRewardAd.waitingOnRequest = false;
             arena = PlayerScene.Build(PlayerScene.ParseServers("127.0.0.1:" + match.Port));
         }
 
