@@ -549,15 +549,15 @@ namespace GameServer
         {
             var def = defs.NewTierOffer;
             if (def == null) return null;
-            int available = Defs.IntOf(def, "availableForMinutes") * 60;
+            int id = Defs.IntOf(def, "id"), available = Defs.IntOf(def, "availableForMinutes") * 60;
             int represent = now + Defs.IntOf(def, "representHours") * 3600;
             Func<bool, OfferData> offer = newTierBundle => new OfferData
             {
-                offerId = Defs.IntOf(def, "id"), packageTier = 0, purchasesLeft = Defs.IntOf(def, "purchaseLimit"),
+                offerId = id, packageTier = 0, purchasesLeft = Defs.IntOf(def, "purchaseLimit"),
                 shownAtUnixTimestamp = now, visibleUntilUnixTimestamp = now + available,
                 representUnixTimestamp = represent, representUntilUnixTimestamp = represent + available, newTierBundle = newTierBundle,
             };
-            a.data.offerData = a.data.offerData.Where(o => o.offerId != Defs.IntOf(def, "id")).Append(offer(false)).ToArray();
+            a.data.offerData = a.data.offerData.Where(o => o.offerId != id).Append(offer(false)).ToArray();
             return offer(true);
         }
 
