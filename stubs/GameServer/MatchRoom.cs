@@ -42,7 +42,6 @@ namespace GameServer
         public const float PRE_MATCH_SECONDS = 3f;
         public const float POST_MATCH_SECONDS = 3f;
         public const float DEAD_UNIT_SECONDS = 2f;
-        public const float BOT_SUMMON_INTERVAL = 4f;
         public const byte GAME_UPDATE = 0;
 
         public readonly ulong id;
@@ -148,7 +147,7 @@ namespace GameServer
                     .Select(i => fb.AbilityButtonData.CreateAbilityButtonData(b, (sbyte)i, seat.abilities[i].id, seat.abilityCooldowns[i], false)).ToArray());
                 return fb.PlayerData.CreatePlayerData(b, seat.playerId, (sbyte)seat.team, name, hero, engine, equipped, seat.tier, (ulong)Math.Max(0, seat.trophies),
                     seat.profileIconId, seat.level, seat.bot ? fb.ePlayerType.AI : fb.ePlayerType.Player, seat.bot, seat.bot ? 1 : 0,
-                    seat.bot ? eAIPlayStyleType.Offensive : eAIPlayStyleType.None, seat.bot ? BOT_SUMMON_INTERVAL : 0f, buttons, abilities);
+                    seat.bot ? eAIPlayStyleType.Offensive : eAIPlayStyleType.None, seat.bot ? server.options.botSummonSeconds : 0f, buttons, abilities);
             }).ToArray();
             var room = fb.RoomData.CreateRoomData(b, (ushort)(arena != null ? arena.id : 0));
             var gameData = fb.GameData.CreateGameData(b, room, fb.GameData.CreatePlayerDataVector(b, players));
@@ -307,7 +306,7 @@ namespace GameServer
             if (s.botTimer > 0f) return;
             for (int i = 0; i < s.slots.Length; i++)
             {
-                if (Summon(s, i)) { s.botTimer = BOT_SUMMON_INTERVAL; return; }
+                if (Summon(s, i)) { s.botTimer = server.options.botSummonSeconds; return; }
             }
         }
 

@@ -29,6 +29,8 @@ namespace GameServer
         public float speed = 1f;
         /// <summary>Real seconds a searching player waits for another player before a bot is given.</summary>
         public float botWaitSeconds = 5f;
+        /// <summary>Match seconds between a bot's summons (its join data's summon interval).</summary>
+        public float botSummonSeconds = 4f;
         /// <summary>Rooms that may run at once; with none free, pings fail and a match can't be made.</summary>
         public int roomCapacity = 32;
         public int? seed;

@@ -81,6 +81,7 @@ namespace Tests.Jobs
         static int WinAMatch(GameRun run)
         {
             var data = PlayerManager.playerData;
+            run.match.options.botSummonSeconds = 60f;
             for (int tries = 0; tries < 3; tries++)
             {
                 int wins = data.wins, played = wins + data.losses + data.draws, crowns = data.dailyCrownsData.currentCrowns;
