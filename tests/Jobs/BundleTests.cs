@@ -27,11 +27,7 @@ namespace Tests.Jobs
                     run.api.state.Locked(() => { account.data.trainingBattlesWon = 1; return account.data.trophies = 30; });
                     DailyCrownsTests.Restart(run);
 
-                    Assert.True(run.Tap("PlayButton"));
-                    Assert.True(run.RunUntil(() => ArenaStars.InBattle && Game.instance.gameState == PRIDALIN.ArenaStars.fb.eGameState.Match, 30f));
-                    run.match.options.speed = 30f;
-                    run.match.options.botSummonSeconds = 60f; // a slow bot: the taps' win does not hang on the frame rate
-                    Assert.True(run.RunUntil(() => { UICamera.Tap("TeamFighterSprite"); return GameRun.Showing<PopupMatchResults>(); }, 600f));
+                    Assert.True(run.PlayAMatchByTaps());
                     Assert.True(run.RunUntil(() => PlayerManager.ArenaTier == 1, 10f));
                     var offer = account.data.offerData.Single();
                     Assert.False(offer.newTierBundle);

@@ -90,12 +90,7 @@ namespace Tests.Jobs
             {
                 run.StartNewPlayer();
                 var account = run.api.state.FindById(PlayerManager.PlayerId);
-                Assert.True(run.Tap("PlayButton"));
-                Assert.True(run.RunUntil(() => ArenaStars.InBattle && Game.instance.gameState == PRIDALIN.ArenaStars.fb.eGameState.Match, 30f));
-                // Fighters on every tap the mana allows, at a faster match clock, until the match is over.
-                run.match.options.speed = 30f;
-                run.match.options.botSummonSeconds = 60f; // a slow bot: the taps' win does not hang on the frame rate
-                Assert.True(run.RunUntil(() => { UICamera.Tap("TeamFighterSprite"); return GameRun.Showing<PopupMatchResults>(); }, 600f));
+                Assert.True(run.PlayAMatchByTaps());
                 Assert.Equal(Game.instance.OurTeamId, Game.instance.results.WinningTeam);
                 Assert.True(run.RunUntil(() => PlayerManager.playerData.trainingBattlesWon == 1, 10f));
                 Assert.True(run.Tap("continueButton"));

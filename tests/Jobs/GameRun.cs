@@ -69,6 +69,18 @@ namespace Tests.Jobs
         public static bool Showing<T>() where T : UIBase { return TinyUI.IsShowingUI<T>(); }
 
         /// <summary>
+        /// A match from the play button to its results: a fighter on every tap the mana allows, at a
+        /// faster match clock, against a slow bot (so the taps' win does not hang on the frame rate).
+        /// </summary>
+        public bool PlayAMatchByTaps()
+        {
+            if (!Tap("PlayButton") || !RunUntil(() => ArenaStars.InBattle && Game.instance.gameState == PRIDALIN.ArenaStars.fb.eGameState.Match, 30f)) return false;
+            match.options.speed = 30f;
+            match.options.botSummonSeconds = 60f;
+            return RunUntil(() => { UICamera.Tap("TeamFighterSprite"); return Showing<PopupMatchResults>(); }, 600f);
+        }
+
+        /// <summary>
         /// A new player's first launch by taps: the scripted battle (the guide's lines, the pointer's
         /// taps, the results), its chest, the name entry, then the main screen. Each tap's target is
         /// handed to watch first, and null on every frame between.
