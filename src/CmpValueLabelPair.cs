@@ -133,14 +133,14 @@ public class CmpValueLabelPair : TinyCmp
 
 		if(max != null)
 		{
-			_useMax = false;
+			_useMax = true;
 			_maxValue = (float)max;
 		}
 		
 
 		if(min!=null)
 		{
-			_useMin= false;
+			_useMin= true;
 			_minValue = (float)min;
 		}
 
@@ -154,6 +154,8 @@ public class CmpValueLabelPair : TinyCmp
 		{
 			SliderBacking_Transform.SetActive(false);
 		}	
+		_value = Mathf.Clamp(value, _minValue, _maxValue);
+		SetValueText();
 		// The callbacks are stored last. The setup steps above fire no update.
 		_onRefresh = onRefresh;
 		_onUpdate = onUpdate;
