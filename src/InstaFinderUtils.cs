@@ -29,7 +29,7 @@ public static class InstaFinderUtils {
         Component component;
         if (!components.TryGetValue(key, out component))
         {
-            Debug.LogError("[INSTAFINDER] -- Object: " + obj.name + " Didn't have key in components: " + key);
+            Debug.LogError("[INSTAFINDER] -- Object: " + (obj != null ? obj.name : "null") + " Didn't have key in components: " + key);
         }
         // On a missing key the error is logged, but obj is still overwritten, with null. A wrong
         // type also gives null.
