@@ -340,6 +340,10 @@ public static class NGUIExtensions
                     {
                         TinyCR.Pop(label.transform, 0.1f, 0.5f);    
                     }
+                    if (onFinished != null)
+                    {
+                        onFinished();
+                    }
                 }));
         }
         else
@@ -347,9 +351,9 @@ public static class NGUIExtensions
             label.text = usePlusMinus ? finalAmount.PlusMinusString() : finalAmount.ToCommaString();
         }
 
-        // Runs at once, not after the count finishes, because the counter coroutine is only
-        // started here.
-        if (onFinished != null)
+        // Runs at once only when there is nothing to count; otherwise the counter's completion
+        // callback runs it.
+        if (onFinished != null && startAmount == finalAmount)
         {
             onFinished();
         }
