@@ -278,6 +278,7 @@ namespace PRIDALIN.ArenaStars
             {
 				errorMessage = "[TinyIAP] Exception: " + e;
 				Debug.Log(errorMessage);
+				iapInitialized = true;
             }
 
 			yield return new WaitWhile(() => { return !iapInitialized; });
@@ -513,6 +514,23 @@ namespace PRIDALIN.ArenaStars
 
 			WWW defDataRequest = new WWW(url);
 			yield return new WaitWhile(() => { return !defDataRequest.isDone; });
+			while (!string.IsNullOrEmpty(defDataRequest.error))
+			{
+				bool retryClicked = false;
+
+				QueuePopupDialogue(new PopupDialogueContent()
+				{
+					title = TinyLoc.GetText("ui_initial_connection_error_title"),
+					message = TinyLoc.GetText("ui_initial_connection_error_message"),
+					buttonText = TinyLoc.GetText("ui_common_retry"),
+					buttonCallback = () => { retryClicked = true; }
+				});
+
+				yield return new WaitWhile(() => { return !retryClicked; });
+
+				defDataRequest = new WWW(url);
+				yield return new WaitWhile(() => { return !defDataRequest.isDone; });
+			}
 
             // Decompress the data to memory
             var jsonFileContentByName = ReadDataFromTarGzFile(defDataRequest.bytes);
