@@ -155,13 +155,17 @@ namespace PRIDALIN.ArenaStars
       TinyApiServer.SendRequest("android/checkForAccount", request, (jsonResponse) =>
       {
         var response = JsonUtility.FromJson<AndroidCheckForAccountResponse>(jsonResponse);
-        // On failure the callback is never invoked, so callers must not wait on it.
+        // On failure the callback is invoked with null data and a null guid.
         if (response.success)
         {
           // A missing account is returned as null data and an empty guid.
           var playerData = response.foundAccount ? response.playerData : null;
           var guid = response.foundAccount ? response.guid : string.Empty;
           callback.SafeInvoke(playerData, guid);
+        }
+        else
+        {
+          callback.SafeInvoke(null, null);
         }
       });
     }
