@@ -201,9 +201,9 @@ public class CmpChestPip : TinyCmp {
 		obj.pathTime = pathTime > -1 ? pathTime : obj.args.pathTime;
 		
 		// Each index takes two depth slots so that icon and background pairs of different pips
-		// never interleave. The background sits one above its icon.
-		obj.MiniIcon_UISprite.depth = 54 + (index*2);
-		obj.MiniIconBG_UISprite.depth = 55 + (index*2);
+		// never interleave. The background sits one below its icon.
+		obj.MiniIcon_UISprite.depth = 55 + (index*2);
+		obj.MiniIconBG_UISprite.depth = 54 + (index*2);
 		obj.end = end;
 		ParticleSystem.ColorOverLifetimeModule cm = obj.KOTracer_ParticleSystem.colorOverLifetime;
 		cm.color = glow;
