@@ -75,6 +75,7 @@ namespace PRIDALIN.ArenaStars
 		NewsDef _newsDef;
 		TimeSpan _availableFor;
 		CmpSpinner _spinner;
+		Texture2D _wwwTexture;
 	
 		/// <summary>
 		/// Binds each field to the child component registered under its "Object_Type" key. It runs
@@ -291,10 +292,17 @@ namespace PRIDALIN.ArenaStars
 
 				// The texture is sized from the download, and Point filtering keeps pixels
 				// unblurred when scaled.
-				Texture2D tex = new Texture2D(www.texture.width, www.texture.height);
+				Texture2D downloaded = www.texture;
+				Texture2D tex = new Texture2D(downloaded.width, downloaded.height);
+				UnityEngine.Object.Destroy(downloaded);
 				tex.filterMode = FilterMode.Point;
 				www.LoadImageIntoTexture (tex);
 				WWWNewsBanner_UITexture.mainTexture = tex;
+				if (_wwwTexture != null)
+				{
+					UnityEngine.Object.Destroy(_wwwTexture);
+				}
+				_wwwTexture = tex;
 			}
 		}
 
