@@ -91,7 +91,14 @@ namespace PRIDALIN.ArenaStars
 						// Only looping is stopped here; because SetToUI sets each system's stop
 						// action to Destroy, each system then removes itself once its remaining
 						// particles finish.
-						MonoBehaviorUtility.DelayedFunction(cmp.TurnOffLooping, args.lifeTime);
+						GameObject effect = cmp.spawnedInEffect;
+						MonoBehaviorUtility.DelayedFunction(() =>
+						{
+							if (cmp.spawnedInEffect == effect)
+							{
+								cmp.TurnOffLooping();
+							}
+						}, args.lifeTime);
 					}
 				}
 				else
@@ -142,6 +149,10 @@ namespace PRIDALIN.ArenaStars
 			for (int i = 0; i < systems.Count; i++)
 			{
 				ParticleSystem system = systems[i];
+				if (system == null)
+				{
+					continue;
+				}
 				ParticleSystem.MainModule main = system.main;
 				if (main.loop)
 				{
