@@ -441,6 +441,8 @@ namespace PRIDALIN.ArenaStars
 			// Locked cards play their click sound from code, since Clicked plays a separate locked
 			// sound.
 			MainIcon_TinyButton.playSoundDirectFromCode = cardInst == null;
+			// The progress bar belongs to unlocked heroes only.
+			ProgressDock_Transform.SetActive(cardInst != null);
 
 
 			// UNLOCKED
@@ -492,6 +494,7 @@ namespace PRIDALIN.ArenaStars
 			}
 			else // LOCKED
 			{
+				this.cardInst = null;
 				MainIcon_UISprite.spriteName = princessCardDef.IconName;
 				MainIcon_UISprite.color = Colors.DISABLED_COLOR;
 			}
