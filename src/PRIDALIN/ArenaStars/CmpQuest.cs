@@ -350,7 +350,7 @@ namespace PRIDALIN.ArenaStars
 			InProgressContainer_Transform.SetActive( false );
 
 			// A level of 0 means no tier was earned, so the no-reward box is shown.
-			QuestRewardDef prize = questInst.level > 0 ? questInst.rewards.ClampedElement( questInst.level ) : null;
+			QuestRewardDef prize = questInst.level > 0 ? questInst.rewards.ClampedElement( questInst.level - 1 ) : null;
 			NoRewardContainer_Transform.SetActive( prize == null );
 			QuestPrizeContainer_Transform.SetActive( prize != null );
 			if (prize != null)
@@ -533,6 +533,12 @@ namespace PRIDALIN.ArenaStars
 						ArenaStars.SpawnVisualRewards( response.rewardData, transform, -1 );
 						ScreenMain.instance.FullFlash( CmpQuest_Transform, ArenaStars.GameDefinition.fullFlashHighlight );
 					}
+				}
+				else
+				{
+					_waitingForServerCall = false;
+					QuestPrizeCollectSpinnerContainer_Transform.SetActive( false );
+					QuestPrizeLabel_Transform.SetActive( true );
 				}
 			});
 		}
