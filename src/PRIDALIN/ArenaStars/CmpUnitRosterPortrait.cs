@@ -290,7 +290,7 @@ TeamFighterSprite_UISprite.spriteName = fighterDef.fighterUISpriteName;
 
 			// At max level no progression cost is read. _cost and _progressCost keep whatever
 			// values they had before, and up is not dereferenced.
-			if (!_maxLevel) {
+			if (!_maxLevel && up != null) {
 				_cost = up.cost;
 				_progressCost = up.amount;
 			}
@@ -302,7 +302,7 @@ TeamFighterSprite_UISprite.spriteName = fighterDef.fighterUISpriteName;
 				if (_maxLevel) {
 					_upgradeReady = false;
 					_unitProgress.SetContent(level, cardInst.progress, 0, true, cardDef.rarity, effectVisible);
-				} else {
+				} else if (up != null) {
 					_unitProgress.SetContent(level, progress, up.amount, false, cardDef.rarity, effectVisible);
 					if (cardInst.progress >= up.amount) {
 						_upgradeReady = true;
