@@ -215,7 +215,7 @@ namespace PRIDALIN.ArenaStars
 
       bool isMaxedOut = false;
       UnitLevelRarityProgression progression = null;
-      if(cardInst.CardDef.cardType == eCardType.Troop)
+      if(hasCard && cardInst.CardDef.cardType == eCardType.Troop)
       {
         fighterDef = TinyDefinition.LookupDefinition<TeamFighterDef>(cardInst.CardDef.typeDefId);
         rarity = fighterDef.rarity;
@@ -227,7 +227,7 @@ namespace PRIDALIN.ArenaStars
 
         unitName_UILabel.text = fighterDef.Name;
       }
-      else if(cardInst.CardDef.cardType == eCardType.Hero)
+      else if(hasCard && cardInst.CardDef.cardType == eCardType.Hero)
       {
         // Heroes pass a Null rarity to the progress bar, while their own def's rarity still picks
         // the progression row.
@@ -266,10 +266,10 @@ namespace PRIDALIN.ArenaStars
         // Integer division: upgrading becomes possible once progress reaches the required amount.
         // For example, 12 / 10 = 1 allows it and 9 / 10 = 0 does not. A zero amount is tested
         // first so it never divides by zero.
-        canUpgrade = (progression.amount == 0) ? false : (inputProgress / progression.amount >= 1);
+        canUpgrade = (progression == null || progression.amount == 0) ? false : (inputProgress / progression.amount >= 1);
         // The visibility delegate reads hidden live, so the bar follows later SetActive calls
         // without being set again.
-        _unitProgress.SetContent(inputLevel, inputProgress, progression.amount, false, rarity, () => !hidden, false);
+        _unitProgress.SetContent(inputLevel, inputProgress, (progression != null) ? progression.amount : 0, false, rarity, () => !hidden, false);
       }
       _follow = follow;
 
