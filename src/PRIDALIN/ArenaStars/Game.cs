@@ -592,6 +592,7 @@ namespace PRIDALIN.ArenaStars
 			case eGameState.Overtime:
 				ClickCheck();
 				_localMatchTimer += dt;
+				_deltaTimer += dt;
 				lastClickTime += dt;
 				// The round becomes the last round whose roundTime has passed. The increased-mana
 				// banner shows only once, when the final round in the list is reached.
