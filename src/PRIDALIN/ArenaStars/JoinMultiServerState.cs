@@ -224,6 +224,8 @@ public class JoinMultiServerState : ConnectionState {
 
 		// connect
 		_connectionState = eServerConnectionState.Disconnected;
+		_connectTimer = 0f;
+		_disconnectTimer = 0f;
 		// These values come from the reserved room assignment made on the match server.
 		var address = serverConnection.multiServerAddress;
 		var port = serverConnection.multiServerPort;
