@@ -642,6 +642,13 @@ namespace PRIDALIN.ArenaStars
 
         public static T GetFromCacheList<T>(ref List<T> list) where T : new()
         {
+            if (list.Count > 0)
+            {
+                int last = list.Count - 1;
+                T item = list[last];
+                list.RemoveAt(last);
+                return item;
+            }
             return new T();
         }
 
