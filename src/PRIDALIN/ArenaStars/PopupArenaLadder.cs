@@ -136,13 +136,13 @@ namespace PRIDALIN.ArenaStars
                 if(currentTier == def.tierNumber)
                 {
                     centerOnT = cmp.transform;
-                    // Clamped so tier position 0 asks for child 0 instead of -1. The index is
-                    // looked up among the children of the current entry, and is kept only when
-                    // that many children exist.
-                    int prevIndex = Mathf.Max(0, i - 1);
-                    if(prevIndex < cmp.transform.childCount)
+                    // Clamped so the first entry asks for entry 0 instead of -1. The index is
+                    // looked up among the entries spawned so far, the current one being last, and
+                    // is kept only when that many entries exist.
+                    int prevIndex = Mathf.Max(0, cmpArenas.Count - 2);
+                    if(prevIndex < cmpArenas.Count)
                     {
-                        previousArenaT = cmp.transform.GetChild(prevIndex);
+                        previousArenaT = cmpArenas[prevIndex].transform;
                     }
                 }
             }
