@@ -268,7 +268,7 @@ namespace PRIDALIN.ArenaStars
             ScreenMain.instance.ToggleNavigationButtons(false);
             // Only Epic and Legendary chests get sparkles; the other rarities spawn no effect and
             // leave glow null.
-            if (currentChestDef.rarity == eRarityType.Epic || currentChestDef.rarity == eRarityType.Legendary)
+            if (currentChestDef != null && (currentChestDef.rarity == eRarityType.Epic || currentChestDef.rarity == eRarityType.Legendary))
             {
                 glow = CmpParticleEffect.Spawn(currentChestDef.rarity == eRarityType.Epic ? ArenaStars.GameDefinition.epicChestSparkles : ArenaStars.GameDefinition.legChestSparkles, ChestIcon_Transform.position, true);
             }
