@@ -236,6 +236,7 @@ namespace PRIDALIN.ArenaStars
 			yesButton_TinyButton.clickCallback = null;
 			noButton_TinyButton.clickCallback = Close;
 			Dim_TinyButton.clickCallback = Close;
+			exitButtonBacking_TinyButton.clickCallback = Close;
 
 			if (content is YesNoContent)
 			{
