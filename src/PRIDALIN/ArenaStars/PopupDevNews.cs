@@ -173,8 +173,8 @@ namespace PRIDALIN.ArenaStars
 		}
 
 		/// <summary>
-		/// Entries are stacked downward from y = 0. Each step moves by the entry's widget height
-		/// plus its local y plus the 30 unit buffer. For example, an entry at 0 with height 200
+		/// Entries are stacked downward from y = 0. Each step moves down from the entry's local y
+		/// by its widget height plus the 30 unit buffer. For example, an entry at 0 with height 200
 		/// puts the next one at -230. Positions are set before the scroll view is clamped and
 		/// reset, so its bounds cover the whole list.
 		/// </summary>
@@ -191,7 +191,7 @@ namespace PRIDALIN.ArenaStars
 				// SetPositions is called after the entry's own position is set, so the entry lays
 				// itself out at its final place.
 				entry.SetPositions();
-				yOffset -= entry.NewsContainer_UIWidget.height + entry.CmpDevNewsEntry_Transform.localPosition.y + NEWS_ITEM_BUFFER;
+				yOffset = entry.CmpDevNewsEntry_Transform.localPosition.y - entry.NewsContainer_UIWidget.height - NEWS_ITEM_BUFFER;
 			}
 			NewsScroll_UIScrollView.RestrictWithinBounds(true);
 			NewsScroll_UIScrollView.ResetPosition();
