@@ -538,6 +538,8 @@ namespace PRIDALIN.ArenaStars {
                 ArenaStars.localSettings.ApplySettings();
                 ArenaStars.SaveSettingsLocally();
                 _accountCreated = true;
+            } else {
+                EnableInputAndSubmitButton(true);
             }
         }
     }
