@@ -578,8 +578,8 @@ namespace PRIDALIN.ArenaStars {
 				slot.SetContent(roster, cardInst, (cpr) => { OnClickPrincessRoster(cpr); });
 				slot.SetUpgradeButton(() => { Show(); });
 				// The first flag marks the hero on view, including a demo one. The second marks
-				// the player's active hero. Both compare card ids against roster.id.
-				slot.SetSelected(this.currentPrincessDef.id == roster.id, PlayerManager.CurrentPrincessCardInst.cardDefId == roster.id);
+				// the player's active hero. The first compares princess ids, the second card ids.
+				slot.SetSelected(this.currentPrincessDef.id == roster.typeDefId, PlayerManager.CurrentPrincessCardInst.cardDefId == roster.id);
 			}
 			var totalMax = rosters.Count;
 			var collectedTmpl = TinyLoc.GetText("generic_collected").Replace("{VALUE}", countCollected.ToString() + "/" + totalMax.ToString());
