@@ -194,7 +194,18 @@ namespace PRIDALIN.ArenaStars
 			//DO THIS BEFORE YOU CREATE A HOST, IT WILL GIVE AN AGGRESSIVE IPv4/IPv6 WARNING
 			
 
-			_connectionType = DetectConnectionType(host);
+			try
+			{
+				_connectionType = DetectConnectionType(host);
+			}
+			catch (Exception)
+			{
+				if (state != null)
+				{
+					state.OnFailedToConnect(null);
+				}
+				return;
+			}
 			_clientHost = _enet.enet_host_create(null, 1, _numChannels, 0, 0, _connectionType);
 
 			//Connect to the requested address and port
