@@ -58,6 +58,7 @@ namespace PRIDALIN.ArenaStars
 			if (!HasTeamFighterSelected(teamFighterDefId))
 			{
 				_equippedCardsDefIds.Add(teamFighterDefId);
+				equippedCardsDefIds = _equippedCardsDefIds.ToArray();
 			}
 		}
 
@@ -68,6 +69,7 @@ namespace PRIDALIN.ArenaStars
 		{
 			LazyInstantiateSerializedCardDefIds();
 			_equippedCardsDefIds.Remove(teamFighterDefId);
+			equippedCardsDefIds = _equippedCardsDefIds.ToArray();
 		}
 
 		public void SetSerializedData()
