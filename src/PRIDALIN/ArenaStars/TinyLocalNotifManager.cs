@@ -79,9 +79,9 @@ namespace PRIDALIN.ArenaStars
                     title = tokens[i].Replace(title);
                     message = tokens[i].Replace(message);
                 }
-                // This cancel also removes the type from the map just added, so it no longer
-                // counts toward the cap.
-                CancelLocalNotification(type);
+                // Cancels any device notification with this id; the map entry just added stays,
+                // so it counts toward the cap.
+                NotificationManager.Cancel(type);
                 ScheduleDeviceNotification(title, message, type, secondsDelay, def);
             }
         }
