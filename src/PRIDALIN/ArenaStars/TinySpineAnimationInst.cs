@@ -199,9 +199,9 @@ namespace PRIDALIN.ArenaStars
 				}
 			};
 
-			// The clip duration is multiplied by the time scale, so a 2 s clip at timeScale 1.5
-			// reports 3 s.
-			return _curEntry.animation.duration * _timeScale;
+			// The clip duration is divided by the time scale, so a 2 s clip at timeScale 2
+			// reports 1 s.
+			return _curEntry.animation.duration / _timeScale;
 		}
 
 		public eSpineAnimationType Tick(float dt)
