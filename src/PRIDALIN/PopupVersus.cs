@@ -781,6 +781,8 @@ namespace PRIDALIN {
         // Initialize(true) rebuilds the skeleton from scratch, so a previous run of the VS
         // animation does not carry over.
         VSAnimation_SkeletonAnimation.Initialize(true);
+        VSAnimation_SkeletonAnimation.AnimationState.Event -= GAME.HandleAnimationEvent;
+        VSAnimation_SkeletonAnimation.AnimationState.Event += GAME.HandleAnimationEvent;
         VSAnimation_SkeletonAnimation.AnimationState.SetAnimation(0, "VSIcon", false);
 
         // Forcing LateUpdate builds the mesh now, so the first visible frame shows the animation's
