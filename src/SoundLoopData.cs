@@ -64,8 +64,8 @@ public class SoundLoopData
 
         // With no pitch function, pitch rises by pitchDelta once per completed pass of the clip;
         // e.g. base 1, delta 0.1, runningTime 5 s over a 2 s clip at pitch 1 gives 1 + 0.1*2 =
-        // 1.2. The Epsilon guard keeps a zero source pitch from dividing by zero.
-        return basePitch + (pitchDelta * (Mathf.Floor(runningTime / clip.length) / Mathf.Max(Mathf.Abs(source.pitch), Mathf.Epsilon)));
+        // 1.2. Elapsed time is scaled by the source pitch, since pitch sets the playback speed.
+        return basePitch + (pitchDelta * Mathf.Floor(runningTime * Mathf.Abs(source.pitch) / clip.length));
     }
 
     /// <summary>
@@ -87,11 +87,10 @@ public class SoundLoopData
         {
             // Counts passes by elapsed time rather than by the source, because the source loops on
             // its own and never reports an end.
-            if (runningTime > clipLength)
+            if (runningTime > clipLength * (curPlayCount + 1))
             {
-                // Subtracting the length instead of zeroing keeps the overshoot, so passes don't
-                // drift later each loop.
-                runningTime -= clipLength;
+                // Comparing against the total length of the passes so far keeps the overshoot, so
+                // passes don't drift later each loop.
                 curPlayCount++;
                 if (curPlayCount >= playCount)
                 {
