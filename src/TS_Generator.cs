@@ -189,7 +189,7 @@ public static class TS_Generator
 
         // The emitted reader reuses an existing list. It grows the capacity, then pads with
         // default values to the incoming count, then overwrites every slot. A longer existing list
-        // is not trimmed: reading 2 items into a list of 5 leaves entries 2 to 4 untouched.
+        // is trimmed to the incoming count.
         using (Indent.BlockNL(DeclarationFor_ConvertFromData(listTypeName)))
         {
             Indent.Write("List<TS_SerializedValue> DataList = Data.AsList;");
@@ -205,6 +205,8 @@ public static class TS_Generator
             Indent.Write("    int LengthDifference = DataList.Count - Output.Count;");
             Indent.Write("    for (int i = 0; i < LengthDifference; i++)");
             Indent.Write("        Output.Add(default({0}));", elementTypeName);
+            Indent.Write("    if (LengthDifference < 0)");
+            Indent.Write("        Output.RemoveRange(DataList.Count, -LengthDifference);");
             Indent.Write(string.Empty);
             Indent.Write("    for (int i = 0; i < DataList.Count; i++)");
             Indent.Write("    {");
