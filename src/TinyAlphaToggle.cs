@@ -21,6 +21,7 @@ public class TinyAlphaToggle
         this.smoothingTime = smoothingTime;
         this.rect = uiRect; 
         this.main = uiRect.transform;
+        Init();
     }
 
     void Init()
