@@ -353,8 +353,8 @@ public static class TinyApiServer
 		}
 
 		var json       = JsonUtility.ToJson(request);
-		// ASCII encoding replaces non-ASCII characters in the JSON with '?'.
-		var byteData   = Encoding.ASCII.GetBytes(json.ToCharArray());
+		// UTF-8 encoding keeps non-ASCII characters in the JSON intact.
+		var byteData   = Encoding.UTF8.GetBytes(json.ToCharArray());
 		var headerVars = new Dictionary<string, string>();
 		headerVars.Add("Content-Type", "application/json");
 		var www        = new WWW(url, byteData, headerVars);
@@ -394,10 +394,10 @@ public static class TinyApiServer
 			_lastTimeSinceLevelLoad = Time.timeSinceLevelLoad;
 			// -1 means no maintenance or new version is scheduled.
 			if (serverResponse.maintenanceStartUnixTime != -1) {
-				_callback.SetMaintenanceModeTime(serverResponse.maintenanceStartUnixTime);
+				if (_callback != null) _callback.SetMaintenanceModeTime(serverResponse.maintenanceStartUnixTime);
 			}
 			if (serverResponse.newVersionStartUnixTime != -1) {
-				_callback.SetNewVersionTime(serverResponse.newVersionStartUnixTime);
+				if (_callback != null) _callback.SetNewVersionTime(serverResponse.newVersionStartUnixTime);
 			}
 			if ( !serverResponse.newAuthToken.IsNullOrEmpty() )
 			{
@@ -417,7 +417,7 @@ public static class TinyApiServer
 	{
 		SpecialCaseServerResponse serverResponse = JsonUtility.FromJson<SpecialCaseServerResponse>(responseText);
 		if (serverResponse.inMaintenance) {
-			_callback.InMaintenanceModeCallback();
+			if (_callback != null) _callback.InMaintenanceModeCallback();
 			return true;
 		}
 		if (serverResponse.highLoad) {
@@ -429,7 +429,7 @@ public static class TinyApiServer
 			return true;
 		}
 		if (serverResponse.error) {
-			// Only the error branch checks for null, because in tool-only use no game callback is
+			// Checked for null, because in tool-only use no game callback is
 			// set.
 			if (_callback != null) {
 				_callback.ServerErrorCallback(serverResponse);
