@@ -439,9 +439,10 @@ public class TinyAudio
                         }
                         else if(fadeOutCurrent)
                         {
-                            // Unlike the crossfade branch, the roles are not swapped here, so the
-                            // new clip replaces whatever is on the current source while the fade
-                            // source fades.
+                            // As in the crossfade branch, the roles are swapped so the old current
+                            // source fades out while the other source takes the new clip.
+                            _fadeMusicSource = _currentMusicSource;
+                            _currentMusicSource = _currentMusicSource == 0 ? 1 : 0;
                             var lastSource = musicSources[_fadeMusicSource];
                             var newSource = musicSources[_currentMusicSource];
 
