@@ -62,7 +62,7 @@ public class TinyButton : MonoBehaviour {
         // is used as the resting scale when a press is cancelled.
         Initialize();
 
-        originalPressScale = (Vector2)(bulgeParent ? this.transform.parent.localScale : this.transform.localScale);
+        originalPressScale = (Vector2)GetCurrentBulgeTransform().localScale;
         // The press scale is 90% of the resting scale; for example, (1, 1) becomes (0.9, 0.9).
         pressScale = originalPressScale * PRESS_IN_AMOUNT;
     }
