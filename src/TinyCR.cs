@@ -55,8 +55,8 @@ public static class TinyCR {
 			yield return new WaitForSeconds(startDelay);
 		}
 
-		// The X offset replaces localPosition.x outright instead of adding to it, so the original
-		// position is restored only at the end.
+		// The X offset is added to the original localPosition.x, and the original position is
+		// restored at the end.
 		Vector3 original = new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z);
 		float z = original.z;
 		float i = 0f;
@@ -67,7 +67,7 @@ public static class TinyCR {
 
 			float finalX = ShakeXOffsetCalculation(i, time, magnitude, frequency, magnitudeCurve, frequencyCurve, ref freq);
 
-			transform.SetLocalX(finalX);
+			transform.SetLocalX(original.x + finalX);
 			transform.SetLocalZ(z);
 			yield return null;
 		}
@@ -199,7 +199,7 @@ public static class TinyCR {
             float finalX = ShakeXOffsetCalculation(i2, time, magnitude, frequency, magnitudeCurve, frequencyCurve, ref freq);
 
 			for(int i3 = 0; i3 < transforms.Length; ++i3) {
-				transforms[i3].SetLocalX(finalX);
+				transforms[i3].SetLocalX(locals[i3].x + finalX);
 				transforms[i3].SetLocalZ(zeds[i3]);
 			}
 			yield return null;
