@@ -14,7 +14,10 @@ public static class TinyCameraExtensions
     /// </returns>
     public static Vector3 GetWorldMouse(this Camera This)
     {
-        var worldMouse = This.ScreenToWorldPoint(Input.mousePosition);
+        var mouse = Input.mousePosition;
+        if (!This.orthographic)
+            mouse.z = This.nearClipPlane;
+        var worldMouse = This.ScreenToWorldPoint(mouse);
         return worldMouse;
     }
 
@@ -33,8 +36,8 @@ public static class TinyCameraExtensions
 
     public static float ToWorldMinY(this Camera cam)
     {
-        // Screen (0,0) is the bottom-left pixel.
-        return cam.ScreenToWorldPoint(Vector3.zero).y;
+        // Viewport (0,0) is the bottom-left of the camera view.
+        return cam.ViewportToWorldPoint(Vector3.zero).y;
     }
 
     /// <summary>
@@ -42,13 +45,13 @@ public static class TinyCameraExtensions
     /// </summary>
     public static float ToWorldMaxY(this Camera cam)
     {
-        // Matches the top screen edge only when the camera viewport covers the whole screen.
+        // The top edge of the camera's viewport.
         return ToWorldMinY(cam) + WorldHeight(cam);
     }
 
     public static float ToWorldMinX(this Camera cam)
     {
-        return cam.ScreenToWorldPoint(Vector3.zero).x;
+        return cam.ViewportToWorldPoint(Vector3.zero).x;
     }
 
     /// <summary>
