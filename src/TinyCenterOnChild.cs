@@ -162,6 +162,18 @@ public class TinyCenterOnChild : MonoBehaviour
     #region Recenter
 
 
+	// First active child from index onwards in steps of step, or null when none is left.
+	private Transform FindActiveChild(List<Transform> childList, int index, int step)
+	{
+		int count = childList != null ? childList.Count : transform.childCount;
+		for(; index >= 0 && index < count; index += step)
+		{
+			Transform t = childList != null ? childList[index] : transform.GetChild(index);
+			if(t.gameObject.activeInHierarchy) return t;
+		}
+		return null;
+	}
+
     [ContextMenu("Execute")]
 	public void Recenter ()
 	{
@@ -201,8 +213,8 @@ public class TinyCenterOnChild : MonoBehaviour
 		Transform closest = null;
 		int closestCenteredIndex = 0;
 		// Counts only active children, so it is the position among visible items; the neighbour
-		// lookups below index the full list with it, which matches only when inactive children
-		// come last.
+		// lookups below step through the full list from closestCenteredIndex, skipping hidden
+		// children.
 		int activeCenteredIndex = 0; // different than normal index when you have gameobjects you are not activating
 		List<Transform> childList = null;
 		if(grid != null)
@@ -278,42 +290,42 @@ public class TinyCenterOnChild : MonoBehaviour
 						{
 							if(activeCenteredIndex > 0)
 							{
-								closest = childList[activeCenteredIndex-1];
+								closest = FindActiveChild(childList, closestCenteredIndex-1, -1);
 							}else
 							{
 								// With UIWrapContent the children loop, so stepping before the
 								// first wraps to the last.
-								closest = (GetComponent<UIWrapContent>() == null) ? childList[0] : childList[childList.Count-1];
+								closest = (GetComponent<UIWrapContent>() == null) ? FindActiveChild(childList, 0, 1) : FindActiveChild(childList, childList.Count-1, -1);
 							}
 						}else
 						{
 							if(activeCenteredIndex > 0)
 							{
-								closest = myTransform.GetChild(activeCenteredIndex-1);
+								closest = FindActiveChild(null, closestCenteredIndex-1, -1);
 							}else
 							{
-								closest = (GetComponent<UIWrapContent>() == null) ? myTransform.GetChild(0) : myTransform.GetChild(myTransform.childCount-1);
+								closest = (GetComponent<UIWrapContent>() == null) ? FindActiveChild(null, 0, 1) : FindActiveChild(null, myTransform.childCount-1, -1);
 							}
 						}
 					}else if(delta < -nextPageThreshold) 
 					{
 						if(childList != null)
 						{
-							if(activeCenteredIndex < childList.Count-1)
+							if(FindActiveChild(childList, closestCenteredIndex+1, 1) != null)
 							{
-								closest = childList[activeCenteredIndex+1];
+								closest = FindActiveChild(childList, closestCenteredIndex+1, 1);
 							}else
 							{
-								closest = (GetComponent<UIWrapContent>() == null) ? childList[childList.Count-1] : childList[0];
+								closest = (GetComponent<UIWrapContent>() == null) ? FindActiveChild(childList, childList.Count-1, -1) : FindActiveChild(childList, 0, 1);
 							}
 						}else
 						{
-							if(activeCenteredIndex < myTransform.childCount-1)
+							if(FindActiveChild(null, closestCenteredIndex+1, 1) != null)
 							{
-								closest = myTransform.GetChild(activeCenteredIndex+1);
+								closest = FindActiveChild(null, closestCenteredIndex+1, 1);
 							}else
 							{
-								closest = (GetComponent<UIWrapContent>() == null) ? myTransform.GetChild(myTransform.childCount-1) : myTransform.GetChild(0);
+								closest = (GetComponent<UIWrapContent>() == null) ? FindActiveChild(null, myTransform.childCount-1, -1) : FindActiveChild(null, 0, 1);
 							}
 						}
 					}
