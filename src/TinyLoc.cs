@@ -265,9 +265,9 @@ public static class TinyLoc
     public static Dictionary<string, string> ParseSingleCSV(string CSVString, eTinyLocLanguage language, bool unescape = true)
     {
         Dictionary<string, string> locMappings = new Dictionary<string, string>();
-        // Lines split only on the platform's own newline, so a file saved with other line endings
-        // may parse as a single line; blank lines are dropped.
-        string[] delimeter = { System.Environment.NewLine };
+        // Lines split on any of "\r\n", "\n" or "\r", whatever platform saved the file; blank lines
+        // are dropped.
+        string[] delimeter = { "\r\n", "\n", "\r" };
         string[] entries = CSVString.Split(delimeter, StringSplitOptions.RemoveEmptyEntries);
 
         // Skip header line
