@@ -1045,12 +1045,11 @@ public static class TinyUI
     //CALL THIS TO CONVERT UR CameraUiChildCoords into World Coords (NGUI/x=0|y=0=center).
     public static Vector2 ToWorldCoords(Vector2 uiCameraChildCoords)
     {
-        // This works from the settings height rather than uiRoot.activeHeight, and it divides the
-        // screen size by the ratio instead of multiplying. The result is only equal to FinalSize
-        // when the screen height matches the settings height.
+        // This works from the settings height rather than uiRoot.activeHeight. The result is only
+        // equal to FinalSize when the active height matches the settings height.
         float pixelSize = TinyUI.CurrentSettings.Height / (float)Screen.height;
-        float staticWidth = (int)Mathf.Ceil((float)Screen.width / pixelSize);
-        float staticHeight = (int)Mathf.Ceil((float)Screen.height / pixelSize);
+        float staticWidth = (int)Mathf.Ceil((float)Screen.width * pixelSize);
+        float staticHeight = (int)Mathf.Ceil((float)Screen.height * pixelSize);
 
         return uiCameraChildCoords.Mult(new Vector2(staticWidth, staticHeight));
     }
