@@ -332,8 +332,7 @@ namespace PRIDALIN.ArenaStars
                     var response =
                         JsonUtility
                             .FromJson<IOSCheckForAccountResponse>(jsonResponse);
-                    // On an unsuccessful reply the callback is never invoked, so callers must not
-                    // wait on it indefinitely.
+                    // On an unsuccessful reply the callback is invoked with null data and a null guid.
                     if (response.success)
                     {
                         var playerData = response.foundAccount
@@ -343,6 +342,10 @@ namespace PRIDALIN.ArenaStars
                         // adopted.
                         var guid = response.foundAccount ? response.guid : string.Empty;
                         callback.SafeInvoke(playerData, guid);
+                    }
+                    else
+                    {
+                        callback.SafeInvoke(null, null);
                     }
                 });
         }
