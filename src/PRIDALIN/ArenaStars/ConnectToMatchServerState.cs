@@ -243,6 +243,8 @@ public class ConnectToMatchServerState : ConnectionState {
 
 		// connect
 		_connectionState = eServerConnectionState.Disconnected;
+		_connectTimer = 0f;
+		_disconnectTimer = 0f;
 		var servers = serverConnection.ServerList;
 		// bestServerIndex must be a valid index into ServerList.
 		int indx = serverConnection.bestServerIndex;
