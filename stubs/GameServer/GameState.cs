@@ -451,7 +451,7 @@ namespace GameServer
 
         /// <summary>
         /// Collects a quest that has reached a tier and is over (every tier done, or its time up):
-        /// the prize the client shows (the tier at the level, the last when past it); a new quest follows.
+        /// the prize the client shows (the last tier reached); a new quest follows.
         /// </summary>
         public RewardData CollectQuest(Account a, long questId)
         {
@@ -459,7 +459,7 @@ namespace GameServer
             var q = a.data.quests.FirstOrDefault(x => x.id == questId);
             if (q == null || q.collected || q.level == 0 || (q.level < q.rewards.Length && q.endTime > now)) throw new FailException();
             q.collected = true;
-            var prize = q.rewards[Math.Min(q.level, q.rewards.Length - 1)].reward;
+            var prize = q.rewards[Math.Min(q.level, q.rewards.Length) - 1].reward;
             a.data.quests = a.data.quests.Where(x => !x.collected).Append(NewQuest(now)).ToArray();
             return Grant(a, new[] { prize });
         }
