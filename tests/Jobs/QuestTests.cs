@@ -54,6 +54,17 @@ namespace Tests.Jobs
                 Assert.True(run.RunUntil(() => Label("QuestTitleLabel") == "Win battles" && Active("InProgressContainer"), 30f));
                 Assert.NotEqual(unreached.id, account.data.quests.Single().id);
                 Assert.Matches("^Ends in 2[34]:", Label("InProgressTimeLabel"));
+
+                // A quest that runs out after its first tier gives that tier's prize, the gold.
+                var firstTier = account.data.quests.Single();
+                firstTier.level = 1;
+                run.api.options.timeOffsetSeconds += GameServer.GameState.QUEST_SECONDS + 60;
+                Restart(run);
+                Assert.True(run.RunUntil(() => Active("QuestPrizeContainer") && !Active("InProgressContainer"), 30f));
+                Assert.Equal("Icon_Reward_Coins", GameObject.Find("QuestPrizeChest").GetComponent<UISprite>().spriteName);
+                soft = account.data.softCurrency;
+                Assert.True(run.Tap("QuestPrizeBackingDark"));
+                Assert.True(run.RunUntil(() => firstTier.collected && PlayerManager.SoftCurrency == soft + 50, 10f));
                 Assert.True(run.WaitForApiIdle());
             }
         }
