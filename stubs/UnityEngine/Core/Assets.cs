@@ -112,6 +112,8 @@ namespace UnityEngine
                 IncludeFields = true,
                 WriteIndented = indented,
                 NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
+                // The engine's writer escapes only quotes, backslashes and control characters.
+                Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
             };
         }
 
