@@ -11,8 +11,8 @@ namespace Tests.Jobs
     {
         /// <summary>
         /// A new player wins the scripted battle (two hits of the ability bring the dummies down),
-        /// opens its chest without being granted it, names the account and reaches the main screen;
-        /// on the next start the main screen comes straight away.
+        /// opens its chest without being granted it, names the account (the name as typed, accent and
+        /// all) and reaches the main screen; on the next start the main screen comes straight away.
         /// </summary>
         [Fact]
         public void ANewPlayerWinsTheScriptedBattleOpensItsChestAndNamesTheAccount()
@@ -22,7 +22,7 @@ namespace Tests.Jobs
                 TutorialManager tutorial = null;
                 var dummiesHealth = new List<float>();
                 bool fanfare = false, chestShownNotGranted = false;
-                run.StartNewPlayer("Tester", target =>
+                run.StartNewPlayer("Zoé", target =>
                 {
                     tutorial = TutorialManager.Instance ?? tutorial;
                     if (target == "TapButton" && GameRun.Showing<ScreenGame>())
@@ -41,15 +41,15 @@ namespace Tests.Jobs
                 Assert.Null(TutorialManager.Instance);
                 run.Run(1f);
                 Assert.False(GameRun.Showing<PopupDialogue>()); // no request went out without the account
-                Assert.Equal("Tester", PlayerManager.Name);
-                Assert.Equal("Tester", run.api.state.FindById(PlayerManager.PlayerId).data.name);
+                Assert.Equal("Zoé", PlayerManager.Name);
+                Assert.Equal("Zoé", run.api.state.FindById(PlayerManager.PlayerId).data.name);
 
                 var before = ScreenMain.instance;
                 run.Start();
                 bool tutorialAgain = false;
                 Assert.True(run.RunUntil(() => (tutorialAgain |= TutorialManager.InScriptedBattle) || ScreenMain.instance != before && ScreenMain.instance.gameObject.activeInHierarchy, 30f));
                 Assert.False(tutorialAgain);
-                Assert.Equal("Tester", PlayerManager.Name);
+                Assert.Equal("Zoé", PlayerManager.Name);
             }
         }
     }
