@@ -94,7 +94,7 @@ public class CmpValueLabelPair : TinyCmp
 	/// </summary>
 	public static CmpValueLabelPair Spawn(UnityEngine.Transform parent)
 	{
-		CmpValueLabelPair cmp = TinyCmp.ObjFromPrefab<CmpValueLabelPair>(ref prefab, CMP_NAME, parent) as CmpValueLabelPair;
+		CmpValueLabelPair cmp = TinyCmp.ObjFromPrefab<CmpValueLabelPair>(ref prefab, CMP_NAME, parent);
 		if(!cmp.instafound) { cmp.Instafind(); }
 		return cmp;
 	}

@@ -46,7 +46,7 @@ namespace PRIDALIN {
 		/// The click is wired on the first spawn only; SetContent swaps the link a reused button opens.
 		/// </summary>
 		public static CmpLink Spawn(Transform parent) {
-			CmpLink cmp = TinyCmp.ObjFromPrefab<CmpLink>(ref prefab, CMP_NAME, parent) as CmpLink;
+			CmpLink cmp = TinyCmp.ObjFromPrefab<CmpLink>(ref prefab, CMP_NAME, parent);
 			if (!cmp.instafound) {
 				cmp.Instafind();
 				cmp.LinkButton_TinyButton.clickCallback = cmp.Clicked;

@@ -93,7 +93,7 @@ namespace PRIDALIN.ArenaStars {
 		/// the pool; instafound stays true on reuse.
 		/// </summary>
 		public static CmpAbilityButton Spawn(Transform parent) {
-			CmpAbilityButton cmp = TinyCmp.ObjFromPrefab<CmpAbilityButton>(ref prefab, CMP_NAME, parent) as CmpAbilityButton;
+			CmpAbilityButton cmp = TinyCmp.ObjFromPrefab<CmpAbilityButton>(ref prefab, CMP_NAME, parent);
 
 			if (!cmp.instafound) { 
 				cmp.Instafind();  

@@ -42,7 +42,7 @@ namespace PRIDALIN.ArenaStars {
 		}
 
 		public static CmpAbilityPreview Spawn(Transform parent) {
-			CmpAbilityPreview cmp = TinyCmp.ObjFromPrefab<CmpAbilityPreview>(ref prefab, CMP_NAME, parent) as CmpAbilityPreview;
+			CmpAbilityPreview cmp = TinyCmp.ObjFromPrefab<CmpAbilityPreview>(ref prefab, CMP_NAME, parent);
 
 			// Runs only the first time an instance leaves the pool, so the TinySprite and click
 			// wiring are made once.

@@ -72,7 +72,7 @@ namespace PRIDALIN.ArenaStars {
 		}
 
 		public static CmpAdReward Spawn(UnityEngine.Transform parent) {
-			CmpAdReward cmp = TinyCmp.ObjFromPrefab<CmpAdReward>(ref prefab, CMP_NAME, parent) as CmpAdReward;
+			CmpAdReward cmp = TinyCmp.ObjFromPrefab<CmpAdReward>(ref prefab, CMP_NAME, parent);
 
 			if (!cmp.instafound) {
 				cmp.Instafind();

@@ -54,7 +54,7 @@ namespace PRIDALIN.ArenaStars
 
         public static CmpAttribProg Spawn(Transform parent)
         {
-            CmpAttribProg cmp = ObjFromPrefab<CmpAttribProg>(ref prefab, CMP_NAME, parent) as CmpAttribProg;
+            CmpAttribProg cmp = ObjFromPrefab<CmpAttribProg>(ref prefab, CMP_NAME, parent);
             if (!cmp.instafound)
             {
                 cmp.Instafind();

@@ -54,7 +54,7 @@ namespace PRIDALIN.ArenaStars
     
         public static CmpBundleAbility Spawn(Transform parent)
         {
-            CmpBundleAbility cmp = ObjFromPrefab<CmpBundleAbility>(ref prefab, CMP_NAME, parent) as CmpBundleAbility;
+            CmpBundleAbility cmp = ObjFromPrefab<CmpBundleAbility>(ref prefab, CMP_NAME, parent);
             if (!cmp.instafound)
             {
                 cmp.Instafind();

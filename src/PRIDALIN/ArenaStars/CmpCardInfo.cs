@@ -58,7 +58,7 @@ public class CmpCardInfo : TinyCmp {
 
 	public static CmpCardInfo Spawn( Transform parent )
 	{
-		var obj = ObjFromPrefab<CmpCardInfo>( ref prefab, CMP_NAME, parent ) as CmpCardInfo;
+		var obj = ObjFromPrefab<CmpCardInfo>( ref prefab, CMP_NAME, parent );
 		// Pooled objects keep their found references, so the lookup and depth capture run only on
 		// the first spawn of each instance.
 		if( !obj.instafound ) {

@@ -170,7 +170,7 @@ public class CmpChestPip : TinyCmp {
 	public static CmpChestPip Spawn( ChestPipArgs args, Transform worldParent, Vector2 end, Gradient tail, Gradient glow, Color iconColor, Action onDeath = null, float pathTime = -1, string alternateIcon = null, UIAtlas alternateAtlas = null, float scaleMult = 1f, bool useUIWorldPos = false, int index = 0 ) {
 		// The pip always parents under the screen overlay centre, not worldParent, so it draws on
 		// top of the UI while following a world object.
-		var obj = ObjFromPrefab<CmpChestPip>(ref prefab, CMP_NAME, ScreenOverlay.instance.Center_Transform) as CmpChestPip;
+		var obj = ObjFromPrefab<CmpChestPip>(ref prefab, CMP_NAME, ScreenOverlay.instance.Center_Transform);
 		if( !obj.instafound ) {
 			obj.Instafind();
 			// The prefab's trail width is captured once, before any scaling, because FlyToCR

@@ -190,7 +190,7 @@ namespace PRIDALIN.ArenaStars
 
 		public static CmpChestSlot Spawn(Transform parent)
 		{
-			CmpChestSlot h = TinyCmp.ObjFromPrefab<CmpChestSlot>(ref prefab, CMP_NAME, parent) as CmpChestSlot;
+			CmpChestSlot h = TinyCmp.ObjFromPrefab<CmpChestSlot>(ref prefab, CMP_NAME, parent);
 
 			// Pooled instances keep their looked-up references, so the component lookup only runs
 			// the first time an object is spawned.

@@ -65,7 +65,7 @@ namespace PRIDALIN.ArenaStars
 
 		public static CmpColorSlot Spawn(Transform parent)
 		{
-			var cmp = TinyCmp.ObjFromPrefab<CmpColorSlot>(ref prefab, CMP_NAME, parent) as CmpColorSlot;
+			var cmp = TinyCmp.ObjFromPrefab<CmpColorSlot>(ref prefab, CMP_NAME, parent);
 
 			if (!cmp.instafound)
 			{

@@ -57,7 +57,7 @@ namespace PRIDALIN.ArenaStars
 
 		public static CmpCurrencyButton Spawn(Transform parent)
 		{
-			CmpCurrencyButton cmp = TinyCmp.ObjFromPrefab<CmpCurrencyButton>(ref prefab, CMP_NAME, parent) as CmpCurrencyButton;
+			CmpCurrencyButton cmp = TinyCmp.ObjFromPrefab<CmpCurrencyButton>(ref prefab, CMP_NAME, parent);
 			if (!cmp.instafound)
 			{
 				cmp.Instafind();

@@ -55,7 +55,7 @@ public class CmpCurrencyInfo : TinyCmp {
 
 	public static CmpCurrencyInfo Spawn( Transform parent )
 	{
-		var obj = ObjFromPrefab<CmpCurrencyInfo>( ref prefab, CMP_NAME, parent ) as CmpCurrencyInfo;
+		var obj = ObjFromPrefab<CmpCurrencyInfo>( ref prefab, CMP_NAME, parent );
 		// Pooled objects keep their found references, so the lookup and depth capture run only on
 		// the first spawn of each instance.
 		if( !obj.instafound ) {

@@ -41,7 +41,7 @@ namespace PRIDALIN.ArenaStars
 		/// </summary>
 		public static CmpDamage Spawn(Transform parent, Transform followTransform, DamageNumberConfig config, float amount, Color outlineColor, int colorVariation, string prefix)
 		{
-			CmpDamage cmp = TinyCmp.ObjFromPrefab<CmpDamage>(ref prefab, CMP_NAME, parent) as CmpDamage;
+			CmpDamage cmp = TinyCmp.ObjFromPrefab<CmpDamage>(ref prefab, CMP_NAME, parent);
 			if (!cmp.instafound)
 			{
 				cmp.Instafind();

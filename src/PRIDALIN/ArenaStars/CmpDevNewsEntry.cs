@@ -149,7 +149,7 @@ namespace PRIDALIN.ArenaStars
 		/// </summary>
 		public static CmpDevNewsEntry Spawn(Transform parent)
 		{
-			CmpDevNewsEntry cmp = ObjFromPrefab<CmpDevNewsEntry>(ref prefab, CMP_NAME, parent) as CmpDevNewsEntry;
+			CmpDevNewsEntry cmp = ObjFromPrefab<CmpDevNewsEntry>(ref prefab, CMP_NAME, parent);
 			if (!cmp.instafound)
 			{
 				cmp.Instafind();

@@ -197,7 +197,7 @@ namespace PRIDALIN.ArenaStars {
         }
 
         public static CmpHeroPackage Spawn(Transform parent) {
-            var cmp = ObjFromPrefab<CmpHeroPackage>(ref prefab, CMP_NAME, parent) as CmpHeroPackage;
+            var cmp = ObjFromPrefab<CmpHeroPackage>(ref prefab, CMP_NAME, parent);
             // Instances come back from the pool with their references and callbacks already set.
             // This block runs only on the first spawn of an instance, so the click callbacks are
             // not assigned twice.

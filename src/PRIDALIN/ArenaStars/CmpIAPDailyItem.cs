@@ -97,7 +97,7 @@ namespace PRIDALIN.ArenaStars
 		
 		public static CmpIAPDailyItem Spawn(Transform parent)
 		{
-			CmpIAPDailyItem newObj = TinyCmp.ObjFromPrefab<CmpIAPDailyItem>(ref prefab, CMP_NAME, parent) as CmpIAPDailyItem;
+			CmpIAPDailyItem newObj = TinyCmp.ObjFromPrefab<CmpIAPDailyItem>(ref prefab, CMP_NAME, parent);
 			if(!newObj.instafound)
 			{
 				newObj.Instafind();

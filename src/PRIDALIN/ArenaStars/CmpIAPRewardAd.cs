@@ -110,7 +110,7 @@ namespace PRIDALIN.ArenaStars
 
 		public static CmpIAPRewardAd Spawn(Transform parent)
 		{
-			CmpIAPRewardAd cmp = ObjFromPrefab<CmpIAPRewardAd>(ref prefab, CMP_NAME, parent) as CmpIAPRewardAd;
+			CmpIAPRewardAd cmp = ObjFromPrefab<CmpIAPRewardAd>(ref prefab, CMP_NAME, parent);
 			
 			// Pooled objects come back already wired, so lookups, child spawns and the click hook
 			// happen only the first time.

@@ -81,7 +81,7 @@ namespace PRIDALIN.ArenaStars
 
 		public static CmpIAPTopper Spawn(Transform parent, string title)
 		{
-			CmpIAPTopper cmp = ObjFromPrefab<CmpIAPTopper>(ref prefab, CMP_NAME, parent) as CmpIAPTopper;
+			CmpIAPTopper cmp = ObjFromPrefab<CmpIAPTopper>(ref prefab, CMP_NAME, parent);
 			
 			if(!cmp.instafound)
 			{

@@ -46,7 +46,7 @@ namespace PRIDALIN.ArenaStars
 
 		public static CmpManaCostDisplay Spawn(Transform parent)
 		{
-			CmpManaCostDisplay cmp = TinyCmp.ObjFromPrefab<CmpManaCostDisplay>(ref prefab, CMP_NAME, parent) as CmpManaCostDisplay;
+			CmpManaCostDisplay cmp = TinyCmp.ObjFromPrefab<CmpManaCostDisplay>(ref prefab, CMP_NAME, parent);
 			if (!cmp.instafound)
 			{
 				cmp.Instafind();

@@ -38,7 +38,7 @@ namespace PRIDALIN.ArenaStars
 
 		public static CmpPageDisplay Spawn(Transform parent)
 		{
-			CmpPageDisplay cmp = TinyCmp.ObjFromPrefab<CmpPageDisplay>(ref prefab, CMP_NAME, parent) as CmpPageDisplay;
+			CmpPageDisplay cmp = TinyCmp.ObjFromPrefab<CmpPageDisplay>(ref prefab, CMP_NAME, parent);
 			if (!cmp.instafound)
 			{
 				cmp.Instafind();

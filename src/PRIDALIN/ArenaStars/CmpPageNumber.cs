@@ -66,7 +66,7 @@ namespace PRIDALIN.ArenaStars
 
 		public static CmpPageNumber Spawn(Transform parent)
 		{
-			CmpPageNumber cmp = TinyCmp.ObjFromPrefab<CmpPageNumber>(ref prefab, CMP_NAME, parent) as CmpPageNumber;
+			CmpPageNumber cmp = TinyCmp.ObjFromPrefab<CmpPageNumber>(ref prefab, CMP_NAME, parent);
 			// The wiring inside this block runs only on the first spawn of a given object, so the
 			// click callback and widget list persist across reuse while SetContent must be called
 			// on every spawn.

@@ -61,7 +61,7 @@ namespace PRIDALIN.ArenaStars
 		{
 			// Lists are cleared on every spawn because a pooled object still holds the systems and
 			// renderers of its previous effect.
-			CmpParticleEffect cmp = TinyCmp.ObjFromPrefab<CmpParticleEffect>(ref prefab, CMP_NAME, ScreenOverlay.instance.transform) as CmpParticleEffect;
+			CmpParticleEffect cmp = TinyCmp.ObjFromPrefab<CmpParticleEffect>(ref prefab, CMP_NAME, ScreenOverlay.instance.transform);
 			if (!cmp.instafound)
 			{
 				cmp.Instafind();

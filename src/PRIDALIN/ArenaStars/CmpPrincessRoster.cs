@@ -376,7 +376,7 @@ namespace PRIDALIN.ArenaStars
 		/// </summary>
 		public static CmpPrincessRoster Spawn(Transform parent)
 		{
-			var cmp = TinyCmp.ObjFromPrefab<CmpPrincessRoster>( ref prefab, CMP_NAME, parent ) as CmpPrincessRoster;
+			var cmp = TinyCmp.ObjFromPrefab<CmpPrincessRoster>( ref prefab, CMP_NAME, parent );
 
 			if (!cmp.instafound)
 			{

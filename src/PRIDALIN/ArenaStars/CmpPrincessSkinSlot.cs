@@ -128,7 +128,7 @@ namespace PRIDALIN.ArenaStars
 
 		public static CmpPrincessSkinSlot Spawn(Transform parent)
 		{
-			var cmp = TinyCmp.ObjFromPrefab<CmpPrincessSkinSlot>( ref prefab, CMP_NAME, parent ) as CmpPrincessSkinSlot;
+			var cmp = TinyCmp.ObjFromPrefab<CmpPrincessSkinSlot>( ref prefab, CMP_NAME, parent );
 
 			if (!cmp.instafound)
 			{

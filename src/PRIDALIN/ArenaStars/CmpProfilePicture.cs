@@ -94,7 +94,7 @@ namespace PRIDALIN.ArenaStars
 
         public static CmpProfilePicture Spawn(Transform parent)
         {
-            CmpProfilePicture cmpProfilePicture = (TinyCmp.ObjFromPrefab<CmpProfilePicture>(ref prefab, CMP_NAME, parent) as CmpProfilePicture);
+            CmpProfilePicture cmpProfilePicture = (TinyCmp.ObjFromPrefab<CmpProfilePicture>(ref prefab, CMP_NAME, parent));
             
             // A pooled instance keeps its references, so only a newly created one needs the
             // lookup.

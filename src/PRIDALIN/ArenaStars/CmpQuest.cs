@@ -205,7 +205,7 @@ namespace PRIDALIN.ArenaStars
 		{
 			// Spawn may hand back a pooled instance, so lookup and setup run only the first time
 			// an instance is used.
-			var cmp = TinyCmp.ObjFromPrefab<CmpQuest>( ref prefab, CMP_NAME, parent ) as CmpQuest;
+			var cmp = TinyCmp.ObjFromPrefab<CmpQuest>( ref prefab, CMP_NAME, parent );
 
 			if (!cmp.instafound) 
 			{

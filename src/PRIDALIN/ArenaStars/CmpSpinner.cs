@@ -45,7 +45,7 @@ namespace PRIDALIN.ArenaStars
 
 		public static CmpSpinner Spawn(Transform parent)
 		{
-			CmpSpinner cmp = TinyCmp.ObjFromPrefab<CmpSpinner>(ref prefab, CMP_NAME, parent) as CmpSpinner;
+			CmpSpinner cmp = TinyCmp.ObjFromPrefab<CmpSpinner>(ref prefab, CMP_NAME, parent);
 			if (!cmp.instafound)
 			{
 				cmp.Instafind();

@@ -40,7 +40,7 @@ namespace PRIDALIN.ArenaStars
 		/// </summary>
 		public static CmpText Spawn(Transform parent, Vector3 uiPos, TextEffectConfig config, string text)
 		{
-			CmpText cmp = TinyCmp.ObjFromPrefab<CmpText>(ref prefab, CMP_NAME, parent) as CmpText;
+			CmpText cmp = TinyCmp.ObjFromPrefab<CmpText>(ref prefab, CMP_NAME, parent);
 			if (!cmp.instafound)
 			{
 				cmp.Instafind();

@@ -62,7 +62,7 @@ namespace PRIDALIN.ArenaStars
     public static CmpUnitAttributeDisplay Spawn(Transform parent)
     {
       // A reused pooled instance skips the lookup because its references are already set.
-      CmpUnitAttributeDisplay cmp = ObjFromPrefab<CmpUnitAttributeDisplay>(ref prefab, CMP_NAME, parent) as CmpUnitAttributeDisplay;
+      CmpUnitAttributeDisplay cmp = ObjFromPrefab<CmpUnitAttributeDisplay>(ref prefab, CMP_NAME, parent);
       if (!cmp.instafound) cmp.Instafind();
       return cmp;
     }

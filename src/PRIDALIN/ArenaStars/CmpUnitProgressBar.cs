@@ -91,7 +91,7 @@ namespace PRIDALIN.ArenaStars
 
     public static CmpUnitProgressBar Spawn(Transform parent)
     {
-      CmpUnitProgressBar cmp = ObjFromPrefab<CmpUnitProgressBar>(ref prefab, CMP_NAME, parent) as CmpUnitProgressBar;
+      CmpUnitProgressBar cmp = ObjFromPrefab<CmpUnitProgressBar>(ref prefab, CMP_NAME, parent);
       if (!cmp.instafound) cmp.Instafind();
       return cmp;
     }

@@ -180,7 +180,7 @@ namespace PRIDALIN.ArenaStars{
 		/// components the first time. A reused instance keeps its earlier lookups.
 		/// </summary>
 		public static CmpUnitRosterPortrait Spawn(Transform parent) {
-			var c = ObjFromPrefab<CmpUnitRosterPortrait>(ref prefab, CMP_NAME, parent) as CmpUnitRosterPortrait;
+			var c = ObjFromPrefab<CmpUnitRosterPortrait>(ref prefab, CMP_NAME, parent);
 			if (c.instafound == false) {    
 				c.Instafind();
 			}

@@ -147,7 +147,7 @@ namespace PRIDALIN.ArenaStars
     /// </summary>
     public static CmpUnitRosterSlot Spawn(Transform parent)
     {
-      CmpUnitRosterSlot rtn = TinyCmp.ObjFromPrefab<CmpUnitRosterSlot>(ref prefab,CMP_NAME,parent) as CmpUnitRosterSlot;
+      CmpUnitRosterSlot rtn = TinyCmp.ObjFromPrefab<CmpUnitRosterSlot>(ref prefab,CMP_NAME,parent);
       if(!rtn.instafound)
       {
         rtn.Instafind();

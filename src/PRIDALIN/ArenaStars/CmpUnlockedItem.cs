@@ -112,7 +112,7 @@ namespace PRIDALIN.ArenaStars
         /// starting depths a second time.
         /// </summary>
         public static CmpUnlockedItem Spawn(UnityEngine.Transform parent) {
-            CmpUnlockedItem cmp = TinyCmp.ObjFromPrefab<CmpUnlockedItem>(ref prefab, CMP_NAME, parent) as CmpUnlockedItem;
+            CmpUnlockedItem cmp = TinyCmp.ObjFromPrefab<CmpUnlockedItem>(ref prefab, CMP_NAME, parent);
             if(!cmp.instafound) {
                 cmp.Instafind();
                 cmp.progressBar = CmpUnitProgressBar.Spawn(cmp.ProgressContainer_Transform);
