@@ -20,22 +20,22 @@ public static class TinyColorExtensions
     public static int RByte(this Color color)
     {
         // 0.5 * 255 = 127.5 rounds to 128.
-        return (int)(Mathf.RoundToInt(color.r*255));
+        return Mathf.RoundToInt(color.r*255);
     }
 
     public static int GByte(this Color color)
     {
-        return (int)(Mathf.RoundToInt(color.g*255));
+        return Mathf.RoundToInt(color.g*255);
     }
 
     public static int BByte(this Color color)
     {
-        return (int)(Mathf.RoundToInt(color.b*255));
+        return Mathf.RoundToInt(color.b*255);
     }
 
     public static int AByte(this Color color)
     {
-        return (int)(Mathf.RoundToInt(color.a * 255));
+        return Mathf.RoundToInt(color.a * 255);
     }
 
     public static string RHex(this Color color)

@@ -368,7 +368,7 @@ namespace PRIDALIN.ArenaStars
 			this.None_Transform.SetActive(false);
 			// The tap is routed through UnlockClicked, which decides between starting the unlock
 			// and showing the info popup.
-			this.chestBorder_TinyButton.clickCallback = (System.Action)UnlockClicked;
+			this.chestBorder_TinyButton.clickCallback = UnlockClicked;
 
 
 			this.SetLockedTime();
@@ -384,7 +384,7 @@ namespace PRIDALIN.ArenaStars
 			this.Unlocked_Transform.SetActive(true);
 			this.Unlocking_Transform.SetActive(false);
 			this.None_Transform.SetActive(false);
-			this.chestBorder_TinyButton.clickCallback = (System.Action)OpenClicked;
+			this.chestBorder_TinyButton.clickCallback = OpenClicked;
 		}
 
 		private void SetGenericChestData()

@@ -1131,7 +1131,7 @@ namespace PRIDALIN.ArenaStars
 
 		private Arena CreateArena(ArenaDefinition arenaDef)
 		{
-			Arena arena = MonoBehaviour.Instantiate(arenaPrefab, Vector3.zero, Quaternion.identity) as Arena;
+			Arena arena = MonoBehaviour.Instantiate(arenaPrefab, Vector3.zero, Quaternion.identity);
 
 			arena.SetContent(arenaDef);
 

@@ -587,7 +587,7 @@ namespace PRIDALIN.ArenaStars
 					
 					ScreenMain.displayUnitsBounds.Encapsulate(ch.SpineRenderer_MeshRenderer.bounds);
 
-					var portrait = rosterPortraits.GetValueClampedAt(i) as CmpUnitRosterPortrait;
+					var portrait = rosterPortraits.GetValueClampedAt(i);
 					if (portrait != null)
 					{
 						portrait.SetContent(cardDef, cardInst, ClickedTroopSlot, null, null, true, () => ScreenMain.instance.hasFocus, false, false);

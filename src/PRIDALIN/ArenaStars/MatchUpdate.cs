@@ -668,7 +668,7 @@ namespace PRIDALIN.ArenaStars
         {
             // The raw value is signed 16-bit. The 16383 offset moves zero to the middle of the
             // positive half, so the range is lopsided towards negatives.
-            short buffer = (short)stream.ReadInt16();
+            short buffer = stream.ReadInt16();
             // Worked number: with range 8 and precision 1000, plannedRange is 8000. The expression
             // reduces to (buffer - 16383) * 0.008. So 16383 gives 0, 16508 gives 1.0, 32767 gives
             // 131.072 and -32768 gives -393.208.
@@ -693,21 +693,21 @@ namespace PRIDALIN.ArenaStars
 		public void Serialize(BinaryReader stream)
         {
             byte numUnits = stream.ReadByte();
-            for (uint i = 0U; (ulong)i < (ulong)((long)numUnits); i += 1U)
+            for (uint i = 0U; i < numUnits; i += 1U)
             {
                 Unit data = GetFromCacheList(ref _cachedUnits);
                 data.Serialize(stream);
                 this.units.Add(data);
             }
             byte numPlayers = stream.ReadByte();
-            for (uint i = 0U; (ulong)i < (ulong)((long)numPlayers); i += 1U)
+            for (uint i = 0U; i < numPlayers; i += 1U)
             {
                 PlayerInfo data = GetFromCacheList(ref _cachedPlayerInfos);
                 data.Serialize(stream);
                 this.playerInfos.Add(data);
             }
             byte numProjectiles = stream.ReadByte();
-            for (uint i = 0; (ulong)i < (ulong)((long)((long)numProjectiles)); i += 1U)
+            for (uint i = 0; i < numProjectiles; i += 1U)
             {
                 Projectile data = GetFromCacheList(ref _cachedProjectiles);
                 data.Serialize(stream);
@@ -717,15 +717,15 @@ namespace PRIDALIN.ArenaStars
             // projectile id appears twice in one packet.
             this.projectileDeathPositions = new Dictionary<uint, Vector3>();
             byte numProjectileDeaths = stream.ReadByte();
-            for (uint i = 0; (ulong)i < (ulong)((long)((long)numProjectileDeaths)); i++)
+            for (uint i = 0; i < numProjectileDeaths; i++)
             {
-                uint id = (uint)stream.ReadByte();
+                uint id = stream.ReadByte();
                 Vector3 vector3 = Vector3.zero;
                 SerializeVector3Compressed(ref vector3, stream);
                 this.projectileDeathPositions.Add(id, vector3);
             }
             byte numProps = stream.ReadByte();
-            for (uint i = 0U; (ulong)i < (ulong)((long)((long)numProps)); i += 1U)
+            for (uint i = 0U; i < numProps; i += 1U)
             {
                 Prop data = GetFromCacheList(ref _cachedProps);
                 data.Serialize(stream);
@@ -733,10 +733,10 @@ namespace PRIDALIN.ArenaStars
             }
             // The trace count is one byte, even though it is stored in a uint.
             uint tracesCount = stream.ReadByte();
-            for (uint i = 0U; (ulong)i < (ulong)((long)((long)tracesCount)); i += 1U)
+            for (uint i = 0U; i < tracesCount; i += 1U)
             {
-                uint tracer = (uint)stream.ReadByte();
-                uint tracee = (uint)stream.ReadByte();
+                uint tracer = stream.ReadByte();
+                uint tracee = stream.ReadByte();
                 this.traces.Add(new uint[]
                 {
                     tracer,

@@ -141,10 +141,10 @@ namespace PRIDALIN.ArenaStars
 		{
 			get
 			{
-				float totalMatches = (float)(playerData.wins + playerData.losses + playerData.draws);
+				float totalMatches = playerData.wins + playerData.losses + playerData.draws;
 				// Draws count toward the total: 3 wins, 1 loss and 1 draw give 0.6, not 0.75. No
 				// matches gives 0 and avoids a divide by zero.
-				return totalMatches != 0.0f ? Mathf.Max(0.0f, (float)playerData.wins / totalMatches) : 0.0f;
+				return totalMatches != 0.0f ? Mathf.Max(0.0f, playerData.wins / totalMatches) : 0.0f;
 			}
 		}
 
@@ -167,7 +167,7 @@ namespace PRIDALIN.ArenaStars
 
 		public static uint PlayerLevel { get { return playerData.level; } }
 
-		public static ulong XP { get { return (ulong)playerData.xp; } }
+		public static ulong XP { get { return playerData.xp; } }
 
 		public static int ProfileIconId { get { return playerData.profileIconId; } }
 		
@@ -389,7 +389,7 @@ namespace PRIDALIN.ArenaStars
 				SetSoftAndHardCurrencyFromServer(data.serverSoftCurrencyBalance, data.serverHardCurrencyBalance);
 				for (int j = 0; j < data.updatedCards.Length; j++)
 				{
-					CardInst cardInst = (data.updatedCards[j] as CardInst);
+					CardInst cardInst = data.updatedCards[j];
 					// Checked before the update, because afterwards the card would always be found
 					// and never be flagged as new on this device.
 					if (PlayerManager.cards.GetInst(cardInst.cardDefId) == null)

@@ -122,8 +122,8 @@ namespace PRIDALIN.ArenaStars
     public override void Init()
     {
       base.Init();
-      this.collectButton_TinyButton.clickCallback = (Action) null;
-      this.Dim_TinyButton.clickCallback = (Action) null;
+      this.collectButton_TinyButton.clickCallback = null;
+      this.Dim_TinyButton.clickCallback = null;
       // Stretches the dim sprite to the largest screen size so it blocks taps across the whole
       // screen.
       TinyUI.SetMaxDimensions(this.Dim_UISprite);
@@ -171,13 +171,13 @@ namespace PRIDALIN.ArenaStars
     public void LevelUpEffect()
     {
       Game.PlaySound(eSoundFXType.PlayerLevelupExplosion);
-      this.fullFlashEffect.RunFuncOnAll((Action<TinySprite>) (x => x.Highlight(GameDefinition.buttonClickHighlight)));
+      this.fullFlashEffect.RunFuncOnAll(x => x.Highlight(GameDefinition.buttonClickHighlight));
       CmpParticleEffect.Spawn(this.starPoof, (Vector2) this.iconLevelUp_UISprite.transform.position);
       TinyCR.Pop(this.starLeft_Transform, 0.2f, 0.2f);
       TinyCR.Pop(this.starLeftTop_Transform, 0.2f, 0.2f);
       TinyCR.Pop(this.starRightTop_Transform, 0.2f, 0.2f);
       TinyCR.Pop(this.starRight_Transform, 0.2f, 0.2f);
-      MonoBehaviorUtility.DelayedFunction((Action) (() =>
+      MonoBehaviorUtility.DelayedFunction(() =>
       {
         // More level-ups are still pending while the overlay's shown level is behind the player's
         // real level. In that case the button advances to the next one rather than closing.
@@ -185,7 +185,7 @@ namespace PRIDALIN.ArenaStars
           this.ShowNextButton();
         else
           this.ShowCloseButton();
-      }), 0.7f);
+      }, 0.7f);
     }
 
     public void ShowCloseButton() => GAME.RunCR(this.ShowCloseCR());
@@ -193,7 +193,7 @@ namespace PRIDALIN.ArenaStars
     private System.Collections.IEnumerator ShowCloseCR()
     {
       // Click callbacks are set only after the fade completes, so taps during the fade do nothing.
-      yield return (object) this.FadeInCR(this.CollectContainer_UIWidget);
+      yield return this.FadeInCR(this.CollectContainer_UIWidget);
       this.collectButton_TinyButton.clickCallback = new Action(this.Close);
       this.Dim_TinyButton.clickCallback = new Action(this.Close);
       this.closeWithEscape = true;
@@ -203,7 +203,7 @@ namespace PRIDALIN.ArenaStars
 
     private System.Collections.IEnumerator ShowNextCR()
     {
-      yield return (object) this.FadeInCR(this.CollectContainer_UIWidget);
+      yield return this.FadeInCR(this.CollectContainer_UIWidget);
       this.collectButton_TinyButton.clickCallback = new Action(this.NextLevelup);
       this.Dim_TinyButton.clickCallback = new Action(this.NextLevelup);
     }
@@ -216,8 +216,8 @@ namespace PRIDALIN.ArenaStars
     private void NextLevelup()
     {
       GAME.RunCR(this.FadeOutCR(this.CollectContainer_UIWidget));
-      this.collectButton_TinyButton.clickCallback = (Action) null;
-      this.Dim_TinyButton.clickCallback = (Action) null;
+      this.collectButton_TinyButton.clickCallback = null;
+      this.Dim_TinyButton.clickCallback = null;
       (this.onClose).SafeInvoke();
       PopupLevelUp.pausePlayerXpBarTick = false;
     }
@@ -227,7 +227,7 @@ namespace PRIDALIN.ArenaStars
       // Hides the button area before the panel fades in, so it appears only through ShowNextCR or
       // ShowCloseCR.
       this.CollectContainer_UIWidget.alpha = 0.0f;
-      yield return (object) this.FadeInCR(this.panel);
+      yield return this.FadeInCR(this.panel);
       this.LevelUpEffect();
       // The click shield is lifted only after the panel is visible and the effect has started.
       ScreenOverlay.instance.EnableTutorialClickShield(false);
@@ -245,7 +245,7 @@ namespace PRIDALIN.ArenaStars
 
     public override System.Collections.IEnumerator TransOutCR()
     {
-      yield return (object) this.FadeOutCR(this.panel);
+      yield return this.FadeOutCR(this.panel);
       (this.onClose).SafeInvoke();
       PopupLevelUp.pausePlayerXpBarTick = false;
     }

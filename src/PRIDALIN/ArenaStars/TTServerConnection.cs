@@ -428,7 +428,7 @@ namespace PRIDALIN.ArenaStars
 			memoryBuffer.Write(headerBytes, 0, headerBytes.Length);
 			memoryBuffer.Write(localOutputBuffer, 0, encryptedLength);
 			
-			ENetPacket packet = _enet.enet_packet_create((byte[])packetData, packetData.Length, 1); //enet reliable packet 1
+			ENetPacket packet = _enet.enet_packet_create(packetData, packetData.Length, (int)ENetPacketFlag.ENET_PACKET_FLAG_RELIABLE);
 			_enet.enet_peer_send(clientPeer, 0, packet);
 
 			messageSequence++;
@@ -483,7 +483,7 @@ namespace PRIDALIN.ArenaStars
 			byte[] nonceBytes = new byte[NONCE_SIZE];
 			BinaryWriter nonce  = new BinaryWriter(new MemoryStream(nonceBytes));
 			nonce.Write((UInt32)0);
-			nonce.Write((UInt64)messageSequence);
+			nonce.Write(messageSequence);
 			
 			// make encypted buffer
 			byte[] localOutputBuffer = new byte[MAX_BUFFER_SIZE];
@@ -497,7 +497,7 @@ namespace PRIDALIN.ArenaStars
 			memoryBuffer.Write(localOutputBuffer, 0, encryptedLength);
 			
 			
-			ENetPacket packet = _enet.enet_packet_create((byte[])packetData, packetData.Length, reliable ? (int)ENetPacketFlag.ENET_PACKET_FLAG_RELIABLE : (int)ENetPacketFlag.ENET_PACKET_FLAG_UNRELIABLE_FRAGMENT);
+			ENetPacket packet = _enet.enet_packet_create(packetData, packetData.Length, reliable ? (int)ENetPacketFlag.ENET_PACKET_FLAG_RELIABLE : (int)ENetPacketFlag.ENET_PACKET_FLAG_UNRELIABLE_FRAGMENT);
 
 			_enet.enet_peer_send(clientPeer, channelId, packet);
 
@@ -542,7 +542,7 @@ namespace PRIDALIN.ArenaStars
 			byte[] nonceBytes = new byte[NONCE_SIZE];
 			BinaryWriter nonce  = new BinaryWriter(new MemoryStream(nonceBytes));
 			nonce.Write((UInt32)0);
-			nonce.Write((UInt64)sequence);
+			nonce.Write(sequence);
 
 			byte[] encryptedBuffer = new byte[packet.dataLength - numBytes - 1];
 			MemoryStream encryptedMemoryBuffer = new MemoryStream(encryptedBuffer);
