@@ -101,7 +101,7 @@ namespace PRIDALIN.ArenaStars
 			TinyUI.Init(TinyUI.CurrentSettings);
 			TinyAudio.Init(gameObject);
 			// The same call is repeated in OnApplicationFocus whenever focus returns.
-			TinyLocalNotifManager.Init(this, 11);
+			TinyLocalNotifManager.Init(this, (int)eTinyLocalNotifType.Count);
 
 			// Set the official server
 			string serverUrl = string.Empty;
@@ -812,7 +812,7 @@ namespace PRIDALIN.ArenaStars
 				{
 					CmpChestSlot slot = InnerScreenHome.instance.chestSlots[i];
 					if (slot.chest != null &&
-						slot.chest.chestDefId == 8 &&
+						slot.chest.chestDefId == ChestDef.ID_TUTORIAL_CHEST &&
 						slot.chest.id > 0 &&
 						slot.chest.CurrentState == ChestState.Locked)
 					{
@@ -1157,7 +1157,7 @@ namespace PRIDALIN.ArenaStars
 		{
 			if (hasFocus)
 			{
-				TinyLocalNotifManager.Init(this, 11);
+				TinyLocalNotifManager.Init(this, (int)eTinyLocalNotifType.Count);
 			}
 			else
 			{

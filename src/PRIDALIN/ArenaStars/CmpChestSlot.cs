@@ -341,7 +341,7 @@ namespace PRIDALIN.ArenaStars
 			this.SetUnlockingGemCost();
 
 			// Check if chest is tutorial chest, in this case we hide the rush button
-			bool tutorial_chest = this.chest.chestDefId == 8;
+			bool tutorial_chest = this.chest.chestDefId == ChestDef.ID_TUTORIAL_CHEST;
 
 			this.UnlockingStateLabel_Transform.SetActive( ! tutorial_chest);
 			this.UnlockingCurrencyLabel_Transform.SetActive( ! tutorial_chest);

@@ -70,8 +70,8 @@ public class ConnectToMatchServerState : ConnectionState {
 		serverConnection.Send(fbb.SizedByteArray(), 0, true);
 
 		// update our shared secret key
-		Array.Copy(PlayerManager.serverWriteKey, serverConnection.serverWriteKey, 32);
-		Array.Copy(PlayerManager.clientWriteKey, serverConnection.clientWriteKey, 32);
+		Array.Copy(PlayerManager.serverWriteKey, serverConnection.serverWriteKey, TTServerConnection.ENCRYPTION_KEY_SIZE);
+		Array.Copy(PlayerManager.clientWriteKey, serverConnection.clientWriteKey, TTServerConnection.ENCRYPTION_KEY_SIZE);
 	}
 
 	/// <summary>

@@ -70,7 +70,7 @@ namespace PRIDALIN.ArenaStars
 		/// <summary>
 		/// Starts at float.MaxValue so the very first tap always passes the timeout check.
 		/// </summary>
-		private float lastClickTime = 3.40282347E+38f;
+		private float lastClickTime = float.MaxValue;
 		private Vector3 lastClickPos = default(Vector3);
 		public Vector3 princessOneSpawn;
 		public Vector3 princessTwoSpawn;

@@ -657,7 +657,7 @@ namespace PRIDALIN.ArenaStars
 		/// </summary>
 		public void UpdateChests()
 		{
-			const int maxSlots = 4;
+			const int maxSlots = PlayerManager.MAX_CHEST_SLOTS;
 
 			for (int ii = 0; ii < maxSlots; ++ii)
 			{
@@ -772,7 +772,7 @@ namespace PRIDALIN.ArenaStars
         public CmpChestSlot GetFirstTutorialChestSlot()
         {
             // -- Tutorial Chest
-            const int kTutorialChestDefId = 8;
+            const int kTutorialChestDefId = ChestDef.ID_TUTORIAL_CHEST;
             for (int ii = 0; ii < chestSlots.Count; ++ii)
             {
                 CmpChestSlot chestSlot = chestSlots[ii];

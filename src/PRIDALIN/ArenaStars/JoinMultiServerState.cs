@@ -101,8 +101,8 @@ public class JoinMultiServerState : ConnectionState {
 		serverConnection.RaiseEvent(eServerConnectionEvent.Connect, this);
 
 		// update our shared secret key
-		Array.Copy(PlayerManager.serverWriteKey, serverConnection.serverWriteKey, 32);
-		Array.Copy(PlayerManager.clientWriteKey, serverConnection.clientWriteKey, 32);
+		Array.Copy(PlayerManager.serverWriteKey, serverConnection.serverWriteKey, TTServerConnection.ENCRYPTION_KEY_SIZE);
+		Array.Copy(PlayerManager.clientWriteKey, serverConnection.clientWriteKey, TTServerConnection.ENCRYPTION_KEY_SIZE);
 	}
 
 	/// <summary>

@@ -332,12 +332,12 @@ namespace PRIDALIN.ArenaStars {
 					int id = currentChestDef.id;
 					// The first chest ids take their title colour from rarity; ids 5 and up use
 					// the colour set on the definition.
-					Color rarityColor = id <5 ? gameDef.GetRarityColor(currentChestDef.rarity) : currentChestDef.color;
+					Color rarityColor = id < ChestDef.ID_MAGIC ? gameDef.GetRarityColor(currentChestDef.rarity) : currentChestDef.color;
 					TitleLabel_UILabel.color = rarityColor;
 
-					if(currentChestDef.id == 7 || currentChestDef.id == 5){
+					if(currentChestDef.id == ChestDef.ID_GODDESS || currentChestDef.id == ChestDef.ID_MAGIC){
 						CanContainLabel_UILabel.text = TinyLoc.GetText("can_contain_cards_from_anywhere");
-					}else if(currentChestDef.id == 6){
+					}else if(currentChestDef.id == ChestDef.ID_HERO){
 						CanContainLabel_UILabel.text = TinyLoc.GetText("can_contain_heros_from_anywhere");
 					}
 
@@ -447,13 +447,13 @@ namespace PRIDALIN.ArenaStars {
 
 			// Chest ids 5 and 6 always get the epic effects and id 7 always gets the legendary
 			// ones, whatever their rarity, and all three play the reward sound.
-			if(currentChestDef.id == 5 || currentChestDef.id == 6){
+			if(currentChestDef.id == 5 || currentChestDef.id == ChestDef.ID_HERO){
 				Game.PlaySound(eSoundFXType.RewardChest);
                 useEpic = true;
 				useLeg = false;
 				
 			}
-			if(currentChestDef.id == 7){
+			if(currentChestDef.id == ChestDef.ID_GODDESS){
 				Game.PlaySound(eSoundFXType.RewardChest);
 				useLeg = true;
 				useEpic = false;

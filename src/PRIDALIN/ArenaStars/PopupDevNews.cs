@@ -152,7 +152,7 @@ namespace PRIDALIN.ArenaStars
 			}
 			// Escape only closes the popup when state is 0, so pressing it during a transition
 			// does nothing.
-			if (Input.GetKey(KeyCode.Escape) && (int)state == 0)
+			if (Input.GetKey(KeyCode.Escape) && state == State.Open)
 			{
 				Close();
 			}

@@ -489,7 +489,7 @@ namespace PRIDALIN.ArenaStars
 			// TransInCR will request again.
 			if (Time.realtimeSinceStartup > this._nextFetchTime)
 			{
-				this._nextFetchTime = Time.realtimeSinceStartup + 180f;
+				this._nextFetchTime = Time.realtimeSinceStartup + REFETCH_TIME;
 				this.currentData = null;
 			}
 			this.scrollToIndex = 0;
@@ -529,7 +529,7 @@ namespace PRIDALIN.ArenaStars
 					// runs 10 s later.
 					if (getLBRResponse.success)
 					{
-						this._nextFetchTime = Time.realtimeSinceStartup + 180f;
+						this._nextFetchTime = Time.realtimeSinceStartup + REFETCH_TIME;
 						this.SetData(getLBRResponse);
 						// Called directly so rows are placed before the fade-in orders them by y.
 						this.LateUpdate();
@@ -537,7 +537,7 @@ namespace PRIDALIN.ArenaStars
 					}
 					else
 					{
-						this._nextFetchTime = Time.realtimeSinceStartup + 10f;
+						this._nextFetchTime = Time.realtimeSinceStartup + EMPTY_REFETCH_TIME;
 					}
 				});
 			}
@@ -592,7 +592,7 @@ namespace PRIDALIN.ArenaStars
 				if (num <= 0)
 				{
 					this.currentData = null;
-					this._nextFetchTime = Time.realtimeSinceStartup + 10f;
+					this._nextFetchTime = Time.realtimeSinceStartup + EMPTY_REFETCH_TIME;
 				}
 				else
 				{
@@ -640,7 +640,7 @@ namespace PRIDALIN.ArenaStars
 					{
 						// On failure currentData stays null, so LateUpdate and the fade-in show an
 						// empty list.
-						this._nextFetchTime = Time.realtimeSinceStartup + 10f;
+						this._nextFetchTime = Time.realtimeSinceStartup + EMPTY_REFETCH_TIME;
 					}
 				});
 				while (waitingOnRequest)

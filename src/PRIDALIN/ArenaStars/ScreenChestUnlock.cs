@@ -430,15 +430,15 @@ namespace PRIDALIN.ArenaStars
 
             // Chest ids 7, 6 and 5 have their own opening sounds and bypass the sound chosen by
             // rarity.
-            if (chestDef.id == 7)
+            if (chestDef.id == ChestDef.ID_GODDESS)
             {
                 Game.PlaySound(eSoundFXType.ChestGoddessOpen);
             }
-            else if (chestDef.id == 6)
+            else if (chestDef.id == ChestDef.ID_HERO)
             {
                 Game.PlaySound(eSoundFXType.ChestHeroOpen);
             }
-            else if (chestDef.id == 5)
+            else if (chestDef.id == ChestDef.ID_MAGIC)
             {
                 Game.PlaySound(eSoundFXType.ChestMagicOpen);
             }
@@ -756,7 +756,7 @@ namespace PRIDALIN.ArenaStars
                 cmp.gameObject.SetActive(false);
                 // Items after the third all start with slot 2. Each later shift lowers
                 // destinationIndex, and GetValueClampedAt keeps the index within range.
-                cmp.destinationIndex = i < 3 ? i : 2;
+                cmp.destinationIndex = i < ITEM_LOCATION_COUNT ? i : ITEM_LOCATION_COUNT - 1;
             }
 
             ArenaStars.EnableDiorama(false);

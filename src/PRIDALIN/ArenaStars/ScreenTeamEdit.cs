@@ -763,9 +763,8 @@ namespace PRIDALIN.ArenaStars
 		public void ChangeSortMethod()
 		{
 			_rosterSortMethod++;
-			// Wraps after the third value, so this assumes Mana, Rarity and Level are the first
-			// three enum values in that order; adding a sort method means raising this bound.
-			if ((int)_rosterSortMethod >= 3)
+			// Wraps after the last sort mode back to the first, Mana.
+			if (_rosterSortMethod >= eRosterSorting.Count)
 			{
 				_rosterSortMethod = eRosterSorting.Mana;
 			}

@@ -55,7 +55,7 @@ namespace PRIDALIN.ArenaStars
 
             ScheduleDeviceNotification(persistentNotif.Title, persistentNotif.Body,
                 persistentNotif.notifId, persistentNotif.SecondsRemaining(),
-                TinyDefinition.LookupDefinition<TinyLocalNotifDef>(10000));
+                TinyDefinition.LookupDefinition<TinyLocalNotifDef>((int)eTinyLocalNotifType.NewsNotif));
         }
 
         public static void QueueLocalNotification(int type, int secondsDelay, params TinyLocSubStringToken[] tokens)
