@@ -238,12 +238,11 @@ public static class GAME
     }
 
     /// <summary>
-    /// Despite the parameter name, worldPos must already be in UI space. TextEffectScene converts
-    /// it first.
+    /// uiPos must already be in UI space. TextEffectScene converts a world position first.
     /// </summary>
-    public static void TextEffectUI(string text, Vector3 worldPos, TextEffectConfig config)
+    public static void TextEffectUI(string text, Vector3 uiPos, TextEffectConfig config)
     {
-        CmpText.Spawn(TinyUI.uiOverlayT, worldPos, config, text);
+        CmpText.Spawn(TinyUI.uiOverlayT, uiPos, config, text);
     }
 }
 

@@ -276,18 +276,18 @@ public static class NGUIExtensions
         behind.fillAmount = valueSmooth;
     }
 
-    public static void ClampWithinCamXBounds(this UIWidget thing, float padding = 0.05f)
+    public static void ClampWithinCamXBounds(this UIWidget widget, float padding = 0.05f)
     {
-        Bounds bothingBounds = thing.GetWorldBounds();
+        Bounds widgetBounds = widget.GetWorldBounds();
         Bounds camBounds = TinyUI.CamBounds();
 
-        if (bothingBounds.min.x < camBounds.min.x)
+        if (widgetBounds.min.x < camBounds.min.x)
         {
-            thing.transform.SetX(camBounds.min.x + bothingBounds.extents.x + padding);
+            widget.transform.SetX(camBounds.min.x + widgetBounds.extents.x + padding);
         }
-        else if (bothingBounds.max.x > camBounds.max.x)
+        else if (widgetBounds.max.x > camBounds.max.x)
         {
-            thing.transform.SetX(camBounds.max.x - bothingBounds.extents.x - padding);
+            widget.transform.SetX(camBounds.max.x - widgetBounds.extents.x - padding);
         }
     }
 
@@ -316,10 +316,10 @@ public static class NGUIExtensions
             GAME.RunCR(TinyCR.IntCounter(
                 newVal =>
                 {
-                    string timerText = usePlusMinus ? newVal.PlusMinusString() : newVal.ToCommaString();
-                    if (label.text != timerText)
+                    string countText = usePlusMinus ? newVal.PlusMinusString() : newVal.ToCommaString();
+                    if (label.text != countText)
                     {
-                        label.text = timerText;
+                        label.text = countText;
                     }
                 },
                 startAmount,

@@ -67,8 +67,8 @@ public static class TinyAnimatorExtensions
 	public static float GetProgress(this Animator Animator, int Layer = 0)
 	{
 		AnimatorStateInfo CurrentClip = Animator.GetCurrentAnimatorStateInfo(Layer);
-		float Duration = CurrentClip.normalizedTime - (int)CurrentClip.normalizedTime;
-		return Duration;
+		float Progress = CurrentClip.normalizedTime - (int)CurrentClip.normalizedTime;
+		return Progress;
 	}
 	
 	/// <summary>
@@ -77,8 +77,8 @@ public static class TinyAnimatorExtensions
 	public static int GetNumTimesPlayed(this Animator Animator, int Layer = 0)
 	{
 		AnimatorStateInfo CurrentClip = Animator.GetCurrentAnimatorStateInfo(Layer);
-		int Duration = (int)CurrentClip.normalizedTime;
-		return Duration;
+		int TimesPlayed = (int)CurrentClip.normalizedTime;
+		return TimesPlayed;
 	}
 
 	public static float GetLength(this Animator Animator, int Layer = 0)

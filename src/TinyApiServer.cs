@@ -86,8 +86,8 @@ public static class TinyApiServer
 	/// </summary>
 	public static void SendRequestFromTools(string endpoint, BaseServerRequest request, Action<string> completeCallback, Action<string> errorCallback = null)
 	{
-		int gameFolderIdx = endpoint.LastIndexOf("/");
-		if (gameFolderIdx == endpoint.Length - 1)
+		int lastSlashIdx = endpoint.LastIndexOf("/");
+		if (lastSlashIdx == endpoint.Length - 1)
 		{
 			endpoint = endpoint.RemoveLastOccurance("/");
 		}
@@ -182,9 +182,9 @@ public static class TinyApiServer
     }
     
     /// <summary>
-    /// Despite the name this is the absolute Unix time of end, not the seconds remaining.
+    /// The absolute Unix time of end, not the seconds remaining.
     /// </summary>
-    public static int GetTimeLeftUnix(DateTime end)
+    public static int ToUnixTime(DateTime end)
     {
         var endUnixTime = (int)((end - TinyStringExtensions.EpochTime).TotalSeconds);
         return endUnixTime;
@@ -269,8 +269,8 @@ public static class TinyApiServer
 	                               Action<string> completeCallback,
 	                               Action<string> errorCallback = null)
 	{
-		int gameFolderIdx = endpoint.LastIndexOf("/");
-		if (gameFolderIdx == endpoint.Length - 1)
+		int lastSlashIdx = endpoint.LastIndexOf("/");
+		if (lastSlashIdx == endpoint.Length - 1)
 		{
 			endpoint = endpoint.RemoveLastOccurance("/");
 		}

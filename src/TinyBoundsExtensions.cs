@@ -54,11 +54,11 @@ public static class TinyBoundsExtensions
     public static Vector3 ClampedPositionInBounds(this Bounds b, Vector3 v)
     {
         // Each axis is clamped on its own; a point outside the box moves to its nearest face.
-        var newY = Mathf.Clamp(v.x, b.min.x, b.max.x);
-        var newX = Mathf.Clamp(v.y, b.min.y, b.max.y);
+        var newX = Mathf.Clamp(v.x, b.min.x, b.max.x);
+        var newY = Mathf.Clamp(v.y, b.min.y, b.max.y);
         var newZ = Mathf.Clamp(v.z, b.min.z, b.max.z);
 
-        return new Vector3(newY, newX, newZ);
+        return new Vector3(newX, newY, newZ);
     }
 
     /// <summary>
@@ -110,11 +110,11 @@ public static class TinyBoundsExtensions
     /// </summary>
     public static Bounds TransformBounds(this Bounds bounds, Transform self)
     {
-        Vector3 localCenter = self.TransformPoint(bounds.center);
+        Vector3 worldCenter = self.TransformPoint(bounds.center);
         List<Vector3> localCorners = bounds.GetCorners();
         // Starting from a zero-size box at the moved center keeps the result from including the
         // world origin.
-        Bounds ret = new Bounds(localCenter, Vector3.zero);
+        Bounds ret = new Bounds(worldCenter, Vector3.zero);
 
         for (int i = 0; i < localCorners.Count; i++)
         {
@@ -163,13 +163,13 @@ public static class TinyBoundsExtensions
     /// <summary>
     /// Transforms the given world-space bounds to the given objects local space.
     /// </summary>
-    /// <param name="localBounds">The bounds to transform.</param>
+    /// <param name="worldBounds">The bounds to transform.</param>
     /// <param name="t">The target transform.</param>
     /// <returns>Bounds in local space to the given transform.</returns>
-    public static Bounds InverseTransformBoundsToLocal(this Bounds localBounds, Transform t)
+    public static Bounds InverseTransformBoundsToLocal(this Bounds worldBounds, Transform t)
     {
-        var center = t.InverseTransformPoint(localBounds.center);
-        var extents = localBounds.extents;
+        var center = t.InverseTransformPoint(worldBounds.center);
+        var extents = worldBounds.extents;
         var axisX = t.InverseTransformVector(extents.x, 0, 0);
         var axisY = t.InverseTransformVector(0, extents.y, 0);
         var axisZ = t.InverseTransformVector(0, 0, extents.z);

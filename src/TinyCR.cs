@@ -32,16 +32,16 @@ public static class TinyCR {
 	/// <summary>
 	/// Returns the X offset for one frame; t is clamped so curves are only evaluated in [0, 1].
 	/// </summary>
-	static float ShakeXOffsetCalculation(float i, float time, float magnitude, float frequency, AnimationCurve magnitudeCurve, AnimationCurve frequencyCurve, ref float freq) {
+	static float ShakeXOffsetCalculation(float i, float time, float magnitude, float frequency, AnimationCurve magnitudeCurve, AnimationCurve frequencyCurve, ref float phase) {
         float t = Mathf.Clamp01(i / time);
         float freqAnim = frequencyCurve != null && frequencyCurve.length > 0 ? frequencyCurve.Evaluate(t) : 1f;
-        // freq accumulates across frames through the ref, so a frequency curve changes speed
+        // phase accumulates across frames through the ref, so a frequency curve changes speed
         // smoothly instead of jumping the phase.
-        freq += Time.deltaTime * frequency * freqAnim;
+        phase += Time.deltaTime * frequency * freqAnim;
 
         // Maps sin into roughly [0.18, 0.82] rather than [0, 1], so the offset never reaches the
         // full ±magnitude. Example: sin = 1 gives (1 + 1.571) / 3.142 ≈ 0.82.
-        float sin = (Mathf.Sin(freq) + HALF_PI) / (Mathf.PI);
+        float sin = (Mathf.Sin(phase) + HALF_PI) / (Mathf.PI);
         float mag = magnitudeCurve != null && magnitudeCurve.length > 0 ? magnitudeCurve.Evaluate(t) : 1f;
         float max = magnitude * mag;
         float min = -max;
@@ -60,12 +60,12 @@ public static class TinyCR {
 		Vector3 original = new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z);
 		float z = original.z;
 		float i = 0f;
-		float freq = 0f;
+		float phase = 0f;
 		
 		while(i < time) {
 			i += MonoBehaviorUtility.dt;
 
-			float finalX = ShakeXOffsetCalculation(i, time, magnitude, frequency, magnitudeCurve, frequencyCurve, ref freq);
+			float finalX = ShakeXOffsetCalculation(i, time, magnitude, frequency, magnitudeCurve, frequencyCurve, ref phase);
 
 			transform.SetLocalX(original.x + finalX);
 			transform.SetLocalZ(z);
@@ -191,12 +191,12 @@ public static class TinyCR {
 			zeds.Add(cur.localPosition.z);
 		}
 		float i2 = 0f;
-		float freq = 0f;
+		float phase = 0f;
 		
 		while(i2 < time) {
 			i2 += MonoBehaviorUtility.dt;
 
-            float finalX = ShakeXOffsetCalculation(i2, time, magnitude, frequency, magnitudeCurve, frequencyCurve, ref freq);
+            float finalX = ShakeXOffsetCalculation(i2, time, magnitude, frequency, magnitudeCurve, frequencyCurve, ref phase);
 
 			for(int i3 = 0; i3 < transforms.Length; ++i3) {
 				transforms[i3].SetLocalX(locals[i3].x + finalX);

@@ -28,9 +28,9 @@ public static class TinyCameraExtensions
     public static float GetScreenUnitsPerWorldUnit(this Camera C)
     {
         float Ratio;
-        var World = C.WorldToScreenPoint(new Vector3(1, 0, 0));
-        var C0 = C.WorldToScreenPoint(new Vector3(0, 0, 0));
-        Ratio = World.x - C0.x;
+        var UnitXOnScreen = C.WorldToScreenPoint(new Vector3(1, 0, 0));
+        var OriginOnScreen = C.WorldToScreenPoint(new Vector3(0, 0, 0));
+        Ratio = UnitXOnScreen.x - OriginOnScreen.x;
         return Ratio;
     }
 

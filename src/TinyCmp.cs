@@ -99,18 +99,18 @@ public abstract class TinyCmp {
     }
     public static T ObjFromPrefab<T>(ref GameObject prefab,
      string name, Transform parent) where T : TinyCmp, new() {
-        T TinyCmp = null;
+        T cmp = null;
         if (prefab == null) {
             prefab = GetPrefabOfName(name);
         }
         if (prefab != null) {
-            TinyCmp = (T)TinyObjectPooling.Spawn<T>(name, prefab);
+            cmp = (T)TinyObjectPooling.Spawn<T>(name, prefab);
             if (parent != null) {
                 // SetParent with false keeps the prefab's local layout instead of keeping its
                 // world position.
-                TinyCmp.transform.SetParent(parent, false);
+                cmp.transform.SetParent(parent, false);
             }
         }
-        return TinyCmp;
+        return cmp;
     }
 }

@@ -150,8 +150,8 @@ public static class TinyLoc
     public static List<string> GetTokensBeginningWith(string prefix)
     {
         List<string> finalList = new List<string>();
-        var rpcs = GetAllText(currentLanguage);
-        foreach (string key in rpcs.Keys)
+        var allTexts = GetAllText(currentLanguage);
+        foreach (string key in allTexts.Keys)
         {
             if (key.StartsWith(prefix))
             {
@@ -230,21 +230,21 @@ public static class TinyLoc
         //On Android streaming assets are packed and must be read through WWW
         if (Application.platform == RuntimePlatform.Android)
         {
-            WWW letxt = new WWW(path);
+            WWW request = new WWW(path);
             // Busy-waits on the main thread until the read completes, blocking the frame for the
             // whole file load.
-            while (!letxt.isDone)
+            while (!request.isDone)
             {
                 //wait 
             }
 
-            localizedTexts = ParseSingleCSV(letxt.text, language);
+            localizedTexts = ParseSingleCSV(request.text, language);
         }
         else if (File.Exists(path))
         {
-            string letxt = File.ReadAllText(path);
+            string fileText = File.ReadAllText(path);
 
-            localizedTexts = ParseSingleCSV(letxt, language);
+            localizedTexts = ParseSingleCSV(fileText, language);
         }
         else
         {
@@ -347,38 +347,38 @@ public static class TinyLoc
         return timeLeft;
     }
 
-    public static string LocalizedFormattedSpan(this TimeSpan tm1)
+    public static string LocalizedFormattedSpan(this TimeSpan span)
     {
         string formatedText = string.Empty;
         try
         {
             // A year is counted as exactly 365 days, e.g. 800 days gives 2 years and 70 days; the
             // day part is only added when more than one day remains.
-            if (tm1.TotalDays > 365)
+            if (span.TotalDays > 365)
             {
                 //years
-                double extra = tm1.TotalDays % 365;
-                int years = (int)((tm1.TotalDays - extra) / 365);
+                double extra = span.TotalDays % 365;
+                int years = (int)((span.TotalDays - extra) / 365);
                 formatedText = GetText("date_time_years_short").Replace("{YEARS}", years.ToString());
                 if(extra > 1)
                 {
                     formatedText += " " + GetText("date_time_days_short").Replace("{DAYS}", ((int)extra).ToString());
                 }
             }
-            else if (tm1.TotalDays >= 1)
+            else if (span.TotalDays >= 1)
             {
                 //days
-                formatedText = GetText("date_time_days_short").Replace("{DAYS}", ((int)tm1.TotalDays).ToString());
+                formatedText = GetText("date_time_days_short").Replace("{DAYS}", ((int)span.TotalDays).ToString());
             }
-            else if (tm1.TotalHours >= 1)
+            else if (span.TotalHours >= 1)
             {
                 //hours
-                formatedText = GetText("date_time_hours_short").Replace("{HOURS}", ((int)tm1.TotalHours).ToString());
+                formatedText = GetText("date_time_hours_short").Replace("{HOURS}", ((int)span.TotalHours).ToString());
             }
-            else if (tm1.TotalMinutes >= 1)
+            else if (span.TotalMinutes >= 1)
             {
                 //minutes
-                formatedText = GetText("date_time_minutes_short").Replace("{MINUTES}", ((int)tm1.TotalMinutes).ToString());
+                formatedText = GetText("date_time_minutes_short").Replace("{MINUTES}", ((int)span.TotalMinutes).ToString());
             }
             else
             {

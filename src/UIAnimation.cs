@@ -14,15 +14,15 @@ public class UIAnimation : MonoBehaviour
 
     // The sprite being animated 
     [System.NonSerialized]
-    UISprite s;
+    UISprite sprite;
 
     // Current frame the animation is at 
     [System.NonSerialized]
-    int cf = 0;
+    int currentFrame = 0;
 
     // Current time on this frame 
     [System.NonSerialized]
-    float ct = 0f;
+    float frameTimer = 0f;
 
     /// <summary>
     /// frames must not be empty once a UISprite is found, since the modulo would divide by zero. At
@@ -33,14 +33,14 @@ public class UIAnimation : MonoBehaviour
     void Update()
     {
         // Use the cached sprite, or fetch it from this object
-        if ((s || (s = GetComponent<UISprite>())))
+        if ((sprite || (sprite = GetComponent<UISprite>())))
         {
             // Increase the current time for the next frame 
-            if ((ct += Time.deltaTime) > frameTime)
+            if ((frameTimer += Time.deltaTime) > frameTime)
             {
                 // Take current time away by frame time 
-                if ((ct -= frameTime) != float.NaN)
-                    s.spriteName = frames[cf = (cf + 1) % frames.Length];
+                if ((frameTimer -= frameTime) != float.NaN)
+                    sprite.spriteName = frames[currentFrame = (currentFrame + 1) % frames.Length];
             }
         }
     }

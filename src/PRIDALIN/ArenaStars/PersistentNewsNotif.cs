@@ -48,7 +48,7 @@ namespace PRIDALIN.ArenaStars
 		/// </summary>
 		public int SecondsRemaining()
 		{
-			return TinyApiServer.GetSecondsUntil(TinyApiServer.GetTimeLeftUnix(Def.notifTime.ToDateTime));
+			return TinyApiServer.GetSecondsUntil(TinyApiServer.ToUnixTime(Def.notifTime.ToDateTime));
 		}
 	}
 }
