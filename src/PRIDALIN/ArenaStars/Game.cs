@@ -524,21 +524,21 @@ namespace PRIDALIN.ArenaStars
 		private void OnNetGameUpdate(BinaryReader readerStream)
 		{
 			packetId = readerStream.ReadUInt16();
-			eGameState serverFlag = (eGameState)readerStream.ReadByte();
+			eGameState serverGameState = (eGameState)readerStream.ReadByte();
 			float serverTime = readerStream.ReadSingle();
 			// Update objects come from a reusable cache, so every field is overwritten before use.
-			MatchUpdate fastCache = MatchUpdate.GetFromCacheList(ref MatchUpdate.cachedMatchUpdates);
-			fastCache.packetId = packetId;
-			fastCache.gameState = serverFlag;
-			fastCache.stateTime = serverTime;
-			fastCache.Serialize(readerStream);
+			MatchUpdate matchUpdate = MatchUpdate.GetFromCacheList(ref MatchUpdate.cachedMatchUpdates);
+			matchUpdate.packetId = packetId;
+			matchUpdate.gameState = serverGameState;
+			matchUpdate.stateTime = serverTime;
+			matchUpdate.Serialize(readerStream);
 			// Results are captured only once, from the first update that carries end data. Later
 			// end data is ignored.
-			if (fastCache.matchEndData != null && results == null)
+			if (matchUpdate.matchEndData != null && results == null)
 			{
-				results = new MatchUpdate.MatchEndData(fastCache.matchEndData);
+				results = new MatchUpdate.MatchEndData(matchUpdate.matchEndData);
 			}
-			ReceiveServerGameUpdate(fastCache);
+			ReceiveServerGameUpdate(matchUpdate);
 		}
 
 		private void OnNetPacket(byte[] buffer)
@@ -1284,26 +1284,26 @@ namespace PRIDALIN.ArenaStars
 					prop.lastFrame = oprop;
 				}
 			}
-			List<uint> sueProps = new List<uint>();
+			List<uint> staleProps = new List<uint>();
 			List<uint> knownProps = new List<uint>(_propLookup.Keys);
 			foreach(uint id in knownProps)
 			{
 				if (!(processed.Contains(id)))
 				{
-					sueProps.Add(id);
+					staleProps.Add(id);
 				}
 			}
-			foreach (uint id in sueProps)
+			foreach (uint id in staleProps)
 			{
-				PropAvatar sueAvatar = null;
-				if (_propLookup.TryGetValue(id, out sueAvatar))
+				PropAvatar staleAvatar = null;
+				if (_propLookup.TryGetValue(id, out staleAvatar))
 				{
-					sueAvatar.OnDeath();
+					staleAvatar.OnDeath();
 				}
 				_propLookup.Remove(id);
-				if (sueAvatar != null)
+				if (staleAvatar != null)
 				{
-					currentProps.Remove(sueAvatar);
+					currentProps.Remove(staleAvatar);
 				}
 			}
 
@@ -1481,9 +1481,9 @@ namespace PRIDALIN.ArenaStars
 
 		PropAvatar CreateProp(MatchUpdate.Prop propData)
 		{
-			string projName = (propData.teamId == 0 ? "PROP-T1-" : "PROP-T2-");
-			projName += propData.id.ToString() + "-" + propData.defId.ToString();
-			PropAvatar prop = TinyObjectPooling.Spawn(propPrefab.gameObject, projName, propData.position, default(Quaternion), null).GetComponent<PropAvatar>();
+			string propName = (propData.teamId == 0 ? "PROP-T1-" : "PROP-T2-");
+			propName += propData.id.ToString() + "-" + propData.defId.ToString();
+			PropAvatar prop = TinyObjectPooling.Spawn(propPrefab.gameObject, propName, propData.position, default(Quaternion), null).GetComponent<PropAvatar>();
 			prop.SetContent(propData);
 			return prop;
 		}
