@@ -442,16 +442,16 @@ namespace PRIDALIN.ArenaStars
 
 			// Get server list from server
 			bool waitingForServerList = true;
-			var serverList = new BaseServerRequest();
+			var serverListRequest = new BaseServerRequest();
 			// LoadingCR runs this before LoadDefsCR, which reads TinyApiServer.StaticDataUrl. The
 			// server list replaces matchMakingServers with a copy.
-			TinyApiServer.SendRequest("game/getServers", serverList, jsonData =>
+			TinyApiServer.SendRequest("game/getServers", serverListRequest, jsonData =>
 			{
-				var gi = JsonUtility.FromJson<GetServerListResponse>(jsonData);
+				var serverListResponse = JsonUtility.FromJson<GetServerListResponse>(jsonData);
 
-				matchMakingServers = new List<ServerSettings>(gi.serverData.matchMakingServers);
+				matchMakingServers = new List<ServerSettings>(serverListResponse.serverData.matchMakingServers);
 
-				TinyApiServer.SetStaticUrls(gi.serverData.staticUrls);
+				TinyApiServer.SetStaticUrls(serverListResponse.serverData.staticUrls);
 
 				waitingForServerList = false;
 			}, null);
@@ -1175,12 +1175,12 @@ namespace PRIDALIN.ArenaStars
 			}
 		}
 
-		public static void EnableDiorama(bool currentStatus)
+		public static void EnableDiorama(bool show)
 		{
 			// The flag flips immediately, so repeated calls with the same status do nothing. Each
 			// fade starts from the current alpha, so reversing mid-fade continues from where it
 			// is.
-			if (showingDiorama && !currentStatus)
+			if (showingDiorama && !show)
 			{
 				showingDiorama = false;
 
@@ -1189,7 +1189,7 @@ namespace PRIDALIN.ArenaStars
 					instance.SetDioramaAlpha(alpha);
 				}, instance.dioramaRenderers.currentAlpha, 0f, DIORAMA_FADE_TIME, TinyUI.curves.fastToSlow));
 			}
-			else if (!showingDiorama && currentStatus)
+			else if (!showingDiorama && show)
 			{
 				showingDiorama = true;
 

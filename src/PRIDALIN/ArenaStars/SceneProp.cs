@@ -81,17 +81,17 @@ namespace PRIDALIN.ArenaStars
     public static int brightness = Shader.PropertyToID("_Brightness");
     public static int tint = Shader.PropertyToID("_Color");
 
-    public Coroutine Show(bool currentStatus = true, float fadeTime = 0.3f)
+    public Coroutine Show(bool show = true, float fadeTime = 0.3f)
     {
       // The shadow toggles at once, while the skeleton fades over fadeTime.
-      this.ShadowPlane_Prefab_MeshRenderer.enabled = currentStatus;
+      this.ShadowPlane_Prefab_MeshRenderer.enabled = show;
 
       // Stops any running fade first, so two fades never fight over the skeleton alpha.
       GAME.StopCR(ref currentShowCR);
 
       // Fades out when going from shown to hidden, or when the skeleton still has some alpha and
       // hiding is requested, so a repeated hide still finishes a fade that was cut short.
-      if (showing && !currentStatus || (SpineRenderer_SkeletonAnimation != null && SpineRenderer_SkeletonAnimation.Skeleton != null && SpineRenderer_SkeletonAnimation.Skeleton.A > 0 && !currentStatus))
+      if (showing && !show || (SpineRenderer_SkeletonAnimation != null && SpineRenderer_SkeletonAnimation.Skeleton != null && SpineRenderer_SkeletonAnimation.Skeleton.A > 0 && !show))
       {
         showing = false;
         // Turns the selection light off as the prop fades out; it is not turned back on when the
@@ -99,7 +99,7 @@ namespace PRIDALIN.ArenaStars
         SetSelected(false);
         currentShowCR = GAME.RunCR(TinyCR.Fade(SetRenderersAlpha, currentAlpha, 0f, fadeTime, TinyUI.curves.fastToSlow, 0f, null));
       }
-      else if (!showing && currentStatus || (SpineRenderer_SkeletonAnimation != null && SpineRenderer_SkeletonAnimation.Skeleton != null && SpineRenderer_SkeletonAnimation.Skeleton.A < 1 && currentStatus))
+      else if (!showing && show || (SpineRenderer_SkeletonAnimation != null && SpineRenderer_SkeletonAnimation.Skeleton != null && SpineRenderer_SkeletonAnimation.Skeleton.A < 1 && show))
       {
         showing = true;
         currentShowCR = GAME.RunCR(TinyCR.Fade(SetRenderersAlpha, currentAlpha, 1f, fadeTime, TinyUI.curves.fastToSlow, 0f, null));
