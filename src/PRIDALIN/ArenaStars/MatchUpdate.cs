@@ -209,30 +209,30 @@ namespace PRIDALIN.ArenaStars
 
                 // Flag byte, high to low: dead, statuses, princess target, team-two target,
                 // team-one target, hit, facing, transmutated.
-                byte buffer1 = stream.ReadByte();
+                byte flagBits = stream.ReadByte();
 
-                isDead = (buffer1 & 128) >> 7 == 1 ? true : false;
-                bool hasStatuses = (buffer1 & 64) >> 6 == 1 ? true : false;
-                bool hasPrincessTarget = (buffer1 & 32) >> 5 == 1 ? true : false;
-                teamTwoPrincessTarget = (buffer1 & 16) >> 4 == 1 ? true : false;
-                teamOnePrincessTarget = (buffer1 & 8) >> 3 == 1 ? true : false;
-                hitFrame = (buffer1 & 4) >> 2 == 1 ? true : false;
+                isDead = (flagBits & 128) >> 7 == 1 ? true : false;
+                bool hasStatuses = (flagBits & 64) >> 6 == 1 ? true : false;
+                bool hasPrincessTarget = (flagBits & 32) >> 5 == 1 ? true : false;
+                teamTwoPrincessTarget = (flagBits & 16) >> 4 == 1 ? true : false;
+                teamOnePrincessTarget = (flagBits & 8) >> 3 == 1 ? true : false;
+                hitFrame = (flagBits & 4) >> 2 == 1 ? true : false;
                 // Facing is a single bit, so only the first two enum values can arrive.
-                facing = (eUnitFacingDirection)((buffer1 & 2) >> 1);
-                transmutated = (buffer1 & 1) == 1 ? true : false;
+                facing = (eUnitFacingDirection)((flagBits & 2) >> 1);
+                transmutated = (flagBits & 1) == 1 ? true : false;
 
                 // Change byte: bit 5 heal, bit 4 visible, bit 3 max health, bit 2 current health,
                 // bit 1 animation, bit 0 position. Bits 6–7 are not read.
-                byte buffer2 = stream.ReadByte();
+                byte changeBits = stream.ReadByte();
 
-                healFrame = (buffer2 & 32) >> 5 == 1 ? true : false;
+                healFrame = (changeBits & 32) >> 5 == 1 ? true : false;
 
-                visible = (buffer2 & 16) >> 4 == 1 ? true : false;
+                visible = (changeBits & 16) >> 4 == 1 ? true : false;
 
-                serializedState.maxHealthChanged = (buffer2 & 8) >> 3 == 1 ? true : false;
-                serializedState.curHealthChanged = (buffer2 & 4) >> 2 == 1 ? true : false;
-                serializedState.animChanged = (buffer2 & 2) >> 1 == 1 ? true : false;
-                serializedState.positionChanged = (buffer2 & 1) == 1 ? true : false;
+                serializedState.maxHealthChanged = (changeBits & 8) >> 3 == 1 ? true : false;
+                serializedState.curHealthChanged = (changeBits & 4) >> 2 == 1 ? true : false;
+                serializedState.animChanged = (changeBits & 2) >> 1 == 1 ? true : false;
+                serializedState.positionChanged = (changeBits & 1) == 1 ? true : false;
 
                 if(serializedState.positionChanged)
                 {
@@ -547,9 +547,9 @@ namespace PRIDALIN.ArenaStars
             {
                 id = stream.ReadByte();
 
-                byte container = stream.ReadByte();
-                teamId = container & 0xF;
-                ownerFacingDirection = (eUnitFacingDirection)((container & 0x10) >> 4);
+                byte teamAndFacing = stream.ReadByte();
+                teamId = teamAndFacing & 0xF;
+                ownerFacingDirection = (eUnitFacingDirection)((teamAndFacing & 0x10) >> 4);
                 defId = stream.ReadByte();
 
                 SerializeVector3Compressed(ref position, stream);
