@@ -507,8 +507,8 @@ namespace PRIDALIN.ArenaStars
 		{
 			base.Tick(dt);
 			// Clamped at zero so the label never shows negative time.
-			float num = Mathf.Max(0f, this._nextFetchTime - Time.realtimeSinceStartup);
-			TimeSpan timeSpan = TimeSpan.FromSeconds((double)num);
+			float secondsUntilRefetch = Mathf.Max(0f, this._nextFetchTime - Time.realtimeSinceStartup);
+			TimeSpan timeSpan = TimeSpan.FromSeconds((double)secondsUntilRefetch);
 			string text = TinyLoc.GetText("updates_in_time").Replace("{TIME}", timeSpan.ToHMSTimeLeftString());
 			this.UpdatesIn_UILabel.text = text;
 			// The request fires once the timer expires, and then only once until its callback
@@ -559,13 +559,13 @@ namespace PRIDALIN.ArenaStars
 		public void SetCmpPosAndContent(int index, Bounds b, CmpLeaderEntry cmp)
 		{
 			// The index is clamped to the array; a null result leaves the row untouched.
-			LBEntry valueClampedAt = this.currentData.lbEntries.GetValueClampedAt(index);
-			if (valueClampedAt != null)
+			LBEntry entry = this.currentData.lbEntries.GetValueClampedAt(index);
+			if (entry != null)
 			{
 				cmp.transform.position = b.center;
 				// The own-row flag is only true when ourEntry exists and its rowId matches.
-				bool flag = this.currentData.ourEntry != null && this.currentData.ourEntry.rowId == valueClampedAt.rowId;
-				cmp.SetContent(valueClampedAt, flag);
+				bool isOurEntry = this.currentData.ourEntry != null && this.currentData.ourEntry.rowId == entry.rowId;
+				cmp.SetContent(entry, isOurEntry);
 			}
 		}
 
@@ -588,8 +588,8 @@ namespace PRIDALIN.ArenaStars
 			this.currentData = data;
 			if (this.currentData != null)
 			{
-				int num = this.currentData.lbEntries.Length;
-				if (num <= 0)
+				int entryCount = this.currentData.lbEntries.Length;
+				if (entryCount <= 0)
 				{
 					this.currentData = null;
 					this._nextFetchTime = Time.realtimeSinceStartup + EMPTY_REFETCH_TIME;
@@ -598,8 +598,8 @@ namespace PRIDALIN.ArenaStars
 				{
 					// The grid and the stack must both be sized to the entry count before the
 					// scroll view is reset.
-					this.ContentGrid_TinyCmpInfiniteGrid.Config(num, base.transform.position);
-					this.cmpStack.Init(this.preMade, num);
+					this.ContentGrid_TinyCmpInfiniteGrid.Config(entryCount, base.transform.position);
+					this.cmpStack.Init(this.preMade, entryCount);
 					this.YourRankLabel_UILabel.text = ((data.ourEntry != null) ? TinyLoc.GetText("ui_your_rank").Replace("{RANK}", data.ourEntry.rank.ToString()) : TinyLoc.GetText("ui_your_rank").Replace("{RANK}", "?"));
 					// Scrolls back to the top and clamps within bounds after the content size has
 					// changed.
@@ -674,10 +674,10 @@ namespace PRIDALIN.ArenaStars
 			select cmp).ToList<CmpLeaderEntry>();
 			for (int j = 0; j < orderedItems.Count; j++)
 			{
-				CmpLeaderEntry cmp2 = orderedItems[j];
-				cmp2.CmpLeaderEntry_UIWidget.alpha = 0f;
-				base.StartCoroutine(this.FadeInCR(cmp2.CmpLeaderEntry_UIWidget, 1f, fadeInTime, null));
-				this.FullFlash(cmp2.transform, this.gameDef.fullFlashHighlight);
+				CmpLeaderEntry entry = orderedItems[j];
+				entry.CmpLeaderEntry_UIWidget.alpha = 0f;
+				base.StartCoroutine(this.FadeInCR(entry.CmpLeaderEntry_UIWidget, 1f, fadeInTime, null));
+				this.FullFlash(entry.transform, this.gameDef.fullFlashHighlight);
 				yield return new WaitForSeconds(fadeInTime / 2f);
 			}
 			// Afterwards every pooled row is made opaque, including ones scrolled into view during

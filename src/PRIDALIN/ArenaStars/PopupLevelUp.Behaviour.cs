@@ -153,13 +153,13 @@ namespace PRIDALIN.ArenaStars
         ePlayerLevelUpgradeType upgradeType = playerLevelUpContent.lastLevelDef.upgradeType;
         // The enum's number picks both the localized bonus-name key and the icon sprite. For
         // example, type 3 gives the key "level_up_name_3" and the sprite "Icon_LevelToken3".
-        string str1 = ((int) upgradeType).ToString();
-        this.messageLabel_UILabel.text = TinyLoc.GetText("level_up_aquire_bonus").Replace("{NAME}", TinyLoc.GetText("level_up_name_" + str1));
+        string upgradeTypeNumber = ((int) upgradeType).ToString();
+        this.messageLabel_UILabel.text = TinyLoc.GetText("level_up_aquire_bonus").Replace("{NAME}", TinyLoc.GetText("level_up_name_" + upgradeTypeNumber));
         this.iconLevelUp_UISprite.spriteName = "Icon_LevelToken" + ((int) upgradeType).ToString();
         // The bonus fraction is shown as a whole percentage. An upgradeValue of 0.155 gives 15.5,
         // which rounds to 16.
-        string str2 = Mathf.RoundToInt(playerLevelUpContent.lastLevelDef.upgradeValue * 100f).ToString();
-        this.statsLabel_UILabel.text = TinyLoc.GetText("level_up_desc").Replace("{VALUE}", str2).Replace("{BONUS_NAME}", TinyLoc.GetText("level_up_name_" + str1));
+        string percentText = Mathf.RoundToInt(playerLevelUpContent.lastLevelDef.upgradeValue * 100f).ToString();
+        this.statsLabel_UILabel.text = TinyLoc.GetText("level_up_desc").Replace("{VALUE}", percentText).Replace("{BONUS_NAME}", TinyLoc.GetText("level_up_name_" + upgradeTypeNumber));
       }
       this.onClose = playerLevelUpContent.onClose;
     }
