@@ -705,17 +705,17 @@ namespace PRIDALIN.ArenaStars
 		/// </summary>
 		public bool ValidSelection(int newSelection)
 		{
-			bool valid = false;
+			bool alreadyInTeam = false;
 			for (int i = 0; i < teamInst.EquippedCardsDefIds().Count; i++)
 			{
 				if (teamInst.EquippedCardsDefIds()[i] == newSelection) 
 				{ 
-					valid = true;
+					alreadyInTeam = true;
 					break;
 				}
 			}
 
-			return !valid;
+			return !alreadyInTeam;
 		}
 
 		/// <summary>

@@ -649,14 +649,14 @@ namespace PRIDALIN.ArenaStars {
 			// engineDeadTransTime 2 and 1 second handled, t is 0.5. It stays 0 until the grace
 			// wait ends, because engineDeathHandleTime only grows after that.
 			float t = Mathf.Clamp01(engineDeathHandleTime / gDef.engineDeadTransTime);
-			Color amanaTint = (handlingEngineDeath) ? Color.Lerp(Color.white, gDef.engineDeadColorTint, t) : Color.white;
+			Color engineDeathTint = (handlingEngineDeath) ? Color.Lerp(Color.white, gDef.engineDeadColorTint, t) : Color.white;
 			if (finishedHandlingEngineDeath) {
 				engineDeathAccumTime += dt;
 				// The tint alpha pulses between full and half (PingPong up to 0.5), while the
 				// chunk glow pulses across the whole 0..1 range at the same speed.
 				float pingPongAmount = Mathf.PingPong(engineDeathAccumTime * gDef.engineDeadPulseSpeed, 0.5f);
 				float pingPongGlow = Mathf.PingPong(engineDeathAccumTime * gDef.engineDeadPulseSpeed, 1);
-				amanaTint = Color.Lerp(amanaTint, amanaTint.SetAlpha(0.5f), pingPongAmount);
+				engineDeathTint = Color.Lerp(engineDeathTint, engineDeathTint.SetAlpha(0.5f), pingPongAmount);
 
 				for (int i = 0; i < ScreenOverlay.instance.manaChunks.Count; i++) {
 					CmpManaChunk chunk = ScreenOverlay.instance.manaChunks[i];
@@ -681,7 +681,7 @@ namespace PRIDALIN.ArenaStars {
 					button.TeamFighterSpriteDim_UISprite.fillAmount = 1;
 					// During the grace wait the dim overlay is cooldown grey; after it, the dim
 					// overlay takes the pulsing death tint.
-					button.TeamFighterSpriteDim_UISprite.color = (ourEngineDied && handlingEngineDeathWait <= 0) ? amanaTint : Colors.cooldownGray;
+					button.TeamFighterSpriteDim_UISprite.color = (ourEngineDied && handlingEngineDeathWait <= 0) ? engineDeathTint : Colors.cooldownGray;
 				}
 				// The mana cost display fades out as the death transition advances (1 - t).
 				button.ManaContainer_UIWidget.alpha = (handlingEngineDeath) ? 1 - t : 1;
@@ -690,7 +690,7 @@ namespace PRIDALIN.ArenaStars {
 				button.TeamFighterSprite_BoxCollider2D.enabled = !ourEngineDied;
 				button.ReadyAnim_MeshRenderer.enabled = !ourEngineDied && handlingEngineDeathWait <= 0;
 			}
-			ScreenOverlay.instance.NextTeamFighterSprite_UISprite.color = (ourEngineDied && handlingEngineDeathWait <= 0) ? amanaTint : Color.white;
+			ScreenOverlay.instance.NextTeamFighterSprite_UISprite.color = (ourEngineDied && handlingEngineDeathWait <= 0) ? engineDeathTint : Color.white;
 			ScreenOverlay.instance.NextTeamFighterLabel_Transform.SetActive(!ourEngineDied);
 
 			if (Game.instance.myPlayerData.nextCardChanged) {
@@ -699,7 +699,7 @@ namespace PRIDALIN.ArenaStars {
 
 			// While alive, the label keeps whatever colour it already has; colour changes are then
 			// left to UpdateManaSection.
-			ScreenOverlay.instance.ManaLabel_UILabel.color = (ourEngineDied && handlingEngineDeathWait <= 0) ? amanaTint : ScreenOverlay.instance.ManaLabel_UILabel.color;
+			ScreenOverlay.instance.ManaLabel_UILabel.color = (ourEngineDied && handlingEngineDeathWait <= 0) ? engineDeathTint : ScreenOverlay.instance.ManaLabel_UILabel.color;
 			ScreenOverlay.instance.ManaIcon_UISprite.spriteName = (ourEngineDied && handlingEngineDeathWait <= 0) ? "Icon_Mana_Broken" : "Icon_Mana";
 			ScreenOverlay.instance.ManaBarBg_UISprite.color = (ourEngineDied && handlingEngineDeathWait <= 0) ? gDef.manaBarColors.disabledColor : gDef.manaBarColors.bg;
 			// The death transition only advances after the grace wait. Once t reaches 1,

@@ -862,21 +862,21 @@ namespace PRIDALIN.ArenaStars
 
 		public bool ValidSelection(int newSelection)
 		{
-			var valid = false;
+			var alreadyInTeam = false;
 			var currentTeam = InnerScreenTeam.teamInst.EquippedCardsDefIds();
 			for (int i = 0; i < currentTeam.Count; i++)
 			{
 				var cardId = currentTeam[i];
 				if (cardId == newSelection)
 				{
-					valid = true;
+					alreadyInTeam = true;
 					break;
 				}
 			}
 
-			// valid is true when the card is already equipped, so the method returns true only for
+			// alreadyInTeam is true when the card is already equipped, so the method returns true only for
 			// cards not yet in the team.
-			return !valid;
+			return !alreadyInTeam;
 		}
 
 		public void OnUseClick(int defId)
