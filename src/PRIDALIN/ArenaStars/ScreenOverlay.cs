@@ -559,8 +559,8 @@ namespace PRIDALIN.ArenaStars
 			TinyCmp.CleanupTinyCmpList(rightRankChevrons);
 			// One chevron more than the number of experience tiers, so a rank of 0 up to the tier
 			// count can be shown.
-			int lives = DefManager.battleDefsFile.experienceTiers.Length + 1;
-			for (int i = 0; i < lives; i++)
+			int rankCount = DefManager.battleDefsFile.experienceTiers.Length + 1;
+			for (int i = 0; i < rankCount; i++)
 			{
 				CmpRankChevron left = CmpRankChevron.Spawn(LeftRankGrid_Transform);
 				left.transform.SetSiblingIndex(i);
@@ -621,15 +621,15 @@ namespace PRIDALIN.ArenaStars
 				CmpRankChevron chevron = leftRankChevrons[i];
 				// The ratio runs from 0 at the first chevron to 1 at the last; SetActive receives
 				// it alongside the active state.
-				float ration = i / last;
-				chevron.SetActive(i + 1 <= leftRank, ration, true);
+				float ratio = i / last;
+				chevron.SetActive(i + 1 <= leftRank, ratio, true);
 			}
 			last = rightRankChevrons.Count - 1;
 			for (int i = 0; i < rightRankChevrons.Count; i++)
 			{
 				CmpRankChevron chevron = rightRankChevrons[i];
-				float ration = i / last;
-				chevron.SetActive(i + 1 <= rightRank, ration, true);
+				float ratio = i / last;
+				chevron.SetActive(i + 1 <= rightRank, ratio, true);
 			}
 		}
 
@@ -802,8 +802,8 @@ namespace PRIDALIN.ArenaStars
 			if (crownData.currentCrowns < crownData.requiredCrowns)
 			{
 				BountyActiveContainer_Transform.SetActive(true);
-				float ration = (float) crownData.currentCrowns / (float) crownData.requiredCrowns;
-				BountyActiveBarFill_UISprite.fillAmount = ration;
+				float ratio = (float) crownData.currentCrowns / (float) crownData.requiredCrowns;
+				BountyActiveBarFill_UISprite.fillAmount = ratio;
 				BountyActiveCurVal_UILabel.text = crownData.currentCrowns + "/" + crownData.requiredCrowns;
 			}
 			else if (!crownData.collected)
@@ -898,8 +898,8 @@ namespace PRIDALIN.ArenaStars
 						ArenaTierLabel_UILabel.text = TinyLoc.GetText("ui_training_arena");
 						long curTrophies = PlayerManager.Trophies;
 						int upperLimit = 50; // the training arena is treated as a 50 trophy arena so it can share the code of every other arena
-						float ration = ((float) curTrophies) / ((float) upperLimit);
-						ArenaBarFill_UISprite.fillAmount = ration;
+						float ratio = ((float) curTrophies) / ((float) upperLimit);
+						ArenaBarFill_UISprite.fillAmount = ratio;
 						trophyCurVal_UILabel.text = curTrophies.ToCommaString();
 
 					}
@@ -918,8 +918,8 @@ namespace PRIDALIN.ArenaStars
 							ArenaDefinition nextArenaDef = DefManager.arenaDefs.GetArenaForTierNumber(PlayerManager.ArenaTier + 1, out topClamped);
 							float relativeCur = PlayerManager.Trophies - curArenaDef.trophyLowerLimit;
 							float relativeNext = nextArenaDef.trophyUpperLimit - curArenaDef.trophyLowerLimit;
-							float ration = Mathf.Clamp01(relativeCur / relativeNext);
-							ArenaBarFill_UISprite.fillAmount = ration;
+							float ratio = Mathf.Clamp01(relativeCur / relativeNext);
+							ArenaBarFill_UISprite.fillAmount = ratio;
 						}
 						trophyCurVal_UILabel.text = PlayerManager.Trophies.ToCommaString();
 						ArenaLabel_UILabel.text = curArenaDef.Name;

@@ -779,9 +779,9 @@ namespace PRIDALIN.ArenaStars
 			InnerScreenTeam.instance.RefreshTeamDisplay(teamIndex, force);
 		}
 
-		public void SetTeamDisplay(int dis)
+		public void SetTeamDisplay(int teamIndex)
 		{
-			RefreshTeamDisplay(dis);
+			RefreshTeamDisplay(teamIndex);
 		}
 
 		public void SelectRosterUnit(int cardDefId)
