@@ -599,10 +599,10 @@ namespace PRIDALIN.ArenaStars
 			// Prioritize quests that are about to expire next
 			quests.Sort((a,b) => 
 			{
-				int aa = a.endTime - now;
-				int bb = b.endTime - now;
+				int aSecondsLeft = a.endTime - now;
+				int bSecondsLeft = b.endTime - now;
 
-				return aa - bb;
+				return aSecondsLeft - bSecondsLeft;
 			});
 
 

@@ -84,16 +84,16 @@ namespace PRIDALIN.ArenaStars
 		public static List<PlayerQuestInst> FilterAndGetQuests()
 		{
 			int now = TinyApiServer.CurrentUnixTime;
-			Dictionary<long, PlayerQuestInst> temp = new Dictionary<long, PlayerQuestInst>();
+			Dictionary<long, PlayerQuestInst> keptQuests = new Dictionary<long, PlayerQuestInst>();
 			foreach (PlayerQuestInst questInst in _quests.Values)
 			{
 				// && binds tighter than ||, so this is collected OR (expired AND level 0); an
 				// expired quest with a level above zero is kept.
 				if (questInst.collected || questInst.endTime < now && questInst.level == 0)
 					continue; // we dont keep quests the user has collected or expired and has no level (can never change since collecting auto-adds a quest with a new questdef)
-				temp.Add(questInst.id, questInst);
+				keptQuests.Add(questInst.id, questInst);
 			}
-			PlayerManager._quests = temp;
+			PlayerManager._quests = keptQuests;
 			return new List<PlayerQuestInst>(_quests.Values);
 		}
 
@@ -334,9 +334,9 @@ namespace PRIDALIN.ArenaStars
 	    public static float GetAttribVal<T>(Attrib attrib, int defId, int level) where T : UnitDef
 	    {
 		    float val = 0.0f;
-		    T heroDef = TinyDefinition.LookupDefinition<T>(defId);
-		    if (heroDef != null)
-			    val = heroDef.GetAttribVal(attrib, level);
+		    T unitDef = TinyDefinition.LookupDefinition<T>(defId);
+		    if (unitDef != null)
+			    val = unitDef.GetAttribVal(attrib, level);
 		    return val;
 	    }
 
@@ -346,9 +346,9 @@ namespace PRIDALIN.ArenaStars
 	    public static float GetMaxAttribVal<T>(Attrib attrib, int defId, int level) where T : UnitDef
 	    {
 		    float val = 0.0f;
-		    T heroDef = TinyDefinition.LookupDefinition<T>(defId);
-		    if (heroDef != null)
-			    val = heroDef.GetMaxAttribVal(attrib);
+		    T unitDef = TinyDefinition.LookupDefinition<T>(defId);
+		    if (unitDef != null)
+			    val = unitDef.GetMaxAttribVal(attrib);
 		    return val;
 	    }
 
