@@ -259,13 +259,13 @@ namespace PRIDALIN.ArenaStars{
 			TeamFighterSprite_TinyButton.enabled = _clickCallback != null;
 			TeamFighterSprite_BoxCollider2D.enabled = _clickCallback != null;
 			this.cardInst = cardInst;
-			var newCard = cardInst != null;
-			int progress = newCard ? cardInst.progress : 0;
-			int level = newCard ? cardInst.level : 0;
+			var owned = cardInst != null;
+			int progress = owned ? cardInst.progress : 0;
+			int level = owned ? cardInst.level : 0;
 			_maxLevel = false;
 			// Locked cards play their sound directly from code. Clicked then also plays the locked
 			// sound effect.
-			TeamFighterSprite_TinyButton.playSoundDirectFromCode = !newCard;
+			TeamFighterSprite_TinyButton.playSoundDirectFromCode = !owned;
 
 			this._cardDef = cardDef;
 			UnitLevelRarityProgression up = null;

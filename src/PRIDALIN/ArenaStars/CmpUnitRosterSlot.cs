@@ -346,11 +346,11 @@ namespace PRIDALIN.ArenaStars
 
         bool isMaxedOut = false;
         // The level is read from the card stored by SetContent, not from the cardInst parameter.
-        var id = DefManager.unitProgressionFile.GetProgressionForLevelAndRarity(this.cardInst.level, unitDef.rarity, out isMaxedOut);
-        bool canAfford = (id != null && this.cardInst.progress >= id.amount);
+        var progression = DefManager.unitProgressionFile.GetProgressionForLevelAndRarity(this.cardInst.level, unitDef.rarity, out isMaxedOut);
+        bool canAfford = (progression != null && this.cardInst.progress >= progression.amount);
         if(!isMaxedOut && canAfford)
         {
-          currencyButton.SetContent(eCurrencyType.SoftCurrency, id.cost, onClick, TinyLoc.GetText("ui_common_upgrade"));
+          currencyButton.SetContent(eCurrencyType.SoftCurrency, progression.cost, onClick, TinyLoc.GetText("ui_common_upgrade"));
         }
         else
         {
