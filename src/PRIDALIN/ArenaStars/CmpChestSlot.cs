@@ -393,9 +393,9 @@ namespace PRIDALIN.ArenaStars
 			this.chestSprite_UISprite.spriteName = this.chest.Def.icon;
 
 			// Set arena label
-			bool isLocked = false;
-			// isLocked is fetched but does not affect the label.
-			ArenaDefinition arenaDef = DefManager.arenaDefs.GetArenaForTierNumber(this.chest.tier, out isLocked);
+			bool isTopArena = false;
+			// isTopArena is fetched but does not affect the label.
+			ArenaDefinition arenaDef = DefManager.arenaDefs.GetArenaForTierNumber(this.chest.tier, out isTopArena);
 
 			// The label is cleared first, so a tier with no arena definition shows nothing instead
 			// of the previous chest's text.

@@ -150,8 +150,8 @@ namespace PRIDALIN.ArenaStars
 					if (oldHighestTier < PlayerManager.HighestArenaTier && !foundMax)
 					{
 						// So update the UI as if hadn't
-						bool fm;
-						ArenaDefinition oldArenaDef = DefManager.arenaDefs.GetArenaForTierNumber(PlayerManager.ArenaTier - 1, out fm);
+						bool isTopArena;
+						ArenaDefinition oldArenaDef = DefManager.arenaDefs.GetArenaForTierNumber(PlayerManager.ArenaTier - 1, out isTopArena);
 						ScreenOverlay.instance.ArenaTierLabel_UILabel.text = oldArenaDef.TierName;
 						ScreenOverlay.instance.ArenaLabel_UILabel.text = oldArenaDef.Name;
 						ScreenOverlay.instance.ArenaBarFill_UISprite.fillAmount = 1;

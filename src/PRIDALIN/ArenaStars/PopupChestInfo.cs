@@ -345,8 +345,8 @@ namespace PRIDALIN.ArenaStars {
 					// preview uses the player's current tier, which then also scales the reward
 					// amounts below.
 					int tierNumber = hasInst ? currentContent.inst.tier : PlayerManager.ArenaTier;
-					Boolean isHidden;
-					ArenaDefinition arenaDefinition = DefManager.arenaDefs.GetArenaForTierNumber(tierNumber, out isHidden);
+					Boolean isTopArena;
+					ArenaDefinition arenaDefinition = DefManager.arenaDefs.GetArenaForTierNumber(tierNumber, out isTopArena);
 					ArenaLabel_UILabel.text = arenaDefinition != null ? arenaDefinition.TierName : String.Empty;
 					
 					// Only rewards with a chance of 1 or more are listed. Each row starts at alpha

@@ -67,8 +67,8 @@ namespace PRIDALIN.ArenaStars
 						// the arena definitions.
 						if (reward.tier != -1)
 						{
-							bool useLatestArenaIfInvalid;
-							ArenaDefinition arenaDef = DefManager.arenaDefs.GetArenaForTierNumber(reward.tier, out useLatestArenaIfInvalid);
+							bool isTopArena;
+							ArenaDefinition arenaDef = DefManager.arenaDefs.GetArenaForTierNumber(reward.tier, out isTopArena);
 							if (arenaDef == null)
 							{
 								messages.Add(new TinyDataErrorMessage($"{prefix} has an invalid tier of {reward.tier} for rewardType {reward.rewardType}, that ArenaDefinition wasnt found for that tier"));
