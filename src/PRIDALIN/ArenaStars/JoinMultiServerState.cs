@@ -86,8 +86,8 @@ public class JoinMultiServerState : ConnectionState {
 		var fbb = new FlatBufferBuilder(1024);
 		// These ids and the server address were stored by ConnectToMatchServerState when the
 		// reserved room was assigned.
-		var NetMultiJoinRoomRequest =   PRIDALIN.ArenaStars.fb.NetMultiJoinRoomRequest.CreateNetMultiJoinRoomRequest(fbb, serverConnection.matchingId, serverConnection.roomId, serverConnection.handoffId);
-		var messageOffset = NetMessageTable.CreateNetMessageTable(fbb, NetMessageType.NetMultiJoinRoomRequest, NetMultiJoinRoomRequest.Value);
+		var joinRoomRequest =   PRIDALIN.ArenaStars.fb.NetMultiJoinRoomRequest.CreateNetMultiJoinRoomRequest(fbb, serverConnection.matchingId, serverConnection.roomId, serverConnection.handoffId);
+		var messageOffset = NetMessageTable.CreateNetMessageTable(fbb, NetMessageType.NetMultiJoinRoomRequest, joinRoomRequest.Value);
 		var messageVector = NetMessage.CreateMessageVector(fbb, new Offset<NetMessageTable>[] { messageOffset } );
 
 		var message = NetMessage.CreateNetMessage(fbb, serverConnection.GetLocalTimeStamp(), serverConnection.GetMessageVersion(), messageVector);
@@ -127,8 +127,8 @@ public class JoinMultiServerState : ConnectionState {
 	public void SendRejoinMessage() {
 		var fbb = new FlatBufferBuilder(1024);
 		var rejoinRoomRequest =    NetMultiRejoinRoomRequest.CreateNetMultiRejoinRoomRequest(fbb, serverConnection.matchingId, serverConnection.roomId, serverConnection.handoffId);
-		var NetMessageTable = PRIDALIN.ArenaStars.fb.NetMessageTable.CreateNetMessageTable(fbb, PRIDALIN.ArenaStars.fb.NetMessageType.NetMultiRejoinRoomRequest, rejoinRoomRequest.Value);
-		var messageVector = PRIDALIN.ArenaStars.fb.NetMessage.CreateMessageVector(fbb, new Offset<PRIDALIN.ArenaStars.fb.NetMessageTable>[] { NetMessageTable } );
+		var messageTable = PRIDALIN.ArenaStars.fb.NetMessageTable.CreateNetMessageTable(fbb, PRIDALIN.ArenaStars.fb.NetMessageType.NetMultiRejoinRoomRequest, rejoinRoomRequest.Value);
+		var messageVector = PRIDALIN.ArenaStars.fb.NetMessage.CreateMessageVector(fbb, new Offset<PRIDALIN.ArenaStars.fb.NetMessageTable>[] { messageTable } );
 
 		var message = NetMessage.CreateNetMessage(fbb, serverConnection.GetLocalTimeStamp(), serverConnection.GetMessageVersion(), messageVector);
 		fbb.Finish(message.Value);

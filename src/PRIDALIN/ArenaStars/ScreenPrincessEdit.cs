@@ -532,8 +532,8 @@ namespace PRIDALIN.ArenaStars {
 			TinyCmp.CleanupTinyCmpList(cmpAbilities);
 			var princessActivatedAbilities = new List<AbilityDef>();
 			for (int i = 0; i < currentPrincessDef.abilityDefIds.Length; i++) {
-				var def = currentPrincessDef.abilityDefIds[i];
-				var ability = TinyDefinition.LookupDefinition<AbilityDef>(def);
+				var abilityDefId = currentPrincessDef.abilityDefIds[i];
+				var ability = TinyDefinition.LookupDefinition<AbilityDef>(abilityDefId);
 				if (ability != null && ability.activatedFromUi) {
 					princessActivatedAbilities.Add(ability);
 				}
