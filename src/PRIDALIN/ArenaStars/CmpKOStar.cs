@@ -86,8 +86,8 @@ public class CmpKOStar : TinyCmp {
 		cmp.end = end;
 		// The module struct forwards writes to the particle system, so assigning through the local
 		// copy takes effect.
-		ParticleSystem.ColorOverLifetimeModule cOLm = cmp.KOTracer_ParticleSystem.colorOverLifetime;
-		cOLm.color = args.gradient;
+		ParticleSystem.ColorOverLifetimeModule colorOverLifetime = cmp.KOTracer_ParticleSystem.colorOverLifetime;
+		colorOverLifetime.color = args.gradient;
 
 		GAME.RunCR(cmp.FlyToCR());
 
