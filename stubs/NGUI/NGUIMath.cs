@@ -86,4 +86,11 @@ public static partial class NGUIMath
         if (relativeTo == null) return p;
         return relativeTo.InverseTransformPoint(p);
     }
+
+    // A world point as the UI camera sees it.
+    /// <summary>The point seen by the world camera, at the same place on the UI camera's view, in world space.</summary>
+    public static Vector3 WorldToLocalPoint(Vector3 worldPos, Camera worldCam, Camera uiCam)
+    {
+        return WorldToLocalPoint(worldPos, worldCam, uiCam, null);
+    }
 }

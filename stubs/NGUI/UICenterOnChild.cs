@@ -29,4 +29,8 @@ public partial class UICenterOnChild : MonoBehaviour
         SpringPanel.Begin(panel.cachedGameObject, panelTrans.localPosition - offset, springStrength).onFinished = onFinished;
         if (onCenter != null) onCenter(mCenteredObject);
     }
+
+    // The centring callback's type.
+    /// <summary>Told the child that was centred.</summary>
+    public delegate void OnCenterCallback(GameObject centeredObject);
 }

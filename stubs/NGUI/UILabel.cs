@@ -19,4 +19,7 @@ public partial class UILabel : UIWidget
     public Color effectColor { get { return mEffectColor; } set { mEffectColor = value; } }
     public Overflow overflowMethod { get { return mOverflow; } set { mOverflow = value; } }
     public Font trueTypeFont { get { return mTrueTypeFont; } set { mTrueTypeFont = value; } }
+
+    // Whether colour codes in the text are read; the text is kept as it is.
+    public bool supportEncoding = true;
 }

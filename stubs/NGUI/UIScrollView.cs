@@ -63,4 +63,10 @@ public partial class UIScrollView : MonoBehaviour
         if (pressed) { currentMomentum = Vector3.zero; if (onDragStarted != null) onDragStarted(); }
         else if (onDragFinished != null) onDragFinished();
     }
+
+    // Its scroll bars, and the game's own link to the TinyCenterOnChild that centres it.
+    public UIProgressBar horizontalScrollBar;
+    public UIProgressBar verticalScrollBar;
+    /// <summary>The game's centring component on this view, set while it is enabled.</summary>
+    [System.NonSerialized] public MonoBehaviour tinyCenterOnChild;
 }

@@ -19,4 +19,8 @@ public partial class UISprite : UIBasicSprite
         var sd = GetAtlasSprite();
         if (sd != null && mType == Type.Simple) SetDimensions(sd.width, sd.height);
     }
+
+    // The colours of a gradient fill; nothing is drawn.
+    public Color gradientTop = Color.white;
+    public Color gradientBottom = new Color(0.7f, 0.7f, 0.7f);
 }

@@ -71,4 +71,8 @@ public abstract partial class UITweener : MonoBehaviour
     }
 
     protected abstract void OnUpdate(float factor, bool isFinished);
+
+    // Listeners of the tween's end added and removed one by one.
+    public void AddOnFinished(EventDelegate del) { onFinished.Add(del); }
+    public void RemoveOnFinished(EventDelegate del) { onFinished.Remove(del); }
 }

@@ -98,4 +98,25 @@ public partial class UIWidget : UIRect
         var p = transform.localPosition;
         transform.localPosition = new Vector3(Mathf.Round(p.x), Mathf.Round(p.y), p.z);
     }
+
+    // Marking a widget changed.
+    /// <summary>
+    /// Marks the widget for a rebuild after its anchors or size were changed by hand. Nothing is
+    /// drawn, so the rebuild is laying out its anchors again at once.
+    /// </summary>
+    public void SetDirty()
+    {
+        UpdateAnchors();
+    }
+
+    // The widget's centre in world space.
+    /// <summary>The middle of the widget's world corners.</summary>
+    public Vector3 worldCenter
+    {
+        get
+        {
+            var c = worldCorners;
+            return (c[0] + c[2]) * 0.5f;
+        }
+    }
 }
