@@ -43,6 +43,25 @@ namespace UnityEngine
         readonly Func<bool> predicate;
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting { get { return !predicate(); } }
+
+        // A wait of some seconds that only count while a condition holds.
+        /// <summary>Waits until the seconds have passed, counting only the frames in which countWhile holds.</summary>
+        public WaitUntil(float seconds, Func<bool> countWhile) : this(Counter(seconds, countWhile)) { }
+
+        static Func<bool> Counter(float seconds, Func<bool> countWhile)
+        {
+            float counted = 0f;
+            int lastFrame = Time.frameCount;
+            return () =>
+            {
+                if (Time.frameCount != lastFrame)
+                {
+                    lastFrame = Time.frameCount;
+                    if (countWhile()) counted += Time.deltaTime;
+                }
+                return counted >= seconds;
+            };
+        }
     }
 
     public partial class AsyncOperation : YieldInstruction
