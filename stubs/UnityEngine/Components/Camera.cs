@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not the engine itself): a camera's settings and its projection between world, viewport and screen.
+// Stand-in for the Unity engine (not the engine itself): a camera's settings, its projection between world, viewport and screen, and the ray from it through a point of the screen.
 namespace UnityEngine
 {
     public partial class Camera
@@ -69,5 +69,19 @@ namespace UnityEngine
 
         public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
         public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
+
+        /// <summary>
+        /// From the camera through the screen point: a perspective ray leaves the camera's place, an
+        /// orthographic one leaves the point on the near plane along the view.
+        /// </summary>
+        public Ray ScreenPointToRay(Vector3 pos)
+        {
+            Vector3 near = ScreenToWorldPoint(new Vector3(pos.x, pos.y, nearClipPlane));
+            if (orthographic)
+            {
+                return new Ray(near, transform.rotation * Vector3.forward);
+            }
+            return new Ray(transform.position, near - transform.position);
+        }
     }
 }

@@ -3,6 +3,8 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
+    // A particle system always comes with its renderer, as in the engine.
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public partial class ParticleSystem
     {
         // Module settings live on the system; the module structs only point at it, so a write through a copy lands here.

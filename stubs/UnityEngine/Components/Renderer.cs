@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not the engine itself): a renderer's sorting, lighting flags, material list and property block; a material's keywords and named properties.
+// Stand-in for the Unity engine (not the engine itself): a renderer's material, sorting, lighting flags, material list, property block and world-space bounds; a sprite renderer's tint; a material's keywords and named properties.
 using System.Collections.Generic;
 using UnityEngine.Rendering;
 
@@ -6,6 +6,12 @@ namespace UnityEngine
 {
     public partial class Renderer
     {
+        Material materialField;
+        /// <summary>The renderer's own material (made on first use).</summary>
+        public Material material { get { return materialField ?? (materialField = new Material()); } set { materialField = value; } }
+        public Material sharedMaterial { get { return material; } set { material = value; } }
+        public bool enabled { get; set; } = true;
+
         readonly MaterialPropertyBlock propertyBlock = new MaterialPropertyBlock();
         Material[] materialsField;
 
@@ -43,10 +49,29 @@ namespace UnityEngine
             if (properties == null) propertyBlock.Clear();
             else propertyBlock.CopyFrom(properties);
         }
+
+        /// <summary>
+        /// The world box the renderer covers. No mesh is built (nothing is drawn), so it is the
+        /// empty box at the renderer's world position.
+        /// </summary>
+        public Bounds bounds
+        {
+            get { return new Bounds(transform.position, Vector3.zero); }
+        }
+    }
+
+    public partial class SpriteRenderer
+    {
+        public Color color { get; set; } = Color.white;
+        public Sprite sprite { get; set; }
     }
 
     public partial class Material
     {
+        public Texture mainTexture { get; set; }
+        public Vector2 mainTextureOffset { get; set; }
+        public Color color { get; set; } = Color.white;
+
         readonly HashSet<string> keywords = new HashSet<string>();
         readonly MaterialPropertyBlock values = new MaterialPropertyBlock();
 
