@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
+using PRIDALIN.ArenaStars;
 
 namespace GameServer
 {
@@ -122,8 +123,8 @@ namespace GameServer
 
             // Starting cards: the first hero and engine of the first arena and the starting troops,
             // all at level 1, in each of the team presets (maxTeams), team 0 the current one.
-            var hero = defs.Cards.FirstOrDefault(c => defs.CardType(c) == 1 && defs.ArenaTier(c) == 0);
-            var engine = defs.Cards.FirstOrDefault(c => defs.CardType(c) == 3 && defs.ArenaTier(c) == 0);
+            var hero = defs.Cards.FirstOrDefault(c => defs.CardType(c) == (int)eCardType.Hero && defs.ArenaTier(c) == 0);
+            var engine = defs.Cards.FirstOrDefault(c => defs.CardType(c) == (int)eCardType.Engine && defs.ArenaTier(c) == 0);
             var cardIds = new List<int>();
             if (hero != null) cardIds.Add(Defs.IntOf(hero, "id"));
             if (engine != null) cardIds.Add(Defs.IntOf(engine, "id"));
@@ -140,7 +141,7 @@ namespace GameServer
             var crowns = defs.DailyCrowns;
             data.dailyCrownsData = new DailyCrownData { requiredCrowns = Defs.IntOf(crowns, "requiredCrowns", 10), endUnixTimestamp = now + Defs.IntOf(crowns, "refreshHours", 24) * 3600 };
             data.quests = new[] { NewQuest(now) };
-            data.stats = new[] { new PlayerStat { stat = 7, value = 0 } };
+            data.stats = new[] { new PlayerStat { stat = (int)ePlayerStatType.Xp, value = 0 } };
 
             byId[data.id] = account;
             byGuid[account.guid] = account;
@@ -157,8 +158,8 @@ namespace GameServer
             int now = Now;
             if (now >= account.data.dailyStoreData.expiresAtUnixTimestamp) account.data.dailyStoreData = DrawDailyStore(account.data.tier, now);
             ReplaceExpiredQuests(account, now);
-            account.data.clientWriteKeyEncoded = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
-            account.data.serverWriteKeyEncoded = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
+            account.data.clientWriteKeyEncoded = Convert.ToBase64String(RandomNumberGenerator.GetBytes(TTServerConnection.ENCRYPTION_KEY_SIZE));
+            account.data.serverWriteKeyEncoded = Convert.ToBase64String(RandomNumberGenerator.GetBytes(TTServerConnection.ENCRYPTION_KEY_SIZE));
             return account.data;
         }
 
@@ -289,9 +290,9 @@ namespace GameServer
             var rewards = new List<RewardInst>();
             if (def == null) return rewards.ToArray();
             int gold = Amount(def["goldRewards"], tier);
-            if (gold > 0) rewards.Add(new RewardInst { rewardType = 2, defId = 0, amount = gold });
+            if (gold > 0) rewards.Add(new RewardInst { rewardType = (int)eRewardType.SoftCurrency, defId = 0, amount = gold });
             int gems = Amount(def["starShardRewards"], tier);
-            if (gems > 0) rewards.Add(new RewardInst { rewardType = 1, defId = 0, amount = gems });
+            if (gems > 0) rewards.Add(new RewardInst { rewardType = (int)eRewardType.HardCurrency, defId = 0, amount = gems });
             var cardRewards = def["cardRewards"]?.AsArray();
             for (int rarity = 0; cardRewards != null && rarity < cardRewards.Count; rarity++)
             {
@@ -299,8 +300,8 @@ namespace GameServer
                 int count = Amount(entry, tier);
                 if (count <= 0) continue;
                 float heroChance = Defs.FloatOf(entry, "heroChance");
-                var pool = defs.Cards.Where(c => defs.Rarity(c) == rarity && defs.ArenaTier(c) <= tier && defs.CardType(c) != 3)
-                                     .Where(c => defs.CardType(c) != 1 || random.NextDouble() < heroChance).ToList();
+                var pool = defs.Cards.Where(c => defs.Rarity(c) == rarity && defs.ArenaTier(c) <= tier && defs.CardType(c) != (int)eCardType.Engine)
+                                     .Where(c => defs.CardType(c) != (int)eCardType.Hero || random.NextDouble() < heroChance).ToList();
                 if (pool.Count == 0) continue;
                 int unique = Math.Min(pool.Count, random.Next(Defs.IntOf(entry, "uniqueMin", 1), Defs.IntOf(entry, "uniqueMax", 1) + 1));
                 unique = Math.Max(1, Math.Min(unique, count));
@@ -308,7 +309,7 @@ namespace GameServer
                 for (int i = 0; i < picks.Count; i++)
                 {
                     int share = count / unique + (i < count % unique ? 1 : 0);
-                    rewards.Add(new RewardInst { rewardType = 7, defId = Defs.IntOf(picks[i], "id"), amount = share });
+                    rewards.Add(new RewardInst { rewardType = (int)eRewardType.Card, defId = Defs.IntOf(picks[i], "id"), amount = share });
                 }
             }
             return rewards.ToArray();
@@ -344,9 +345,9 @@ namespace GameServer
             {
                 switch (r.rewardType)
                 {
-                    case 1: a.data.hardCurrency += r.amount; break;
-                    case 2: a.data.softCurrency += r.amount; break;
-                    case 7:
+                    case (int)eRewardType.HardCurrency: a.data.hardCurrency += r.amount; break;
+                    case (int)eRewardType.SoftCurrency: a.data.softCurrency += r.amount; break;
+                    case (int)eRewardType.Card:
                         var card = a.data.cards.FirstOrDefault(c => c.cardDefId == r.defId);
                         if (card == null)
                         {
@@ -356,7 +357,7 @@ namespace GameServer
                         card.progress += r.amount;
                         updated[card.cardDefId] = card;
                         break;
-                    case 6:
+                    case (int)eRewardType.Chest:
                         chestRewards.Add(new ChestRewardData { defId = r.defId, rewardData = Grant(a, RollChest(r.defId, r.tier >= 0 ? r.tier : a.data.tier)) });
                         break;
                     default: continue;
@@ -390,8 +391,8 @@ namespace GameServer
             card.level++;
             a.data.xp += (ulong)Defs.IntOf(row, "xp", cost);
             a.data.level = defs.LevelForXp(a.data.xp);
-            Stat(a, 5).value++;
-            Stat(a, 7).value = (int)a.data.xp;
+            Stat(a, (int)ePlayerStatType.CardUpgrades).value++;
+            Stat(a, (int)ePlayerStatType.Xp).value = (int)a.data.xp;
             return card;
         }
 
@@ -412,8 +413,8 @@ namespace GameServer
                 endTime = now + QUEST_SECONDS, level = 0, progress = 0,
                 rewards = new[]
                 {
-                    new QuestRewardDef { goal = 1, reward = new RewardInst { rewardType = 2, defId = 0, amount = 50 } },
-                    new QuestRewardDef { goal = 3, reward = new RewardInst { rewardType = 6, defId = defs.ChestSequence.FirstOrDefault(), amount = 1 } },
+                    new QuestRewardDef { goal = 1, reward = new RewardInst { rewardType = (int)eRewardType.SoftCurrency, defId = 0, amount = 50 } },
+                    new QuestRewardDef { goal = 3, reward = new RewardInst { rewardType = (int)eRewardType.Chest, defId = defs.ChestSequence.FirstOrDefault(), amount = 1 } },
                 },
             };
         }
@@ -511,10 +512,10 @@ namespace GameServer
             else { d.losses++; d.trophies = Math.Max(0, d.trophies - TROPHIES_PER_LOSS); }
             d.highestTrophies = Math.Max(d.highestTrophies, d.trophies);
             if (!d.dailyCrownsData.collected) d.dailyCrownsData.currentCrowns = Math.Min(d.dailyCrownsData.requiredCrowns, d.dailyCrownsData.currentCrowns + result.crowns);
-            Stat(a, 4).value = d.wins;
-            Stat(a, 3).value += result.crowns;
-            Stat(a, 6).value = (int)d.trophies;
-            if (result.won && d.tier >= 1) Stat(a, 8).value++;
+            Stat(a, (int)ePlayerStatType.Wins).value = d.wins;
+            Stat(a, (int)ePlayerStatType.Crowns).value += result.crowns;
+            Stat(a, (int)ePlayerStatType.Trophies).value = (int)d.trophies;
+            if (result.won && d.tier >= 1) Stat(a, (int)ePlayerStatType.Arena1PlusWins).value++;
             // Past its arena's trophy limit the player moves up to the next arena; an arena not
             // reached before brings the new-tier offer.
             var arena = defs.Arena(d.tier);
@@ -569,20 +570,20 @@ namespace GameServer
         {
             var items = new List<DailyStoreItem>
             {
-                DailyItem(new RewardInst { rewardType = 2, defId = 0, amount = 500 * (tier + 1) }, 1, 25 * (tier + 1), 1),
-                DailyItem(new RewardInst { rewardType = 1, defId = 0, amount = 20 }, 0, 1000, 1),
+                DailyItem(new RewardInst { rewardType = (int)eRewardType.SoftCurrency, defId = 0, amount = 500 * (tier + 1) }, (int)eCurrencyType.HardCurrency, 25 * (tier + 1), 1),
+                DailyItem(new RewardInst { rewardType = (int)eRewardType.HardCurrency, defId = 0, amount = 20 }, (int)eCurrencyType.SoftCurrency, 1000, 1),
             };
-            var cards = defs.Cards.Where(c => defs.ArenaTier(c) == tier && defs.CardType(c) != 3).ToList();
+            var cards = defs.Cards.Where(c => defs.ArenaTier(c) == tier && defs.CardType(c) != (int)eCardType.Engine).ToList();
             if (cards.Count > 0)
             {
                 var card = cards[random.Next(cards.Count)];
-                bool hero = defs.CardType(card) == 1;
-                items.Add(DailyItem(new RewardInst { rewardType = 7, defId = Defs.IntOf(card, "id"), amount = hero ? 1 : 10 }, 0, hero ? 1000 : 200, 3));
+                bool hero = defs.CardType(card) == (int)eCardType.Hero;
+                items.Add(DailyItem(new RewardInst { rewardType = (int)eRewardType.Card, defId = Defs.IntOf(card, "id"), amount = hero ? 1 : 10 }, (int)eCurrencyType.SoftCurrency, hero ? 1000 : 200, 3));
             }
             var chests = defs.ChestSequence.Distinct().ToArray();
             if (chests.Length > 0)
-                items.Add(DailyItem(new RewardInst { rewardType = 6, defId = chests[random.Next(chests.Length)], amount = 1, tier = tier }, 1, 50, 1));
-            return new DailyStoreData { expiresAtUnixTimestamp = (now / 86400 + 1) * 86400, items = items.ToArray() };
+                items.Add(DailyItem(new RewardInst { rewardType = (int)eRewardType.Chest, defId = chests[random.Next(chests.Length)], amount = 1, tier = tier }, (int)eCurrencyType.HardCurrency, 50, 1));
+            return new DailyStoreData { expiresAtUnixTimestamp = (now / ArenaStars.SECONDS_IN_A_DAY + 1) * ArenaStars.SECONDS_IN_A_DAY, items = items.ToArray() };
         }
 
         static DailyStoreItem DailyItem(RewardInst reward, int currencyType, int cost, int stock)
@@ -606,7 +607,7 @@ namespace GameServer
             if (chest == null) throw new FailException();
             int cost = Defs.IntOf(chest, "cost");
             int currency = Defs.IntOf(chest, "currencyType", -1);
-            Spend(a, currency == 0 ? cost : 0, currency == 1 ? cost : 0);
+            Spend(a, currency == (int)eCurrencyType.SoftCurrency ? cost : 0, currency == (int)eCurrencyType.HardCurrency ? cost : 0);
             return Grant(a, RollChest(Defs.IntOf(chest, "id"), a.data.tier));
         }
 
@@ -623,7 +624,7 @@ namespace GameServer
             if (now < a.adDayEndUnixTime) return;
             a.adRewardIndex = 0;
             a.adRewardsLeft = ADS_A_DAY;
-            a.adDayEndUnixTime = (now / 86400 + 1) * 86400;
+            a.adDayEndUnixTime = (now / ArenaStars.SECONDS_IN_A_DAY + 1) * ArenaStars.SECONDS_IN_A_DAY;
         }
 
         /// <summary>
@@ -642,7 +643,7 @@ namespace GameServer
             a.nextAdUnixTime = Now + 300;
             int currency = Defs.IntOf(r, "currency");
             int amount = (int)Math.Round(Defs.IntOf(r, "amount") * (1f + defs.AdGrowthPerStep * step));
-            return Grant(a, new[] { new RewardInst { rewardType = currency == 1 ? 1 : 2, defId = 0, amount = amount } });
+            return Grant(a, new[] { new RewardInst { rewardType = currency == (int)eCurrencyType.HardCurrency ? (int)eRewardType.HardCurrency : (int)eRewardType.SoftCurrency, defId = 0, amount = amount } });
         }
 
         /// <summary>All players by trophies, best first; ties by the earlier account.</summary>

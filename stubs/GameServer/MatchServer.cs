@@ -213,7 +213,7 @@ namespace GameServer
 
         static byte[] Nonce(ulong sequence)
         {
-            byte[] nonce = new byte[12];
+            byte[] nonce = new byte[TTServerConnection.NONCE_SIZE];
             BinaryWriter w = new BinaryWriter(new MemoryStream(nonce));
             w.Write((uint)0);
             w.Write(sequence);
@@ -547,8 +547,8 @@ namespace GameServer
 
         internal class KeyPair
         {
-            public byte[] client = new byte[32];
-            public byte[] server = new byte[32];
+            public byte[] client = new byte[TTServerConnection.ENCRYPTION_KEY_SIZE];
+            public byte[] server = new byte[TTServerConnection.ENCRYPTION_KEY_SIZE];
 
             public static KeyPair Of(Account account)
             {
