@@ -35,8 +35,8 @@ public class ApiPlayerTests : ApiTestBase
 		var pcd = CreateAndLogIn(server, "device-2");
 
 		// The data PlayerManager.Initialize reads: match keys, the team's cards, a locked chest.
-		Assert.Equal(32, System.Convert.FromBase64String(pcd.clientWriteKeyEncoded).Length);
-		Assert.Equal(32, System.Convert.FromBase64String(pcd.serverWriteKeyEncoded).Length);
+		Assert.Equal((int)TTServerConnection.ENCRYPTION_KEY_SIZE, System.Convert.FromBase64String(pcd.clientWriteKeyEncoded).Length);
+		Assert.Equal((int)TTServerConnection.ENCRYPTION_KEY_SIZE, System.Convert.FromBase64String(pcd.serverWriteKeyEncoded).Length);
 		TeamInst team = pcd.teams.Single(t => t.teamIndex == pcd.teamId);
 		Assert.All(team.EquippedCardsDefIds(), id => Assert.Contains(pcd.cards, c => c.cardDefId == id));
 		ChestInst chest = pcd.chests.Single();

@@ -192,7 +192,7 @@ namespace Tests
             int numBytes = datagram[payload] >> 4;
             ulong sequence = 0;
             for (int i = 0; i < numBytes; i++) sequence |= (ulong)datagram[payload + 1 + i] << (i * 8);
-            byte[] nonce = new byte[12];
+            byte[] nonce = new byte[TTServerConnection.NONCE_SIZE];
             BitConverter.GetBytes(sequence).CopyTo(nonce, 4);
             int start = payload + 1 + numBytes;
             byte[] plain = new byte[datagram.Length];

@@ -236,8 +236,8 @@ namespace Tests
             NetMessage.FinishSizePrefixedNetMessageBuffer(builder, NetMessage.CreateNetMessage(builder, Time, Version, messages));
             byte[] data = builder.SizedByteArray();
 
-            Assert.Equal(data.Length - 4, BitConverter.ToInt32(data, 0));
-            NetMessage message = NetMessage.GetRootAsNetMessage(new ByteBuffer(data, 4));
+            Assert.Equal(data.Length - FlatBufferConstants.SizePrefixLength, BitConverter.ToInt32(data, 0));
+            NetMessage message = NetMessage.GetRootAsNetMessage(new ByteBuffer(data, FlatBufferConstants.SizePrefixLength));
             NetMultiJoinRoomRequest read = message.Message(0).Value.Data<NetMultiJoinRoomRequest>().Value;
             Assert.Equal((11ul, 22ul, 33ul), (read.MatchingId, read.RoomId, read.HandoffId));
         }

@@ -27,7 +27,7 @@ namespace Tests.Jobs
                     Assert.False(PlayerManager.CanShowBountys());
 
                     // One win in arena 1, as the server keeps it, read at the next login: the reveal.
-                    run.api.state.Locked(() => account.data.stats = account.data.stats.Append(new GameServer.PlayerStat { stat = 8, value = 1 }).ToArray());
+                    run.api.state.Locked(() => account.data.stats = account.data.stats.Append(new GameServer.PlayerStat { stat = (int)ePlayerStatType.Arena1PlusWins, value = 1 }).ToArray());
                     Restart(run);
                     Assert.True(run.RunUntil(() => GameRun.Showing<PopupTutorialDialog>()
                         && PopupTutorialDialog.instance.TextContainerText_UILabel.text == "Daily crowns unlocked! Win crowns in battle to fill the bar and earn a Crown chest.", 10f));
@@ -45,7 +45,7 @@ namespace Tests.Jobs
                     Assert.True(ScreenOverlay.currentMask.HasFlag(OverlayElementType.bountiesContainer));
                     var label = ScreenOverlay.instance.BountyActiveCurVal_UILabel;
                     int from = WinAMatch(run), to = PlayerManager.playerData.dailyCrownsData.currentCrowns;
-                    Assert.Equal(1 + PlayerManager.playerData.wins, run.api.state.Locked(() => account.data.stats.Single(s => s.stat == 8).value));
+                    Assert.Equal(1 + PlayerManager.playerData.wins, run.api.state.Locked(() => account.data.stats.Single(s => s.stat == (int)ePlayerStatType.Arena1PlusWins).value));
                     Assert.Equal(to, account.data.dailyCrownsData.currentCrowns);
                     Assert.True(run.Tap("continueButton"));
                     Assert.True(run.RunUntil(() => label.text == from + "/10", 10f));
@@ -61,7 +61,7 @@ namespace Tests.Jobs
                     Assert.True(account.data.softCurrency > gold);
 
                     // Past the window's end the next one starts: a won match counts its crowns again.
-                    run.api.options.timeOffsetSeconds += 86400;
+                    run.api.options.timeOffsetSeconds += ArenaStars.SECONDS_IN_A_DAY;
                     Restart(run);
                     WinAMatch(run);
                     Assert.False(account.data.dailyCrownsData.collected);

@@ -37,7 +37,7 @@ namespace Tests.Jobs
                     Assert.True(run.RunUntil(() => ad.WatchButton_Transform.gameObject.activeInHierarchy, 10f));
                     UICamera.Tap(ad.WatchButton_Transform.gameObject);
                     run.Run(1f);
-                    Assert.Equal(3, account.adRewardsLeft);
+                    Assert.Equal(GameServer.GameState.ADS_A_DAY, account.adRewardsLeft);
                     Assert.Equal(hard, PlayerManager.HardCurrency);
 
                     // Gold for gems.
@@ -68,7 +68,7 @@ namespace Tests.Jobs
                     // The day's items, until midnight (UTC).
                     var daily = store.cmpDailyGroup;
                     Assert.Equal(account.data.dailyStoreData.items.Length, daily.Grid_Transform.GetComponentsInChildren<Transform>().Count(t => t.name == "CmpIAPDailyItem"));
-                    Assert.Equal((run.api.state.Now / 86400 + 1) * 86400, account.data.dailyStoreData.expiresAtUnixTimestamp);
+                    Assert.Equal((run.api.state.Now / ArenaStars.SECONDS_IN_A_DAY + 1) * ArenaStars.SECONDS_IN_A_DAY, account.data.dailyStoreData.expiresAtUnixTimestamp);
                     Assert.Matches(@"^[\d:]+\d:\d\d$", daily.topper.timeVal_UILabel.text);
                     Assert.Empty(exceptions);
                 }
@@ -112,12 +112,12 @@ namespace Tests.Jobs
                     }
 
                     // The next day: every ad of the day again, from the first step.
-                    run.api.options.timeOffsetSeconds += 86400;
+                    run.api.options.timeOffsetSeconds += ArenaStars.SECONDS_IN_A_DAY;
                     DailyCrownsTests.Restart(run);
                     Assert.True(run.Tap("storeButton"));
                     Assert.True(run.RunUntil(() => InnerScreenStore.instance.cmpRewardAd.WatchButton_Transform.gameObject.activeInHierarchy, 10f));
                     Assert.Equal(0, CmpIAPRewardAd.currentAdData.rewardIndex);
-                    Assert.Equal(3, CmpIAPRewardAd.currentAdData.rewardsLeft);
+                    Assert.Equal(GameServer.GameState.ADS_A_DAY, CmpIAPRewardAd.currentAdData.rewardsLeft);
                     Assert.True(run.WaitForApiIdle());
                 }
             }

@@ -23,8 +23,8 @@ namespace Tests.Jobs
             account.data.xp = xp;
             run.api.state.Locked(() => run.api.state.Grant(account, new[]
             {
-                new GameServer.RewardInst { rewardType = 7, defId = Knight, amount = 4 },
-                new GameServer.RewardInst { rewardType = 7, defId = Guard, amount = 1 },
+                new GameServer.RewardInst { rewardType = (int)eRewardType.Card, defId = Knight, amount = 4 },
+                new GameServer.RewardInst { rewardType = (int)eRewardType.Card, defId = Guard, amount = 1 },
             }));
             Assert.True(run.WaitForApiIdle());
             var before = ScreenMain.instance;
