@@ -46,10 +46,10 @@ namespace GameServer
             if (newVersion != null) options.newVersionStartSeconds = int.Parse(newVersion);
             options.bannedName = Setting(args, "--ban", "GAME_SERVER_BAN");
             for (int i = 0; i < args.Length - 1; i++)
-                if (args[i] == "--match") options.matchServers.Add(MatchServer(args[i + 1]));
+                if (args[i] == "--match") options.matchServers.Add(ParseServerAddress(args[i + 1]));
             var envMatch = Environment.GetEnvironmentVariable("GAME_SERVER_MATCH");
             if (options.matchServers.Count == 0 && !string.IsNullOrEmpty(envMatch))
-                foreach (var m in envMatch.Split(',')) options.matchServers.Add(MatchServer(m));
+                foreach (var m in envMatch.Split(',')) options.matchServers.Add(ParseServerAddress(m));
             if (options.defsFolder == null || !Directory.Exists(options.defsFolder))
             {
                 Console.Error.WriteLine("No definitions folder found; give --defs DIR");
@@ -89,7 +89,7 @@ namespace GameServer
             return 0;
         }
 
-        static ServerSettingsDto MatchServer(string hostPort)
+        static ServerSettingsDto ParseServerAddress(string hostPort)
         {
             int colon = hostPort.LastIndexOf(':');
             return new ServerSettingsDto { serverAddress = hostPort.Substring(0, colon), serverPort = ushort.Parse(hostPort.Substring(colon + 1)) };
