@@ -576,7 +576,7 @@ namespace EnetCito
 
         static long RoundTrip(long now, uint echoedTime)
         {
-            return unchecked((uint)(Clock.WireTime(now) - echoedTime));
+            return unchecked(Clock.WireTime(now) - echoedTime);
         }
 
         void HandleConnect(EndPoint from, ENetPeer peer, Header header, byte[] buffer, long now)
