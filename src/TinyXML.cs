@@ -6,23 +6,23 @@ using UnityEngine;
 public static class TinyXML
 {
     /// <summary>
-    /// With decryptXML set, the file on disk is overwritten with plain text before it is parsed and
-    /// stays that way.
+    /// With decryptXML set, the file is decrypted in memory and parsed from there; the file on disk
+    /// stays encrypted.
     /// </summary>
     public static T LoadXMLAs<T>(string _path, bool decryptXML) where T : class, new()
     {
+        string decrypted = null;
         if (decryptXML && File.Exists(_path))
         {
             string contents = ReadAllText(_path);
-            string decrypted = contents.DecryptString();
-            WriteAllText(_path, decrypted);
+            decrypted = contents.DecryptString();
         }
 
         var _instance = new T();
         var _serializer = new XmlSerializer(typeof(T));
 
         // FileMode.Open throws when the file does not exist.
-        using (FileStream fileStream = new FileStream(_path, FileMode.Open))
+        using (Stream fileStream = decrypted != null ? new MemoryStream(Encoding.UTF8.GetBytes(decrypted)) : new FileStream(_path, FileMode.Open))
         {
             // An empty file gives a new T instead of a deserializer error.
             if (fileStream.Length != 0)
