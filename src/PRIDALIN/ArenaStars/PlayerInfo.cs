@@ -287,11 +287,11 @@ namespace PRIDALIN.ArenaStars
 		/// <param name="index"></param>
 		public void UseTeamFighterAtIndex(int index)
 		{
-			// Get out of queue at top and put back into end of queue
-			var replacement = _teamFightersPool[0];
-			_teamFightersPool.RemoveAt(0);
+			// Put back into end of queue, then get out of queue at top
 			var tapped = _currentTeamFighters[index];
 			_teamFightersPool.Add(tapped);
+			var replacement = _teamFightersPool[0];
+			_teamFightersPool.RemoveAt(0);
 			// Replace tapped unit with new unit
 			_currentTeamFighters[index] = replacement;
 		}
