@@ -55,6 +55,13 @@ namespace Tests.Jobs
                     run.api.state.Locked(() => account.data.dailyCrownsData.currentCrowns = 10);
                     long gold = account.data.softCurrency;
                     Restart(run);
+                    // Refused once (collected from another device): the collect button comes back.
+                    run.api.state.Locked(() => account.data.dailyCrownsData.collected = true);
+                    Assert.True(run.Tap("BountyCollectContainer"));
+                    Assert.True(run.WaitForApiIdle());
+                    Assert.True(run.RunUntil(() => ScreenOverlay.instance.BountyCollectContainer_Transform.gameObject.activeSelf
+                        && !ScreenOverlay.instance.BountySpinnerContainer_Transform.gameObject.activeSelf, 5f));
+                    run.api.state.Locked(() => account.data.dailyCrownsData.collected = false);
                     Assert.True(run.Tap("BountyCollectContainer"));
                     Assert.True(run.RunUntil(() => GameRun.Showing<ScreenChestUnlock>(), 10f));
                     Assert.True(account.data.dailyCrownsData.collected && PlayerManager.playerData.dailyCrownsData.collected);

@@ -853,15 +853,14 @@ namespace PRIDALIN.ArenaStars
 
 			BountySpinnerContainer_Transform.SetActive(true);
 
-			// _collectingBounty and the spinner are cleared only on success, so after a failed
-			// response the bounty section stays hidden.
+			// _collectingBounty and the spinner are cleared on any answer, so after a failed
+			// response the bounty section shows again.
 			PlayerDataMediator.CollectDailyCrownsReward((response) =>
 			{
-
+				_collectingBounty = false;
+				BountySpinnerContainer_Transform.SetActive(false);
 				if (response.success)
 				{
-					_collectingBounty = false;
-					BountySpinnerContainer_Transform.SetActive(false);
 					PlayerManager.playerData.dailyCrownsData = response.dailyCrownsData;					
 					if (response.rewardData != null && response.rewardData.valid)
 					{
