@@ -19,8 +19,8 @@ public static class TS_Generator
     public static TS_GeneratorOptions Options;
 
     /// <summary>
-    /// One shared writer per process: every Generate call appends to the same Content, so output
-    /// from separate runs piles up unless Content is reset between them.
+    /// One shared writer per process: every Generate call appends to the same Content, which
+    /// GenerateTypesCode empties before each run.
     /// </summary>
     public static TS_IndentedWriter Indent = new TS_IndentedWriter();
 
@@ -226,6 +226,7 @@ public static class TS_Generator
     {
         List<Type> toGenerate = ResolveTypeDependencies(UserTypes);
 
+        Indent.Content = string.Empty;
         GenerateUsings(CustomUsings);
 
         using (Indent.Block("public static partial class TinySerializer"))

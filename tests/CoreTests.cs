@@ -47,6 +47,8 @@ namespace Tests
             Assert.Contains("Data[\"level\"]", code);
             Assert.DoesNotContain("ignored", code);
             Assert.Contains("using Tests;", code);
+            // A second run gives the same code, not the first run's repeated.
+            Assert.Equal(code, TS_Generator.GenerateTypesCode(new[] { typeof(SampleSave) }, new[] { "Tests" }));
         }
 
         [Fact]
@@ -73,6 +75,10 @@ namespace Tests
             var loaded = TinyXML.LoadXMLAs<SaveFile>(path, true);
             Assert.Equal(9, loaded.gold);
             Assert.Equal("Bo", loaded.playerName);
+
+            // Loaded again, as a reload does: the file stays encrypted and reads the same.
+            Assert.DoesNotContain("playerName", File.ReadAllText(path));
+            Assert.Equal("Bo", TinyXML.LoadXMLAs<SaveFile>(path, true).playerName);
         }
 
         [Fact]
