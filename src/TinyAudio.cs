@@ -513,7 +513,7 @@ public class TinyAudio
 
         if (!musicSources[_currentMusicSource].isPlaying)
             musicSources[_currentMusicSource].Play();
-        if (!stopCurrent)
+        if (stopCurrent)
         {
             if (musicSources[_fadeMusicSource].isPlaying)
                 musicSources[_fadeMusicSource].Stop();
