@@ -103,6 +103,7 @@ namespace PRIDALIN.ArenaStars
 			
 			Title_UILabel.text = def.rarity.LocalizedName();
 			CurrencyIcon_UISprite.spriteName = def.currencyType.IconName();
+			Cost_UILabel.text = def.cost.ToCommaString();
 
 			StoreItemColorLookupEntry colors = ArenaStars.GameDefinition.GetStoreItemColors(def.rarity);
 			// The base colour is set to white so the gradient shows untinted.
